@@ -1,0 +1,251 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+internal sealed class MessageSender
+{
+	private const int MessageMarker = 196503;
+
+	private String host;
+
+	private int port;
+
+	private Queue queue;
+
+	private Timer timer;
+	public MessageSender()
+	{
+	}
+	public String Host()
+	{
+		return this.host;
+	}
+
+	public int Port()
+	{
+		return this.port;
+	}
+
+	private Boolean ReadMarker(NetworkStream stream)
+	{
+		Byte[] buffer = new Byte[4];
+		int received = 0;
+		while (received != 4)
+		{
+			int read = stream.Read(buffer, received, buffer.Length - received);
+			if (read <= 0)
+			{
+				break;
+			}
+			received += read;
+		}
+		if (received == 4 && BitConverter.ToInt32(buffer, 0) == MessageMarker)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	private int ReadLength(NetworkStream stream)
+	{
+		Byte[] buffer = new Byte[4];
+		int received = 0;
+		while (received != 4)
+		{
+			int read = stream.Read(buffer, received, buffer.Length - received);
+			if (read <= 0)
+			{
+				break;
+			}
+			received += read;
+		}
+		if (received == 4)
+		{
+			return BitConverter.ToInt32(buffer, 0);
+		}
+		return 0;
+	}
+
+	private Object ReadMessage(NetworkStream stream)
+	{
+		Object message = null;
+		if (ReadMarker(stream))
+		{
+			int length = ReadLength(stream);
+			if (length > 0)
+			{
+				Byte[] chunk = new Byte[Math.Min(length, 8192)];
+				MemoryStream body = new MemoryStream();
+				try
+				{
+					int received = 0;
+					while (received != length)
+					{
+						int read = stream.Read(chunk, 0, Math.Min(chunk.Length, length - received));
+						if (read <= 0)
+						{
+							break;
+						}
+						body.Write(chunk, 0, read);
+						received += read;
+					}
+					if (received == length)
+					{
+						message = Encoding.UTF8.GetString(body.GetBuffer(), 0, (int)body.Length);
+					}
+				}
+				finally
+				{
+					body.Close();
+				}
+			}
+		}
+		return message;
+	}
+
+	private void WriteMessage(NetworkStream stream, String text)
+	{
+		Byte[] body = Encoding.UTF8.GetBytes(text ?? String.Empty);
+		Byte[] packet = new Byte[body.Length + 8];
+		body.CopyTo(packet, 8);
+		Byte[] marker = BitConverter.GetBytes(MessageMarker);
+		marker.CopyTo(packet, 0);
+		Byte[] length = BitConverter.GetBytes(body.Length);
+		length.CopyTo(packet, 4);
+		stream.Write(packet, 0, packet.Length);
+	}
+
+	private void SendPending(Object state)
+	{
+		try
+		{
+			lock (this.queue.SyncRoot)
+			{
+				while (queue.Count > 0)
+				{
+					TcpClient client = new TcpClient(host, port);
+					try
+					{
+						client.NoDelay = true;
+						client.LingerState = new LingerOption(true, 0);
+						NetworkStream stream = client.GetStream();
+						try
+						{
+							String message = queue.Dequeue() as String;
+							WriteMessage(stream, message);
+							ReadMessage(stream);
+						}
+						finally
+						{
+							stream.Close();
+						}
+					}
+					finally
+					{
+						client.Close();
+					}
+				}
+			}
+		}
+		catch
+		{
+		}
+		timer.Change(1000, -1);
+	}
+
+	public void Initialize(String host, int port)
+	{
+		this.host = host;
+		this.port = port;
+		this.queue = new Queue();
+		TimerCallback callback = new TimerCallback(this.SendPending);
+		this.timer = new Timer(callback, null, 1000, -1);
+	}
+
+	public void Shutdown()
+	{
+		timer.Change(-1, -1);
+	}
+
+	public void EnqueueText(String text)
+	{
+		lock (queue.SyncRoot)
+		{
+			queue.Enqueue(text);
+		}
+	}
+
+	public void EnqueueSession(PricingRule item)
+	{
+		lock (queue.SyncRoot)
+		{
+			queue.Enqueue(item.Serialize());
+		}
+	}
+
+	public void EnqueueChannel(ValueEntry item)
+	{
+		lock (queue.SyncRoot)
+		{
+			queue.Enqueue(item.Serialize());
+		}
+	}
+
+	public void EnqueueTask(ModifierOption item)
+	{
+		lock (queue.SyncRoot)
+		{
+			queue.Enqueue(item.Serialize());
+		}
+	}
+
+	public void EnqueueAlert(AlertRequest item)
+	{
+		lock (queue.SyncRoot)
+		{
+			queue.Enqueue(item.Serialize());
+		}
+	}
+
+	public void EnqueueEvent(GridCell item)
+	{
+		lock (queue.SyncRoot)
+		{
+			queue.Enqueue(item.Serialize());
+		}
+	}
+
+	public void EnqueueNotice(SaleOrder item)
+	{
+		lock (queue.SyncRoot)
+		{
+			queue.Enqueue(item.Serialize());
+		}
+	}
+
+	public void EnqueueReport(Sale item)
+	{
+		lock (queue.SyncRoot)
+		{
+			queue.Enqueue(item.Serialize());
+		}
+	}
+
+	public void EnqueueOrder(CartItem item)
+	{
+		lock (queue.SyncRoot)
+		{
+			queue.Enqueue(item.Serialize());
+		}
+	}
+
+	public void EnqueueSignal(OrderLine item)
+	{
+		lock (queue.SyncRoot)
+		{
+			queue.Enqueue(item.Serialize());
+		}
+	}
+}
