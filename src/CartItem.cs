@@ -100,7 +100,7 @@ sealed class CartItem : RecordBase
 		decimal totalModifierPrice = 0;
 		foreach (string modifierName in modifiers)
 		{
-			ModifierOption modifier = PosData.ProductStore.Find(modifierName);
+			ModifierOption modifier = PosData.ProductStore.FindPayment(modifierName);
 
 			if (modifier != null)
 			{
@@ -170,10 +170,10 @@ sealed class CartItem : RecordBase
 		result.SetNote(note);
 		result.SetQuantity(quantity);
 
-		AlertRequest product = PosData.TableStore.Find(productCode);
+		AlertRequest product = PosData.TableStore.FindCoverCharge(productCode);
 		if (product != null)
 		{
-			ValueEntry category = PosData.ValueStore.Find(product.GetCategoryKey());
+			ValueEntry category = PosData.GratuityStore.FindGratuity(product.GetCategoryKey());
 			if (category != null)
 			{
 				result.SetCategory(category.GetText());
@@ -185,7 +185,7 @@ sealed class CartItem : RecordBase
 
 		foreach (string modifierName in modifiers)
 		{
-			ModifierOption modifier = PosData.ProductStore.Find(modifierName);
+			ModifierOption modifier = PosData.ProductStore.FindPayment(modifierName);
 			if (modifier != null)
 			{
 				result.AddOption(modifier.GetName(), modifier.GetPrice());
@@ -204,7 +204,7 @@ sealed class CartItem : RecordBase
 	/// </summary>
 	public override string ToString()
 	{
-		AlertRequest product = PosData.TableStore.Find(productCode);
+		AlertRequest product = PosData.TableStore.FindCoverCharge(productCode);
 
 		if (product != null)
 		{
@@ -222,7 +222,7 @@ sealed class CartItem : RecordBase
 
 	public string ToShortString()
 	{
-		AlertRequest product = PosData.TableStore.Find(productCode);
+		AlertRequest product = PosData.TableStore.FindCoverCharge(productCode);
 
 		if (product != null)
 		{

@@ -175,7 +175,7 @@ sealed class ChoiceDialog : Form
         //
         // lblTitle
         //
-        this.lblTitle.SetTimerEnabled(false);
+        this.lblTitle.SetBlinking(false);
         this.lblTitle.Font = new Font("Microsoft Sans Serif", 14.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
         this.lblTitle.ForeColor = Color.Yellow;
         this.lblTitle.Location = new Point(10, 10);

@@ -19,7 +19,7 @@ internal sealed class ChoiceForm : Form
     {
         this.SuspendLayout();
         InitializeComponent();
-        FormStyler.Apply(this);
+        FormStyler.CenterForm(this);
         ResumeLayout(false);
     }
 
@@ -70,7 +70,7 @@ internal sealed class ChoiceForm : Form
         this.yesButton = new Button();
         this.messageLabel = new Label();
         SuspendLayout();
-        this.titleLabel.SetTimerEnabled(false);
+        this.titleLabel.SetBlinking(false);
         this.titleLabel.Font = new Font(StringTable.Get(-445523977), 14.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
         this.titleLabel.ForeColor = Color.Yellow;
         this.titleLabel.Location = new Point(10, 10);

@@ -50,7 +50,7 @@ internal sealed class MessageDialog : Form {
 		this.SuspendLayout();
 		InitializeComponent();	
 // Initialization of variables and controls
-		FormStyler.InitializeControls(this);			
+		FormStyler.CenterForm(this);			
 		this.ResumeLayout(false);
 	}	
 	

@@ -20,7 +20,7 @@ internal sealed class GratuityReportDialog : Form
 		this.SuspendLayout();
 
 		this.InitializeComponent();
-		FormStyler.LoadFonts(this);
+		FormStyler.CenterForm(this);
 
 		this.ResumeLayout(false);
 
@@ -103,7 +103,7 @@ internal sealed class GratuityReportDialog : Form
 		this.toolTip.IsBalloon = true;
 		this.toolTip.ReshowDelay = 100;
 
-		this.promptCaption.SetFlashing(false);
+		this.promptCaption.SetBlinking(false);
 		this.promptCaption.Font = new System.Drawing.Font("Microsoft Sans Serif", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 		this.promptCaption.ForeColor = System.Drawing.Color.Yellow;
 		this.promptCaption.Location = new System.Drawing.Point(10, 10);

@@ -16,6 +16,7 @@ interface IGratuityHost
     /// </summary>
     void ConnectGratuity(string name, SettingsBroadcaster broadcaster);
     void SetGratuityEnabled(bool enabled);
+    void ClearGratuities();
 }
 
 /// <summary>
@@ -35,6 +36,7 @@ interface ICoverChargeHost
     void RemoveCoverChargeHandler(CoverChargeHandler handler);
     void ConnectCoverCharge(string name, SettingsBroadcaster broadcaster);
     void SetCoverChargeEnabled(bool enabled);
+    void ClearCoverCharges();
 }
 
 /// <summary>
@@ -43,6 +45,8 @@ interface ICoverChargeHost
 interface ILabelled
 {
     void SetLabel(string label);
+    SessionInfo GetSession();
+    void Save();
 }
 
 /// <summary>
@@ -57,6 +61,7 @@ interface IPaymentHost
     void RemovePaymentHandler(PaymentHandler handler);
     void ConnectPayment(string name, SettingsBroadcaster broadcaster);
     void SetPaymentEnabled(bool enabled);
+    void ClearPayments();
 }
 
 /// <summary>
@@ -71,6 +76,10 @@ interface ITextSettings
     string GetSecondaryText();
     void SetSecondaryText(string text);
     void SetPrimaryText(string text);
+    ReceiptPrinterSettings GetSettings();
+    void Save();
+    string GetDefaultName();
+    string GetNextName();
 }
 
 /// <summary>
@@ -93,6 +102,9 @@ interface IValueSettings
     /// </summary>
     void ConnectValue(string name, SettingsBroadcaster broadcaster);
     void SetValueEnabled(bool enabled);
+    PricingRule GetSettings();
+    string GetFirstText();
+    void Clear();
 }
 
 /// <summary>
@@ -114,6 +126,8 @@ interface IReportHost
     /// </summary>
     void ClearReports();
     void SetReportEnabled(bool enabled);
+    void Clear();
+    System.Collections.Generic.List<Sale> gets();
 }
 
 /// <summary>
@@ -127,6 +141,8 @@ interface ITaxHost
     void RemoveTaxHandler(TaxHandler handler);
     void ConnectTax(string name, SettingsBroadcaster broadcaster);
     void SetTaxEnabled(bool enabled);
+    void Close();
+    System.Collections.Generic.List<SaleOrder> gets();
 }
 
 /// <summary>
@@ -145,6 +161,7 @@ interface IValueHost
     void ConnectValueHost(string name, SettingsBroadcaster broadcaster);
     void ClearValues();
     void SetValueHostEnabled(bool enabled);
+    void Clear();
 }
 
 /// <summary>
@@ -160,6 +177,7 @@ interface IReceiptHost
     void ConnectReceipt(string name, SettingsBroadcaster broadcaster);
     void ClearReceipts();
     void SetReceiptEnabled(bool enabled);
+    void Clear();
 }
 
 /// <summary>
@@ -174,4 +192,6 @@ interface IReceiptPrinterHost
     void RemoveReceiptPrinterHandler(ReceiptPrinterHandler handler);
     void ConnectReceiptPrinter(string name, SettingsBroadcaster broadcaster);
     void SetReceiptPrinterEnabled(bool enabled);
+    void StopCacheThread();
+    System.Collections.Generic.List<GridCell> Snapshot();
 }

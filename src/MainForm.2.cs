@@ -636,7 +636,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         displayPanel.Name = StringTable.qz(-445522940);
         displayPanel.Size = new System.Drawing.Size(504, 52);
         displayPanel.TabIndex = 0;
-        titleLabel.ft(false);
+        titleLabel.SetBlinking(false);
         titleLabel.Font = new System.Drawing.Font(StringTable.qz(-445523977), 11.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
         titleLabel.ForeColor = System.Drawing.Color.Lime;
         titleLabel.Location = new System.Drawing.Point(2, 2);
@@ -644,7 +644,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         titleLabel.Size = new System.Drawing.Size(500, 23);
         titleLabel.TabIndex = 0;
         titleLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-        valueLabel.ft(false);
+        valueLabel.SetBlinking(false);
         valueLabel.Font = new System.Drawing.Font(StringTable.qz(-445523977), 11.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
         valueLabel.ForeColor = System.Drawing.Color.Lime;
         valueLabel.Location = new System.Drawing.Point(2, 27);
@@ -876,7 +876,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         summaryCaptionLabel2.Size = new System.Drawing.Size(160, 23);
         summaryCaptionLabel2.TabIndex = 2;
         summaryCaptionLabel2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-        summaryCaptionLabel1.ft(false);
+        summaryCaptionLabel1.SetBlinking(false);
         summaryCaptionLabel1.Font = new System.Drawing.Font(StringTable.qz(-445523977), 11.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
         summaryCaptionLabel1.ForeColor = System.Drawing.Color.Lime;
         summaryCaptionLabel1.Location = new System.Drawing.Point(2, 3);

@@ -99,7 +99,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     {
         if (CurrentCheck != null)
         {
-            GridCell cell = PosData.OrderStore.Find(CurrentCheck.Till());
+            GridCell cell = PosData.OrderStore.FindReceiptPrinter(CurrentCheck.Till());
             if (cell != null)
             {
                 SetStatusText(StringTable.Get(-445521387) + CurrentCheck.Reference() + StringTable.Get(-445521373) + cell.GetLabel(), false, ContentAlignment.MiddleLeft, string.Empty, false, ContentAlignment.MiddleLeft);
@@ -477,7 +477,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             ChoiceDialog menu = new ChoiceDialog();
             if (menu.ShowDialog() == DialogResult.OK)
             {
-                switch (menu.GetResult())
+                switch ((ChoiceResult)menu.GetResult())
                 {
                     case ChoiceResult.Summary:
                         ReportForm2 summary = new ReportForm2();
@@ -505,7 +505,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                         gratuityChooser.SetTitle(StringTable.Get(-445520426));
                         if (gratuityChooser.ShowDialog() == DialogResult.OK)
                         {
-                            GratuityReportForm gratuityReport = new GratuityReportForm(gratuityChooser.GetSelectedReport());
+                            ReportForm gratuityReport = new ReportForm(gratuityChooser.GetSelectedReport());
                             gratuityReport.ShowDialog();
                             gratuityReport.Dispose();
                         }
@@ -554,7 +554,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         
         foreach (string key in keys)
         {
-            item = PosData.ItemStore.Find(key);
+            item = PosData.ItemStore.FindReceipt(key);
             
             if (item != null)
             {
@@ -779,11 +779,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         // default before the header is built.
         if (CurrentCheck.Comment() == null)
         {
-            CurrentCheck.Comment(PosData.PrinterStore.GetDefault());
+            CurrentCheck.Comment(PosData.PrinterStore.GetDefaultName());
         }
         if (CurrentCheck.Comment().Equals(StringTable.Get(-445528252)))
         {
-            CurrentCheck.Comment(PosData.PrinterStore.GetDefault());
+            CurrentCheck.Comment(PosData.PrinterStore.GetDefaultName());
         }
         BuildReceiptHeader(CurrentCheck.Comment());
     }
@@ -839,7 +839,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 
     private void AddReceiptItem(string key)
     {
-        CartItem item = PosData.ItemStore.Find(key);
+        CartItem item = PosData.ItemStore.FindReceipt(key);
 
         if (item != null)
         {
@@ -850,7 +850,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             string name;
             foreach (string modifierKey in item.GetModifiers())
             {
-                option = PosData.ProductStore.Find(modifierKey);
+                option = PosData.ProductStore.FindPayment(modifierKey);
                 // Modifiers with a price of zero or less, and keys not found, are left off the
                 // receipt.
                 if (option != null && option.GetPrice() > 0)
@@ -1065,7 +1065,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         // are skipped.
         foreach (string key in staff)
         {
-            member = PosData.OrderStore.Find(key);
+            member = PosData.OrderStore.FindReceiptPrinter(key);
             if (member != null)
             {
                 if (!member.GetLabel().Equals(StringTable.Get(-445524031)))
@@ -1096,9 +1096,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         // The extra title write is sent only on the first header of a print job.
         if (initialize)
         {
-            writer.WriteTitle((byte)0);
+            writer.SetFont(0);
         }
-        writer.WriteTitle(PosData.GetOperatorId(), true);
+        writer.AddBoldLine(PosData.GetOperatorId(), true);
         string date, time;
         int padding;
         DateTime now = DateTime.Now;
@@ -1106,26 +1106,26 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         time = DateTime.Now.ToLongTimeString();
         padding = 42 - date.Length - time.Length;
 
-        writer.WriteLine(date + new string(' ', padding) + time, false);
-        writer.WriteLine(StringTable.Get(-445520512) + PosData.GetReceiptHeader(), false);
+        writer.AddLine(date + new string(' ', padding) + time, false);
+        writer.AddLine(StringTable.Get(-445520512) + PosData.GetReceiptHeader(), false);
         if (PosData.GetTaxMode() != TaxModes.taxDisabled)
         {
-            writer.WriteLine(PosData.GetReceiptFooter() + StringTable.Get(-445520494) + PosData.GetReceiptLogo(), false);
+            writer.AddLine(PosData.GetReceiptFooter() + StringTable.Get(-445520494) + PosData.GetReceiptLogo(), false);
         }
-        writer.WriteLine(StringTable.Get(-445520386) + table, false);
-        writer.WriteLine(string.Empty, false);
-        writer.WriteCentered(subtitle, true);
+        writer.AddLine(StringTable.Get(-445520386) + table, false);
+        writer.AddLine(string.Empty, false);
+        writer.AddCenteredLine(subtitle, true);
         // A bill and a receipt differ only in this title line, and everything else is the same.
         if (isBill)
         {
-            writer.WriteTitle(StringTable.Get(-445519977), true);
+            writer.AddBoldLine(StringTable.Get(-445519977), true);
         }
         else
         {
-            writer.WriteTitle(StringTable.Get(-445520477), true);
+            writer.AddBoldLine(StringTable.Get(-445520477), true);
         }
 
-        writer.WriteLine(string.Empty, false);
+        writer.AddLine(string.Empty, false);
     }
 
     private void WriteReceiptItems(ReceiptWriter writer, ReadOnlyCollection<string> keys)
@@ -1138,20 +1138,20 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 
     private void WriteReceiptItem(ReceiptWriter writer, string key)
     {
-        CartItem item = PosData.ItemStore.Find(key);
+        CartItem item = PosData.ItemStore.FindReceipt(key);
         if (item != null)
         {
-            writer.WriteLine(item.ToString(), false);
+            writer.AddLine(item.ToString(), false);
             ModifierOption option;
             string name;
             foreach (string modifierKey in item.GetModifiers())
             {
-                option = PosData.ProductStore.Find(modifierKey);
+                option = PosData.ProductStore.FindPayment(modifierKey);
                 if (option != null && option.GetPrice() > 0)
                 {
                     name = option.GetName().PadRight(22, ' ');
                     
-                    writer.WriteLine(StringTable.Get(-445520463) + name, false);
+                    writer.AddLine(StringTable.Get(-445520463) + name, false);
                 }
             }
 

@@ -224,7 +224,7 @@
 			// default label are skipped.
 			foreach (string key in footerKeys) {
 
-				GridCell cell = PosData.OrderStore.Find(key);
+				GridCell cell = PosData.OrderStore.FindReceiptPrinter(key);
 				if (cell != null && !cell.GetLabel().Equals(StringTable.Get(-445524031))) {
 
 					writer.AddLine(cell.GetLabel(), true);
@@ -339,7 +339,7 @@
 
 			foreach (string key in items) {
 
-				this.WriteReceiptItem(writer, key);
+				this.PrintItemDetail(writer, key);
 
 			}
 
@@ -348,14 +348,14 @@
 		private void PrintItemDetail(ReceiptWriter writer, string key)
 		{
 
-			CartItem item = PosData.ItemStore.Find(key);
+			CartItem item = PosData.ItemStore.FindReceipt(key);
 			if (item != null) {
 
 				writer.AddLine(item.ToString(), false);
 
 				foreach (string modifierKey in item.GetModifiers()) {
 
-					ModifierOption option = PosData.ProductStore.Find(modifierKey);
+					ModifierOption option = PosData.ProductStore.FindPayment(modifierKey);
 					if (option != null) {
 
 						// The customer receipt lists only modifiers that carry a price. Kitchen
@@ -516,7 +516,7 @@
 
 			foreach (string key in footerKeys) {
 
-				GridCell cell = PosData.OrderStore.Find(key);
+				GridCell cell = PosData.OrderStore.FindReceiptPrinter(key);
 				if (cell != null && !cell.GetLabel().Equals(StringTable.Get(-445524031))) {
 
 					writer.AddLine(cell.GetLabel(), true);
@@ -609,14 +609,14 @@
 		private void PrintModifier(ReceiptWriter writer, string key)
 		{
 
-			CartItem item = PosData.ItemStore.Find(key);
+			CartItem item = PosData.ItemStore.FindReceipt(key);
 			if (item != null) {
 
 				writer.AddLine(item.ToShortString(), false);
 
 				foreach (string modifierKey in item.GetModifiers()) {
 
-					ModifierOption option = PosData.ProductStore.Find(modifierKey);
+					ModifierOption option = PosData.ProductStore.FindPayment(modifierKey);
 					if (option != null) {
 
 						// Every modifier is printed here regardless of price, because the kitchen
@@ -657,7 +657,7 @@
 
 			foreach (string key in order.Additions()) {
 
-				CartItem item = PosData.ItemStore.Find(key);
+				CartItem item = PosData.ItemStore.FindReceipt(key);
 
 				// Only additions still flagged are routed, and the flag is cleared at once.
 				// RoutePrintJobs runs on confirm and again on each FinishPayment, and clearing the
@@ -669,10 +669,10 @@
 					order.Cashier(order.Till());
 					order.AddItem(order.Cashier());
 
-					AlertRequest request = PosData.TableStore.Find(item.GetProductCode());
+					AlertRequest request = PosData.TableStore.FindCoverCharge(item.GetProductCode());
 					if (request != null) {
 
-						ValueEntry route = PosData.RouteStore.Find(request.GetRouteKey());
+						ValueEntry route = PosData.GratuityStore.FindGratuity(request.GetRouteKey());
 						if (route != null && Validator.HasValue(route.GetValue())) {
 
 							List<string> keys;
@@ -705,7 +705,7 @@
 			// the ticket.
 			string label = StringTable.Get(-445524031);
 
-			GridCell cell = PosData.OrderStore.Find(order.Till());
+			GridCell cell = PosData.OrderStore.FindReceiptPrinter(order.Till());
 			if (cell != null) {
 
 				label = cell.GetLabel();
@@ -745,7 +745,7 @@
 
 		private void SubscribeEvents()
 		{
-			PosData.PaymentStore.AddHandler(new TaxHandler(this.OnCheckChanged));
+			PosData.PaymentStore.AddTaxHandler(new TaxHandler(this.OnCheckChanged));
 
 			this.ScrollUpButton.Click += this.OnScrollUpClick;
 			this.SelectButton.Click += this.OnSelectClick;
@@ -761,7 +761,7 @@
 			this.SelectButton.Click -= this.OnSelectClick;
 			this.ScrollUpButton.Click -= this.OnScrollUpClick;
 
-			PosData.PaymentStore.RemoveHandler(new TaxHandler(this.OnCheckChanged));
+			PosData.PaymentStore.RemoveTaxHandler(new TaxHandler(this.OnCheckChanged));
 		}
 
 		private void SaveCheck()
@@ -769,10 +769,10 @@
 
 			foreach (string key in this.CurrentCheck.Additions()) {
 
-				CartItem item = PosData.ItemStore.Find(key);
+				CartItem item = PosData.ItemStore.FindReceipt(key);
 				if (item != null) {
 
-					PosData.CustomerStore.Add(item.ToOrderLine());
+					PosData.CustomerStore.TryAddValue(item.ToOrderLine());
 
 				}
 
@@ -783,7 +783,7 @@
 			this.CurrentCheck.Notes(PosData.PrinterStore.GetNextName());
 			this.CurrentCheck.Timestamp(DateTime.Now);
 
-			PosData.TaxStore.Add(this.CurrentCheck.BuildReceipt());
+			PosData.TaxStore.TryAddReport(this.CurrentCheck.BuildReceipt());
 
 			// The clone is taken before Reset so the previous check keeps its items and totals for
 			// a reprint.
@@ -798,7 +798,7 @@
 		{
 
 			// The open check is fetched fresh from the store after every save.
-			this.CurrentCheck = PosData.PaymentStore.GetOrder(StringTable.Get(-445528246));
+			this.CurrentCheck = PosData.PaymentStore.FindTax(StringTable.Get(-445528246));
 
 			this.RefreshCheck();
 
@@ -1410,6 +1410,7 @@
 
 					this.CurrentCheck.RemoveAddition(item.GetNote());
 					this.RefreshCheck();
+					this.RefreshTotals();
 
 				}
 				else {

@@ -32,17 +32,17 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 				bool openDrawer = mode == ReceiptPrinterModes.printReprintOpen;
 				// The first print of an unpaid check writes the full receipt and marks it paid.
 				// Any later change to a print mode for the same check produces a reprint instead.
-				if (!check.Paid)
+				if (!check.Paid())
 				{
-					WriteReceipt(check.Additions, check.Comment, check.Reference, check.Subtotal, check.Discount, check.Tip, check.ServiceCharge, check.PaymentMethod, openDrawer, check.Items);
-					check.Paid = true;
+					WriteReceipt(check.Additions(), check.Comment(), check.Reference(), check.Subtotal(), check.Discount(), check.Tip(), check.ServiceCharge(), check.PaymentMethod(), openDrawer, check.Items());
+					check.Paid(true);
 				}
 				else
-					WriteReprint(check.Additions, check.Comment, check.Reference, check.Subtotal, check.Discount, check.Tip, check.ServiceCharge, check.PaymentMethod, openDrawer, check.Items);
+					WriteReprint(check.Additions(), check.Comment(), check.Reference(), check.Subtotal(), check.Discount(), check.Tip(), check.ServiceCharge(), check.PaymentMethod(), openDrawer, check.Items());
 				break;
 			case ReceiptPrinterModes.reprint:
 			case ReceiptPrinterModes.reprintOpen:
-				WriteReprint(check.Additions, check.Comment, check.Reference, check.Subtotal, check.Discount, check.Tip, check.ServiceCharge, check.PaymentMethod, mode == ReceiptPrinterModes.reprintOpen, check.Items);
+				WriteReprint(check.Additions(), check.Comment(), check.Reference(), check.Subtotal(), check.Discount(), check.Tip(), check.ServiceCharge(), check.PaymentMethod(), mode == ReceiptPrinterModes.reprintOpen, check.Items());
 				break;
 		}
 	}

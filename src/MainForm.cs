@@ -147,7 +147,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                     choiceForm.SetMessage(option.Name);
                     if (choiceForm.ShowDialog() == DialogResult.OK)
                     {
-                        switch (choiceForm.GetChoice())
+                        switch ((ChoiceResult)choiceForm.GetChoice())
                         {
                             case ChoiceResult.None:
                                 break;
@@ -164,15 +164,15 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                                     {
                                         // Deleting from ProductStore comes first and TableStore is
                                         // updated afterwards. Both branches keep this order.
-                                        PosData.ProductStore.DeleteProduct(option);
-                                        PosData.TableStore.UpdateProduct(option);
+                                        PosData.ProductStore.TryRemovePayment(option);
+                                        PosData.TableStore.SetPayment(option);
                                     }
                                 }
                                 entryEditorDialog.Dispose();
                                 break;
                             case ChoiceResult.Delete:
-                                PosData.ProductStore.DeleteProduct(option);
-                                PosData.TableStore.UpdateProduct(option);
+                                PosData.ProductStore.TryRemovePayment(option);
+                                PosData.TableStore.SetPayment(option);
                                 break;
                         }
                     }
@@ -378,7 +378,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                     option.Nexus = -1;
                     button.Text = option.Name;
                     button.Tag = option;
-                    PosData.ProductStore.CreateProduct(option);
+                    PosData.ProductStore.TryAddPayment(option);
                 }
             }
             else
@@ -580,7 +580,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         ModifierOption option;
         foreach (string key in keys)
         {
-            option = PosData.ProductStore.GetProduct(key);
+            option = PosData.ProductStore.FindPayment(key);
             if (option != null)
             {
                 this.selectedEntries.Add(option);
@@ -613,7 +613,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                     option.Nexus = -1;
                     button.Text = option.Name;
                     button.Tag = option;
-                    PosData.ProductStore.CreateProduct(option);
+                    PosData.ProductStore.TryAddPayment(option);
                 }
             }
             else

@@ -33,27 +33,27 @@ internal sealed class PosData
 
     public static string GetPrinterPort()
     {
-        return PrinterStore.GetSettings().GetPort();
+        return PrinterStore.GetSettings().Template();
     }
     public static void SetPrinterPort(string value)
     {
-        PrinterStore.GetSettings().SetPort(value);
+        PrinterStore.GetSettings().Template(value);
     }
     public static ReceiptPrinterModes GetPrinterMode()
     {
-        return PrinterStore.GetSettings().GetMode();
+        return PrinterStore.GetSettings().PrintMode();
     }
     public static void SetPrinterMode(ReceiptPrinterModes value)
     {
-        PrinterStore.GetSettings().SetMode(value);
+        PrinterStore.GetSettings().PrintMode(value);
     }
     public static string GetPrinterModel()
     {
-        return PrinterStore.GetSettings().GetModel();
+        return PrinterStore.GetSettings().PrinterName();
     }
     public static void SetPrinterModel(string value)
     {
-        PrinterStore.GetSettings().SetModel(value);
+        PrinterStore.GetSettings().PrinterName(value);
     }
 
     #endregion
@@ -61,43 +61,43 @@ internal sealed class PosData
 
     public static string GetReceiptHeader()
     {
-        return ReceiptStore.GetSettings().GetHeader();
+        return ReceiptStore.GetSettings().Code();
     }
     public static void SetReceiptHeader(string value)
     {
-        ReceiptStore.GetSettings().SetHeader(value);
+        ReceiptStore.GetSettings().Code(value);
     }
     public static string GetReceiptFooter()
     {
-        return ReceiptStore.GetSettings().GetFooter();
+        return ReceiptStore.GetSettings().Description();
     }
     public static void SetReceiptFooter(string value)
     {
-        ReceiptStore.GetSettings().SetFooter(value);
+        ReceiptStore.GetSettings().Description(value);
     }
     public static string GetReceiptLogo()
     {
-        return ReceiptStore.GetSettings().GetLogo();
+        return ReceiptStore.GetSettings().Category();
     }
     public static void SetReceiptLogo(string value)
     {
-        ReceiptStore.GetSettings().SetLogo(value);
+        ReceiptStore.GetSettings().Category(value);
     }
     public static decimal GetTaxRate()
     {
-        return ReceiptStore.GetSettings().GetTaxRate();
+        return ReceiptStore.GetSettings().Amount();
     }
     public static void SetTaxRate(decimal value)
     {
-        ReceiptStore.GetSettings().SetTaxRate(value);
+        ReceiptStore.GetSettings().Amount(value);
     }
     public static TaxModes GetTaxMode()
     {
-        return ReceiptStore.GetSettings().GetTaxMode();
+        return ReceiptStore.GetSettings().TaxMode();
     }
     public static void SetTaxMode(TaxModes value)
     {
-        ReceiptStore.GetSettings().SetTaxMode(value);
+        ReceiptStore.GetSettings().TaxMode(value);
     }
     /// <summary>
     /// The tax label, currency and language are kept as the first, second and third free texts of
@@ -129,11 +129,11 @@ internal sealed class PosData
     }
     public static string GetCompanyName()
     {
-        return ReceiptStore.GetSettings().GetCompanyName();
+        return ReceiptStore.GetSettings().Name();
     }
     public static void SetCompanyName(string value)
     {
-        ReceiptStore.GetSettings().SetCompanyName(value);
+        ReceiptStore.GetSettings().Name(value);
     }
 
     #endregion
@@ -144,70 +144,70 @@ internal sealed class PosData
     /// </summary>
     public static CoverChargeTypes GetCoverChargeType()
     {
-        return ReceiptStore.GetSettings().GetCoverChargeType();
+        return ReceiptStore.GetSettings().ChargeType();
     }
     public static void SetCoverChargeType(CoverChargeTypes value)
     {
-        ReceiptStore.GetSettings().SetCoverChargeType(value);
+        ReceiptStore.GetSettings().ChargeType(value);
     }
     public static CoverChargeSubjects GetCoverChargeSubject()
     {
-        return ReceiptStore.GetSettings().GetCoverChargeSubject();
+        return ReceiptStore.GetSettings().Subject();
     }
     public static void SetCoverChargeSubject(CoverChargeSubjects value)
     {
-        ReceiptStore.GetSettings().SetCoverChargeSubject(value);
+        ReceiptStore.GetSettings().Subject(value);
     }
     public static CoverChargeTriggers GetCoverChargeTrigger()
     {
-        return ReceiptStore.GetSettings().GetCoverChargeTrigger();
+        return ReceiptStore.GetSettings().Trigger();
     }
     public static void SetCoverChargeTrigger(CoverChargeTriggers value)
     {
-        ReceiptStore.GetSettings().SetCoverChargeTrigger(value);
+        ReceiptStore.GetSettings().Trigger(value);
     }
     public static decimal GetCoverChargeAmount()
     {
-        return ReceiptStore.GetSettings().GetCoverChargeAmount();
+        return ReceiptStore.GetSettings().Limit();
     }
     public static void SetCoverChargeAmount(decimal value)
     {
-        ReceiptStore.GetSettings().SetCoverChargeAmount(value);
+        ReceiptStore.GetSettings().Limit(value);
     }
     public static CoverChargeValueTypes GetCoverChargeValueType()
     {
-        return ReceiptStore.GetSettings().GetCoverChargeValueType();
+        return ReceiptStore.GetSettings().ValueType();
     }
     public static void SetCoverChargeValueType(CoverChargeValueTypes value)
     {
-        ReceiptStore.GetSettings().SetCoverChargeValueType(value);
+        ReceiptStore.GetSettings().ValueType(value);
     }
     public static decimal GetCoverChargeValue()
     {
-        return ReceiptStore.GetSettings().GetCoverChargeValue();
+        return ReceiptStore.GetSettings().Rate();
     }
     public static void SetCoverChargeValue(decimal value)
     {
-        ReceiptStore.GetSettings().SetCoverChargeValue(value);
+        ReceiptStore.GetSettings().Rate(value);
     }
     public static DateTime GetCoverChargeStartDate()
     {
-        return ReceiptStore.GetSettings().GetCoverChargeStartDate();
+        return ReceiptStore.GetSettings().EffectiveDate();
     }
     /// <summary>
     /// Any nonzero value counts as a cover charge, including a negative one. Zero means none.
     /// </summary>
     public static bool HasCoverCharge()
     {
-        return ReceiptStore.GetSettings().GetCoverChargeValue() != 0m;
+        return ReceiptStore.GetSettings().Rate() != 0m;
     }
     /// <summary>
     /// True only when a cover charge value is set and it applies to patrons.
     /// </summary>
     public static bool IsPatronCoverCharge()
     {
-        return ReceiptStore.GetSettings().GetCoverChargeValue() != 0m
-            & ReceiptStore.GetSettings().GetCoverChargeSubject() == CoverChargeSubjects.patrons;
+        return ReceiptStore.GetSettings().Rate() != 0m
+            & ReceiptStore.GetSettings().Subject() == CoverChargeSubjects.patrons;
     }
 
     #endregion
@@ -271,9 +271,9 @@ internal sealed class PosData
         // 1, so port 10234, and 'C' gives 10236. An empty station code throws here.
         int offset = GetCurrentSession().GetStationCode()[0] - 65 + 1;
         int port = 10233 + offset;
-        sender = new MulticastSender("239.255.0.1", 2772);
+        sender = new MulticastSender(FenveVik.Properties.Settings.Default.multicastAddress, 2772);
         sender.Start(port, GetOperatorId(), GetCurrentSession().GetGroup(), GetCurrentSession().GetStationCode());
-        listener = new MulticastListener(sender.GetLocalAddress(), port, "239.255.0.1", 2772);
+        listener = new MulticastListener(sender.GetLocalAddress(), port, FenveVik.Properties.Settings.Default.multicastAddress, 2772);
         listener.Start();
     }
 
@@ -371,7 +371,7 @@ internal sealed class PosData
         OnStep();
         PaymentStore.Close();
         OnStep();
-        OrderStore.Snapshot();
+        OrderStore.StopCacheThread();
         OnStep();
         TableStore.ClearCoverCharges();
         OnStep();

@@ -19,7 +19,7 @@ internal sealed class PromptForm : Form
 		this.SuspendLayout();
 
 		this.InitializeComponent();
-		FormStyler.LoadFonts(this);
+		FormStyler.CenterForm(this);
 
 		this.ResumeLayout(false);
 	}
@@ -79,7 +79,7 @@ internal sealed class PromptForm : Form
 		this.buttonNo.UseVisualStyleBackColor = true;
 		this.buttonNo.Click += new System.EventHandler(this.buttonNo_Click);
 
-		this.promptCaption.SetFlashing(false);
+		this.promptCaption.SetBlinking(false);
 		this.promptCaption.Font = new System.Drawing.Font("Microsoft Sans Serif", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 		this.promptCaption.ForeColor = System.Drawing.Color.Yellow;
 		this.promptCaption.Location = new System.Drawing.Point(10, 10);

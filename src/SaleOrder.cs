@@ -399,12 +399,12 @@ internal sealed class SaleOrder : RecordBase
 	{
 		Sale sale = new Sale(_CoverCharge);
 		sale.SetTicketNumber(_ReferenceNumber);
-		GridCell cell = PosData.OrderStore.mt(Cashier());
+		GridCell cell = PosData.OrderStore.FindReceiptPrinter(Cashier());
 		if (cell != null) {
 			sale.SetMemo(cell.GetLabel());
 		}
 		foreach (string item in _Items) {
-			cell = PosData.OrderStore.mt(item);
+			cell = PosData.OrderStore.FindReceiptPrinter(item);
 			if (cell != null) {
 				sale.AddPromotion(cell.GetLabel());
 			}

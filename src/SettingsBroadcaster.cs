@@ -79,8 +79,8 @@ sealed class SettingsBroadcaster
             {
                 // A sender matches only when both host and port match, so two clients on one
                 // address with different ports get separate senders.
-                if (mclt.Host.Equals(msg.IpAddress) &&
-                    mclt.Port == msg.IpPort)
+                if (mclt.Host().Equals(msg.IpAddress) &&
+                    mclt.Port() == msg.IpPort)
                 {
                     // Found a thread.
                     return mclt;
@@ -227,8 +227,8 @@ sealed class SettingsBroadcaster
             foreach (MessageSender mclt in _listeners)
             {
                 // A sender is stale when the host no longer holds a message for its host and port.
-                if (_host.FindMessage(mclt.Host,
-                    mclt.Port) == null)
+                if (_host.FindMessage(mclt.Host(),
+                    mclt.Port()) == null)
                 {
                     // No client, schedule for removal.
                     mclts.Add(mclt);

@@ -35,7 +35,7 @@ internal sealed class SetupForm : Form
         // A nonzero progress value means this reset already ran, so a second click does nothing.
         if (this.ordersCheckBox.Checked && this.ordersProgressBar.Value == 0)
         {
-            foreach (SaleOrder order in PosData.PaymentStore.GetOrders())
+            foreach (SaleOrder order in PosData.PaymentStore.gets())
             {
                 order.Reset();
                 // The bar has Maximum 33; steps past that leave it full.
@@ -169,7 +169,7 @@ internal sealed class SetupForm : Form
         this.dataProgressBar.Size = new Size(200, 12);
         this.dataProgressBar.Step = 1;
         this.dataProgressBar.TabIndex = 8;
-        this.titleLabel.SetTimerEnabled(false);
+        this.titleLabel.SetBlinking(false);
         this.titleLabel.Font = new Font(StringTable.Get(-445523977), 14.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
         this.titleLabel.ForeColor = Color.Yellow;
         this.titleLabel.Location = new Point(10, 10);
@@ -209,7 +209,7 @@ internal sealed class SetupForm : Form
         // Layout is suspended around component setup and styling so the form lays out once.
         SuspendLayout();
         InitializeComponent();
-        FormStyler.Apply(this);
+        FormStyler.CenterForm(this);
         ResumeLayout(false);
     }
 

@@ -30,7 +30,7 @@ sealed partial class SplashForm : Form
         this.SuspendLayout();
 
         InitializeComponent();
-        FormStyler.ApplyStyle(this);
+        FormStyler.CenterForm(this);
 
         this.ResumeLayout(false);
 

@@ -31,7 +31,7 @@ sealed class TransferForm : Form
         this.SuspendLayout();
 
         InitializeComponent();
-        FormStyler.ApplyStyle(this);
+        FormStyler.CenterForm(this);
 
         this.ResumeLayout(false);
     }
@@ -301,7 +301,7 @@ sealed class TransferForm : Form
         this.buttonLeftAll.UseVisualStyleBackColor = true;
         this.buttonLeftAll.Click += new System.EventHandler(this.SwitchAllLeft);
 
-        this.labelManageMenuLabel.SetTimerEnabled(false);
+        this.labelManageMenuLabel.SetBlinking(false);
         this.labelManageMenuLabel.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelManageMenuLabel.ForeColor = System.Drawing.Color.Yellow;
         this.labelManageMenuLabel.Location = new System.Drawing.Point(55, 10);

@@ -1,0 +1,319 @@
+using FenveVik.Data.Domain;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+
+/// <summary>
+/// Cache of category and route entries keyed by ToKey(), synchronised with other tills on the
+/// gratuity channel the same way as ItemCache, without the broadcast clear.
+/// </summary>
+internal sealed class GratuityHost : IGratuityHost
+{
+    private readonly SortedList<string, ValueEntry> entries = new SortedList<string, ValueEntry>();
+    private string directory;
+    private string file;
+    private SettingsBroadcaster session;
+    private System.Threading.Timer timer;
+    private int cycle;
+    private GratuityHandler onChanged;
+
+    public GratuityHost()
+    {
+    }
+
+    /// <summary>
+    /// Returns false when the key is already present. Only a Dirty entry is announced as an add.
+    /// </summary>
+    public bool TryAddGratuity(ValueEntry value)
+    {
+        bool flag = false;
+        SortedList<string, ValueEntry> entries = this.entries;
+        lock (entries)
+        {
+            if (!this.entries.ContainsKey(value.ToKey()))
+            {
+                if (value.Dirty)
+                {
+                    value.Dirty = false;
+                    this.notify(value, DBActions.add);
+                }
+                this.entries.Add(value.ToKey(), value);
+                flag = true;
+            }
+        }
+        return flag;
+    }
+
+    /// <summary>
+    /// Removes the entry locally and broadcasts the removal. Returns false, without broadcasting,
+    /// when the key is not present.
+    /// </summary>
+    public bool TryRemoveGratuity(ValueEntry value)
+    {
+        bool flag = false;
+        SortedList<string, ValueEntry> entries = this.entries;
+        lock (entries)
+        {
+            if (this.entries.ContainsKey(value.ToKey()))
+            {
+                this.entries.Remove(value.ToKey());
+                this.notify(value, DBActions.remove);
+                flag = true;
+            }
+        }
+        return flag;
+    }
+
+    public ValueEntry FindGratuity(string gid)
+    {
+        SortedList<string, ValueEntry> entries = this.entries;
+        lock (entries)
+        {
+            if (this.entries.ContainsKey(gid))
+            {
+                return this.entries[gid];
+            }
+        }
+        return null;
+    }
+
+    public List<ValueEntry> gets()
+    {
+        List<ValueEntry> list;
+        SortedList<string, ValueEntry> entries = this.entries;
+        lock (entries)
+        {
+            list = new List<ValueEntry>(this.entries.Values);
+        }
+        return list;
+    }
+
+    public void AddGratuityHandler(GratuityHandler onChanged)
+    {
+        this.onChanged += onChanged;
+    }
+
+    public void RemoveGratuityHandler(GratuityHandler onChanged)
+    {
+        this.onChanged -= onChanged;
+    }
+
+    /// <summary>
+    /// Must run before use. The first one-shot tick fires one second after connecting.
+    /// </summary>
+    public void ConnectGratuity(string directory, SettingsBroadcaster session)
+    {
+        this.directory = directory;
+        this.file = this.directory + "gratuity.lst";
+        this.session = session;
+        TimerCallback callback = new TimerCallback(this.cache);
+        this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
+        this.cycle = 0;
+    }
+
+    /// <summary>
+    /// Stops the timer and saves. It does not empty the list.
+    /// </summary>
+    public void ClearGratuities()
+    {
+        this.timer.Change(-1, -1);
+        this.save();
+    }
+
+    /// <summary>
+    /// With reset false, fetches the file from a peer before loading it.
+    /// </summary>
+    public void SetGratuityEnabled(bool reset)
+    {
+        if (!reset)
+        {
+            string request = string.Concat(new object[] { StringTable.qz(-445527359), this.session.GetSourceName(), StringTable.qz(-445527317), this.session.GetSessionId() });
+            if (this.session.SendGratuityText(request, true))
+            {
+                FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
+            }
+        }
+        this.flush();
+    }
+
+    private void notify(ValueEntry value, DBActions action)
+    {
+        value.DbAction = action;
+        this.session.ApplyGratuity(value);
+        value.DbAction = DBActions.none;
+    }
+
+    /// <summary>
+    /// Broadcasts each entry edited locally since the last tick as an update, then clears its Dirty
+    /// flag.
+    /// </summary>
+    private void receive()
+    {
+        List<ValueEntry> list = this.gets();
+        foreach (ValueEntry entry in list)
+        {
+            if (entry.Dirty)
+            {
+                entry.Dirty = false;
+                this.notify(entry, DBActions.update);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Applies queued remote changes. Duplicates and unknown keys are ignored, but handlers are
+    /// still called.
+    /// </summary>
+    private void apply()
+    {
+        ValueEntry entry = this.session.GetGratuity();
+        while (entry != null)
+        {
+            switch (entry.DbAction)
+            {
+                case DBActions.add:
+                    lock (this.entries)
+                    {
+                        if (!this.entries.ContainsKey(entry.ToKey()))
+                        {
+                            entry.DbAction = DBActions.none;
+                            this.entries.Add(entry.ToKey(), entry);
+                        }
+                    }
+                    break;
+
+                case DBActions.update:
+                    lock (this.entries)
+                    {
+                        if (this.entries.ContainsKey(entry.ToKey()))
+                        {
+                            entry.DbAction = DBActions.none;
+                            // Updates the existing instance in place so references already held
+                            // stay valid.
+                            this.entries[entry.ToKey()].CopyFrom(entry);
+                        }
+                    }
+                    break;
+
+                case DBActions.remove:
+                    lock (this.entries)
+                    {
+                        if (this.entries.ContainsKey(entry.ToKey()))
+                        {
+                            entry.DbAction = DBActions.none;
+                            this.entries.Remove(entry.ToKey());
+                        }
+                    }
+                    break;
+            }
+            if (this.onChanged != null)
+            {
+                this.onChanged(entry);
+            }
+            entry = this.session.GetGratuity();
+        }
+    }
+
+    /// <summary>
+    /// Handles file requests by saving and then sending the file.
+    /// </summary>
+    private void decodeMessages()
+    {
+        string message = this.session.GetGratuityText();
+        while (message != null)
+        {
+            SortedList list = KeyValueParser.ParseKeyValues(message);
+            int index = list.IndexOfKey(StringTable.qz(-445527304));
+            if (index > -1)
+            {
+                string strA = list.GetByIndex(index) as string;
+                if (strA.Equals(StringTable.qz(-445527306)))
+                {
+                    this.save();
+                    string str3 = list[StringTable.qz(-445527417)] as string;
+                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, str3, num3);
+                }
+            }
+            message = this.session.GetGratuityText();
+        }
+    }
+
+    /// <summary>
+    /// One-second tick. Errors are swallowed and the timer is always re-armed. A save happens every
+    /// 60 ticks.
+    /// </summary>
+    private void cache(object o)
+    {
+        try
+        {
+            this.receive();
+            this.apply();
+            this.decodeMessages();
+            this.cycle++;
+            if (this.cycle == 60)
+            {
+                this.save();
+                this.cycle = 0;
+            }
+        }
+        catch
+        {
+        }
+        this.timer.Change(0x3e8, -1);
+    }
+
+    /// <summary>
+    /// One line per record. Duplicate keys are skipped. If there is no file, the list starts
+    /// empty.
+    /// </summary>
+    private void flush()
+    {
+        if (!Directory.Exists(this.directory))
+        {
+            Directory.CreateDirectory(this.directory);
+        }
+        if (File.Exists(this.file))
+        {
+            StreamReader reader = File.OpenText(this.file);
+            while (!reader.EndOfStream)
+            {
+                string json = reader.ReadLine();
+                ValueEntry value = new ValueEntry();
+                value.Deserialize(json);
+                this.TryAddGratuity(value);
+            }
+            reader.Close();
+            reader.Dispose();
+        }
+        else
+        {
+            this.buildDefaults();
+        }
+    }
+
+    /// <summary>
+    /// Rewrites the file from a snapshot, without a lock around the file.
+    /// </summary>
+    private void save()
+    {
+        if (!Directory.Exists(this.directory))
+        {
+            Directory.CreateDirectory(this.directory);
+        }
+        StreamWriter writer = File.CreateText(this.file);
+        List<ValueEntry> list = this.gets();
+        foreach (ValueEntry entry in list)
+        {
+            writer.WriteLine(entry.Serialize());
+        }
+        writer.Close();
+        writer.Dispose();
+    }
+
+    private void buildDefaults()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+internal sealed partial class MouseIgnoringListBox
+{
+	private void InitializeComponent()
+	{
+		this.SuspendLayout();
+		this.ResumeLayout(false);
+	}
+}

@@ -1,0 +1,319 @@
+using FenveVik.Data.Domain;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+
+/// <summary>
+/// Cache of slot products and modifiers keyed by ToKey() (page and slot), synchronised with other
+/// tills on the payment channel the same way as ItemCache, without the broadcast clear.
+/// </summary>
+internal sealed class PaymentHost : IPaymentHost
+{
+    private readonly SortedList<string, ModifierOption> options = new SortedList<string, ModifierOption>();
+    private string directory;
+    private string file;
+    private SettingsBroadcaster session;
+    private System.Threading.Timer timer;
+    private int cycle;
+    private PaymentHandler onChanged;
+
+    public PaymentHost()
+    {
+    }
+
+    /// <summary>
+    /// Returns false when the key is already present. Only a Dirty option is announced as an add.
+    /// </summary>
+    public bool TryAddPayment(ModifierOption value)
+    {
+        bool flag = false;
+        SortedList<string, ModifierOption> options = this.options;
+        lock (options)
+        {
+            if (!this.options.ContainsKey(value.ToKey()))
+            {
+                if (value.Dirty)
+                {
+                    value.Dirty = false;
+                    this.notify(value, DBActions.add);
+                }
+                this.options.Add(value.ToKey(), value);
+                flag = true;
+            }
+        }
+        return flag;
+    }
+
+    /// <summary>
+    /// Removes the option locally and broadcasts the removal. Returns false, without broadcasting,
+    /// when the key is not present.
+    /// </summary>
+    public bool TryRemovePayment(ModifierOption value)
+    {
+        bool flag = false;
+        SortedList<string, ModifierOption> options = this.options;
+        lock (options)
+        {
+            if (this.options.ContainsKey(value.ToKey()))
+            {
+                this.options.Remove(value.ToKey());
+                this.notify(value, DBActions.remove);
+                flag = true;
+            }
+        }
+        return flag;
+    }
+
+    public ModifierOption FindPayment(string gid)
+    {
+        SortedList<string, ModifierOption> options = this.options;
+        lock (options)
+        {
+            if (this.options.ContainsKey(gid))
+            {
+                return this.options[gid];
+            }
+        }
+        return null;
+    }
+
+    public List<ModifierOption> gets()
+    {
+        List<ModifierOption> list;
+        SortedList<string, ModifierOption> options = this.options;
+        lock (options)
+        {
+            list = new List<ModifierOption>(this.options.Values);
+        }
+        return list;
+    }
+
+    public void AddPaymentHandler(PaymentHandler onChanged)
+    {
+        this.onChanged += onChanged;
+    }
+
+    public void RemovePaymentHandler(PaymentHandler onChanged)
+    {
+        this.onChanged -= onChanged;
+    }
+
+    /// <summary>
+    /// Must run before use. The first one-shot tick fires one second after connecting.
+    /// </summary>
+    public void ConnectPayment(string directory, SettingsBroadcaster session)
+    {
+        this.directory = directory;
+        this.file = this.directory + "payment.lst";
+        this.session = session;
+        TimerCallback callback = new TimerCallback(this.cache);
+        this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
+        this.cycle = 0;
+    }
+
+    /// <summary>
+    /// Stops the timer and saves. It does not empty the list.
+    /// </summary>
+    public void ClearPayments()
+    {
+        this.timer.Change(-1, -1);
+        this.save();
+    }
+
+    /// <summary>
+    /// With reset false, fetches the file from a peer before loading it.
+    /// </summary>
+    public void SetPaymentEnabled(bool reset)
+    {
+        if (!reset)
+        {
+            string request = string.Concat(new object[] { StringTable.qz(-445527359), this.session.GetSourceName(), StringTable.qz(-445527317), this.session.GetSessionId() });
+            if (this.session.SendPaymentText(request, true))
+            {
+                FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
+            }
+        }
+        this.flush();
+    }
+
+    private void notify(ModifierOption value, DBActions action)
+    {
+        value.DbAction = action;
+        this.session.ApplyPayment(value);
+        value.DbAction = DBActions.none;
+    }
+
+    /// <summary>
+    /// Broadcasts each option edited locally since the last tick as an update, then clears its Dirty
+    /// flag.
+    /// </summary>
+    private void receive()
+    {
+        List<ModifierOption> list = this.gets();
+        foreach (ModifierOption option in list)
+        {
+            if (option.Dirty)
+            {
+                option.Dirty = false;
+                this.notify(option, DBActions.update);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Applies queued remote changes. Duplicates and unknown keys are ignored, but handlers are
+    /// still called.
+    /// </summary>
+    private void apply()
+    {
+        ModifierOption option = this.session.GetPayment();
+        while (option != null)
+        {
+            switch (option.DbAction)
+            {
+                case DBActions.add:
+                    lock (this.options)
+                    {
+                        if (!this.options.ContainsKey(option.ToKey()))
+                        {
+                            option.DbAction = DBActions.none;
+                            this.options.Add(option.ToKey(), option);
+                        }
+                    }
+                    break;
+
+                case DBActions.update:
+                    lock (this.options)
+                    {
+                        if (this.options.ContainsKey(option.ToKey()))
+                        {
+                            option.DbAction = DBActions.none;
+                            // Updates the existing instance in place so references already held
+                            // stay valid.
+                            this.options[option.ToKey()].CopyFrom(option);
+                        }
+                    }
+                    break;
+
+                case DBActions.remove:
+                    lock (this.options)
+                    {
+                        if (this.options.ContainsKey(option.ToKey()))
+                        {
+                            option.DbAction = DBActions.none;
+                            this.options.Remove(option.ToKey());
+                        }
+                    }
+                    break;
+            }
+            if (this.onChanged != null)
+            {
+                this.onChanged(option);
+            }
+            option = this.session.GetPayment();
+        }
+    }
+
+    /// <summary>
+    /// Handles file requests by saving and then sending the file.
+    /// </summary>
+    private void decodeMessages()
+    {
+        string message = this.session.GetPaymentText();
+        while (message != null)
+        {
+            SortedList list = KeyValueParser.ParseKeyValues(message);
+            int index = list.IndexOfKey(StringTable.qz(-445527304));
+            if (index > -1)
+            {
+                string strA = list.GetByIndex(index) as string;
+                if (strA.Equals(StringTable.qz(-445527306)))
+                {
+                    this.save();
+                    string str3 = list[StringTable.qz(-445527417)] as string;
+                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, str3, num3);
+                }
+            }
+            message = this.session.GetPaymentText();
+        }
+    }
+
+    /// <summary>
+    /// One-second tick. Errors are swallowed and the timer is always re-armed. A save happens every
+    /// 60 ticks.
+    /// </summary>
+    private void cache(object o)
+    {
+        try
+        {
+            this.receive();
+            this.apply();
+            this.decodeMessages();
+            this.cycle++;
+            if (this.cycle == 60)
+            {
+                this.save();
+                this.cycle = 0;
+            }
+        }
+        catch
+        {
+        }
+        this.timer.Change(0x3e8, -1);
+    }
+
+    /// <summary>
+    /// One line per record. Duplicate keys are skipped. If there is no file, the list starts
+    /// empty.
+    /// </summary>
+    private void flush()
+    {
+        if (!Directory.Exists(this.directory))
+        {
+            Directory.CreateDirectory(this.directory);
+        }
+        if (File.Exists(this.file))
+        {
+            StreamReader reader = File.OpenText(this.file);
+            while (!reader.EndOfStream)
+            {
+                string json = reader.ReadLine();
+                ModifierOption value = new ModifierOption();
+                value.Deserialize(json);
+                this.TryAddPayment(value);
+            }
+            reader.Close();
+            reader.Dispose();
+        }
+        else
+        {
+            this.buildDefaults();
+        }
+    }
+
+    /// <summary>
+    /// Rewrites the file from a snapshot, without a lock around the file.
+    /// </summary>
+    private void save()
+    {
+        if (!Directory.Exists(this.directory))
+        {
+            Directory.CreateDirectory(this.directory);
+        }
+        StreamWriter writer = File.CreateText(this.file);
+        List<ModifierOption> list = this.gets();
+        foreach (ModifierOption option in list)
+        {
+            writer.WriteLine(option.Serialize());
+        }
+        writer.Close();
+        writer.Dispose();
+    }
+
+    private void buildDefaults()
+    {
+    }
+}
