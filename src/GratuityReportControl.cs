@@ -75,12 +75,13 @@ internal sealed class GratuityReportControl : UserControl
     }
 
     /// <summary>
-    /// Each person's share of the tips (Sale.GetTipAmount()), waiters first in the order they
+    /// Each person's share of the tips, waiters first in the order they
     /// first appear, then staff not already listed:
     /// openingWaiterOnly: each waiter gets the tips of their own sales;
     /// sharedAmongWaiters: all tips are split evenly among the waiters;
     /// sharedAmongWaitersAndStaff: all tips are split evenly among the waiters and the staff.
-    /// Shares are not rounded.
+    /// Shares are not rounded. A sale's tips are its discount amount: SaleOrder.BuildReceipt stores
+    /// the check's Discount there, the amount of the tip step that receipts print as tips.
     /// </summary>
     internal static List<KeyValuePair<string, decimal>> ComputeShares(GratuityReports option, List<Sale> sales, List<string> staff)
     {
@@ -94,7 +95,7 @@ internal sealed class GratuityReportControl : UserControl
                 decimal tips = 0m;
                 foreach (Sale sale in section.Items)
                 {
-                    tips += sale.GetTipAmount();
+                    tips += sale.GetDiscountAmount();
                 }
                 shares.Add(new KeyValuePair<string, decimal>(section.Name, tips));
             }
@@ -104,7 +105,7 @@ internal sealed class GratuityReportControl : UserControl
         decimal total = 0m;
         foreach (Sale sale in sales)
         {
-            total += sale.GetTipAmount();
+            total += sale.GetDiscountAmount();
         }
 
         List<string> people = new List<string>();

@@ -7,8 +7,8 @@ using System.Windows.Forms;
 using FenveVik.Utils;
 
 /// <summary>
-/// Summary of the stored sales (PosData.TaxStore): the number of sales, the sums of their
-/// subtotals, tips, taxes and totals, then the count and total per payment method.
+/// Summary of the stored sales (PosData.TaxStore): the number of sales, the sums of their cover
+/// charges, tips and amounts due, then the count and amount due per payment method.
 /// </summary>
 internal sealed class ReportForm2 : Form
 {
@@ -21,13 +21,12 @@ internal sealed class ReportForm2 : Form
 
         List<Sale> sales = PosData.TaxStore.gets();
         Totals totals = SumSales(sales);
-        // Lines: sales count, subtotal, tips, tax, total, an empty line, then one line per payment
-        // method with its count and total.
+        // Lines: sales count, cover charges, tips, amounts due, an empty line, then one line per
+        // payment method with its count and amount due.
         this.summaryListBox.Items.Add(Line(string.Empty, sales.Count.ToString(), string.Empty));
-        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520562), string.Empty, totals.Amount1.ToString("#,##0.00")));
-        this.summaryListBox.Items.Add(Line(string.Empty, string.Empty, totals.Amount2.ToString("#,##0.00")));
-        this.summaryListBox.Items.Add(Line(string.Empty, string.Empty, totals.Amount3.ToString("#,##0.00")));
-        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520601), string.Empty, totals.Amount4.ToString("#,##0.00")));
+        this.summaryListBox.Items.Add(Line(PosData.GetCompanyName(), string.Empty, totals.Amount1.ToString("#,##0.00")));
+        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520626), string.Empty, totals.Amount2.ToString("#,##0.00")));
+        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520601), string.Empty, totals.Amount3.ToString("#,##0.00")));
         this.summaryListBox.Items.Add(string.Empty);
         foreach (ItemBatch batch in GroupByPaymentMethod(sales))
         {
@@ -36,7 +35,8 @@ internal sealed class ReportForm2 : Form
     }
 
     /// <summary>
-    /// Sums of the sales: Amount1 subtotal, Amount2 tip, Amount3 tax, Amount4 total.
+    /// Sums of the sales, read as SaleOrder.BuildReceipt stores a check: Amount1 the cover charges
+    /// (the check's Subtotal), Amount2 the tips (its Discount), Amount3 the amounts due (its Tax).
     /// </summary>
     internal static Totals SumSales(List<Sale> sales)
     {
@@ -44,16 +44,15 @@ internal sealed class ReportForm2 : Form
         foreach (Sale sale in sales)
         {
             totals.Amount1 += sale.GetSubtotal();
-            totals.Amount2 += sale.GetTipAmount();
-            totals.Amount3 += sale.GetTaxAmount();
-            totals.Amount4 += sale.GetTotalAmount();
+            totals.Amount2 += sale.GetDiscountAmount();
+            totals.Amount3 += sale.GetServiceCharge();
         }
         return totals;
     }
 
     /// <summary>
     /// One batch per payment method, in the enum's order, named after it, holding its sales, with
-    /// the sum of their totals.
+    /// the sum of their amounts due.
     /// </summary>
     internal static List<ItemBatch> GroupByPaymentMethod(List<Sale> sales)
     {
@@ -66,7 +65,7 @@ internal sealed class ReportForm2 : Form
                 if (sale.GetPaymentMethod() == method)
                 {
                     batch.Items.Add(sale);
-                    batch.Total += sale.GetTotalAmount();
+                    batch.Total += sale.GetServiceCharge();
                 }
             }
             batches.Add(batch);
