@@ -88,6 +88,10 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// The callback of the keypad step that is running.
     /// </summary>
     private Delegate step;
+    /// <summary>
+    /// Whether the Keypad was enabled before the step borrowed it.
+    /// </summary>
+    private bool keypadEnabled;
     private Button[] slotButtons;
     private Button[] tableButtons;
 
@@ -142,6 +146,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     {
         this.step = step;
         this.entry = string.Empty;
+        this.keypadEnabled = this.Keypad.Enabled;
         this.confirmToggle.Click += new System.EventHandler(this.OnStepCancelled);
         this.confirmToggle.SetMouseEnterEventHandler(true);
         this.Keypad.Click -= new System.EventHandler(this.OnExitClicked);
@@ -151,15 +156,20 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// Runs before the callback, because the callback may start the next step.
+    /// Runs before the callback, because the callback may start the next step. The Keypad goes
+    /// back to Exit as it was before the step, and what was typed is taken out of the entry.
     /// </summary>
-    private void EndStep()
+    private string EndStep()
     {
+        string typed = this.entry;
+        this.entry = string.Empty;
+        this.Keypad.Enabled = this.keypadEnabled;
         this.Keypad.SetMouseEnterEventHandler(false);
         this.Keypad.Click -= new System.EventHandler(this.OnStepConfirmed);
         this.Keypad.Click += new System.EventHandler(this.OnExitClicked);
         this.confirmToggle.SetMouseEnterEventHandler(false);
         this.confirmToggle.Click -= new System.EventHandler(this.OnStepCancelled);
+        return typed;
     }
 
     /// <summary>
@@ -168,9 +178,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// </summary>
     private void OnStepConfirmed(object sender, EventArgs e)
     {
-        this.EndStep();
+        string typed = this.EndStep();
         decimal value;
-        decimal.TryParse(this.entry, out value);
+        decimal.TryParse(typed, out value);
         if (this.step is NextStep)
         {
             ((NextStep)this.step)(PaymentAction.Confirm, value);
@@ -189,7 +199,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         }
         else
         {
-            ((ReprintStep)this.step)(ResultKind.Confirm, this.entry);
+            ((ReprintStep)this.step)(ResultKind.Confirm, typed);
         }
     }
 

@@ -19,8 +19,9 @@ namespace FenveVik.Tests
         private static SplashForm splash;
 
         /// <summary>
-        /// Products reach a till only from the TableStore file or from another till, so the file is
-        /// written before the stores first load: P1 and P2, each routed to the kitchen route.
+        /// Products reach a till only from the TableStore file or from another till, so the files
+        /// are written before the stores first load: products 11 and 12 in category 1,1 and on
+        /// kitchen route 2,1, whose printer is "Kitchen".
         /// </summary>
         public static void Up()
         {
@@ -31,7 +32,8 @@ namespace FenveVik.Tests
             if (!File.Exists(Data + "covercharge.lst"))
             {
                 Directory.CreateDirectory(Data);
-                File.WriteAllLines(Data + "covercharge.lst", new string[] { Product("P1", "Soup"), Product("P2", "Steak") });
+                File.WriteAllLines(Data + "covercharge.lst", new string[] { Product("11", "Soup"), Product("12", "Steak") });
+                File.WriteAllLines(Data + "gratuity.lst", new string[] { Entry("quantity=1~itemid=1~itemname=Food~itemtext="), Entry("quantity=2~itemid=1~itemname=Hot~itemtext=Kitchen") });
             }
             splash = new SplashForm();
             splash.ShowDialog();
@@ -55,21 +57,93 @@ namespace FenveVik.Tests
             return product.Serialize();
         }
 
+        public static string Entry(string fields)
+        {
+            ValueEntry entry = new ValueEntry();
+            entry.Deserialize(fields);
+            return entry.Serialize();
+        }
+
         /// <summary>
-        /// The main window as Program builds it, shown, with an empty check.
+        /// The main window as Program builds it, shown, on an empty open check, with no tax, no
+        /// cover charge and no codes set. A window left open by an earlier test is closed first.
         /// </summary>
         public static MainForm Open()
         {
             Up();
+            foreach (Form open in new System.Collections.ArrayList(Application.OpenForms))
+            {
+                if (open is MainForm)
+                {
+                    open.Dispose();
+                }
+            }
+            SaleOrder check = PosData.PaymentStore.FindTax(StringTable.Get(-445528246));
+            check.ClearRemovals();
+            check.Reset();
+            PosData.SetTaxMode(FenveVik.Utils.TaxModes.taxDisabled);
+            PosData.SetTaxRate(0m);
+            PosData.SetCoverChargeValue(0m);
+            PosData.SetTaxLabel(string.Empty);
+            PosData.SetCurrency(string.Empty);
+            PosData.SetLanguage(string.Empty);
             MainForm form = new MainForm();
             form.Show();
             Application.DoEvents();
             return form;
         }
 
+        /// <summary>
+        /// The window with options on page 1: A1 1.00 and A2 2.00 (group A), B1 0.50 (group B) and
+        /// C1 10.00 (group C), in slots 1 to 4.
+        /// </summary>
+        public static MainForm OpenWithOptions()
+        {
+            Up();
+            PosData.ProductStore.TryAddPayment(new ModifierOption(1, 1, "A1", "A", 1m));
+            PosData.ProductStore.TryAddPayment(new ModifierOption(1, 2, "A2", "A", 2m));
+            PosData.ProductStore.TryAddPayment(new ModifierOption(1, 3, "B1", "B", 0.5m));
+            PosData.ProductStore.TryAddPayment(new ModifierOption(1, 4, "C1", "C", 10m));
+            return Open();
+        }
+
+        /// <summary>
+        /// Types the product code, picks the options of the given slots and confirms.
+        /// </summary>
+        public static CartItem AddItem(MainForm form, string code, params string[] slots)
+        {
+            Type(form, code);
+            Click(form, "ConfirmButton");
+            foreach (string slot in slots)
+            {
+                Click(form, slot);
+            }
+            Click(form, "Keypad");
+            return Get<MouseIgnoringListBox>(form, "ItemList").SelectedItem as CartItem;
+        }
+
+        public static decimal Due(MainForm form)
+        {
+            return (decimal)Call(form, "GetTotalDue");
+        }
+
+        /// <summary>
+        /// Types a number and confirms the keypad step with the Keypad.
+        /// </summary>
+        public static void Step(MainForm form, string typed)
+        {
+            Type(form, typed);
+            Click(form, "Keypad");
+        }
+
         public static T Get<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        public static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
         }
 
         public static void Click(object form, string button)
