@@ -199,6 +199,11 @@ internal sealed class MulticastListener
 				}
 			}
 		}
+		catch (ObjectDisposedException)
+		{
+			// Stop closed the socket: the loop ends here instead of rearming at once for ever.
+			return;
+		}
 		catch
 		{
 		}
