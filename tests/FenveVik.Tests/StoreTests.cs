@@ -163,7 +163,7 @@ namespace FenveVik.Tests
             sent.DbAction = DBActions.update;
             sent.SetPrice(2.5m);
             peer.EnqueueTask(sent);
-            Assert.True(Wait(() => held.GetPrice() == 2.5m ? "" : null) != null);
+            Wait(() => held.GetPrice() == 2.5m ? held : null);
             Assert.Same(held, options.FindPayment("3,1"));
             peer.Shutdown();
             options.ClearPayments();
