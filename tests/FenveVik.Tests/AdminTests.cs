@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Windows.Forms;
+using FenveVik.Utils;
+using Xunit;
+
+namespace FenveVik.Tests
+{
+    /// <summary>
+    /// The admin menu, opened with the check screen's CancelButton: its code, and the screens it
+    /// opens on stored sales. The stores are shared by the whole run, so each test clears or sets
+    /// what it reads, and puts back the settings it changes.
+    /// </summary>
+    public class AdminTests
+    {
+        [Fact]
+        public void TheCodeGuardsTheMenuAndTheCheckComesBackAsItWas()
+        {
+            string code = PosData.GetCurrency();
+            using (MainForm form = Till.Open())
+            {
+                List<string> check = Lines(Till.Get<MouseIgnoringListBox>(form, "ItemList").Items);
+                int menus = 0;
+                try
+                {
+                    PosData.SetCurrency("4321");
+                    Till.OnDialog<ChoiceDialog>(menu => { menus++; Till.Click(menu, "btnCancel"); });
+                    // Cancel at the code step returns to the check.
+                    Till.Click(form, "CancelButton");
+                    Till.Click(form, "confirmToggle");
+                    Assert.Equal(0, menus);
+                    Assert.Equal(0, Till.Get<System.Collections.Stack>(form, "undoStack").Count);
+
+                    // A wrong code shows the countdown, then the code is asked again.
+                    Till.Click(form, "CancelButton");
+                    Till.Type(form, "1234");
+                    Delegate wrong = Till.Get<Delegate>(form, "step");
+                    Till.Click(form, "Keypad");
+                    Assert.Equal(0, menus);
+                    Assert.StartsWith(StringTable.Get(-445523504), Till.Get<TimedLabel>(form, "titleLabel").Text);
+                    Pump(3.5);
+                    // A new code step is running, so the Keypad confirms again (it is Exit between steps).
+                    Assert.NotSame(wrong, Till.Get<Delegate>(form, "step"));
+                    Till.Type(form, "4321");
+                    Till.Click(form, "Keypad");
+                    Assert.Equal(1, menus);
+
+                    // With no code the menu opens at once.
+                    PosData.SetCurrency(string.Empty);
+                    Till.OnDialog<ChoiceDialog>(menu => { menus++; Till.Click(menu, "btnCancel"); });
+                    Till.Click(form, "CancelButton");
+                    Assert.Equal(2, menus);
+                }
+                finally
+                {
+                    PosData.SetCurrency(code);
+                }
+                Assert.Equal(check, Lines(Till.Get<MouseIgnoringListBox>(form, "ItemList").Items));
+                Assert.Equal(0, Till.Get<System.Collections.Stack>(form, "undoStack").Count);
+                Assert.True(Till.Get<Button>(form, "CancelButton").Enabled && Till.Get<Button>(form, "ConfirmButton").Enabled);
+            }
+        }
+
+        [Fact]
+        public void SummaryCountsTheSalesAndTotalsEachPaymentMethod()
+        {
+            using (MainForm form = Till.Open())
+            {
+                PosData.TaxStore.Clear();
+                Pay(form, "2", "10", null);
+                Pay(form, "4", "1", "1");
+                PosData.TaxStore.TryAddReport(Sale("Ann", 3m, 33m, PaymentMethods.card));
+                PosData.TaxStore.TryAddReport(Sale("Bob", 0m, 12.5m, PaymentMethods.cheque));
+
+                List<string> lines = null;
+                int menus = Menu<ReportForm2>(form, "btnServer", summary =>
+                {
+                    lines = Lines(Till.Get<ListBox>(summary, "summaryListBox").Items);
+                    Till.Click(summary, "closeButton");
+                });
+
+                Assert.Equal(2, menus);
+                Assert.Equal(new List<string> {
+                    "4", (PosData.GetCompanyName() + " 0.00").Trim(), StringTable.Get(-445520626) + " 9.00", StringTable.Get(-445520601) + " 51.50", "",
+                    "cash 1 2.00", "card 1 33.00", "cheque 1 12.50", "other 0 0.00", "cashAndCard 1 4.00", "cashAndCheque 0 0.00", "cashAndOther 0 0.00" }, lines);
+            }
+        }
+
+        /// <summary>
+        /// Opens the admin menu (with no code set) from the check, picks an entry, answers the
+        /// screen it opens, then dismisses the menu when it comes back. Returns how often the
+        /// menu showed.
+        /// </summary>
+        private static int Menu<T>(MainForm form, string entry, Action<T> answer) where T : Form
+        {
+            string code = PosData.GetCurrency();
+            int menus = 0;
+            PosData.SetCurrency(string.Empty);
+            Till.OnDialog<ChoiceDialog>(menu =>
+            {
+                menus++;
+                Till.OnDialog<T>(screen =>
+                {
+                    Till.OnDialog<ChoiceDialog>(again => { menus++; Till.Click(again, "btnCancel"); });
+                    answer(screen);
+                });
+                Till.Click(menu, entry);
+            });
+            try
+            {
+                Till.Click(form, "CancelButton");
+            }
+            finally
+            {
+                PosData.SetCurrency(code);
+            }
+            return menus;
+        }
+
+        /// <summary>
+        /// Pays the open check on the number pad: the tip, the cash, the second tender's method
+        /// when the cash is short, then the sale key.
+        /// </summary>
+        private static void Pay(MainForm form, string tip, string cash, string method)
+        {
+            Till.Click(form, "functionButton2");
+            Till.Type(form, tip);
+            Till.Click(form, "Keypad");
+            Till.Type(form, cash);
+            Till.Click(form, "Keypad");
+            if (method != null)
+            {
+                Till.Type(form, method);
+                Till.Click(form, "Keypad");
+            }
+            Till.Click(form, "auxButton1");
+        }
+
+        private static Sale Sale(string waiter, decimal tips, decimal due, PaymentMethods method)
+        {
+            Sale sale = new Sale();
+            sale.SetTicketNumber(Guid.NewGuid().ToString());
+            sale.SetMemo(waiter);
+            sale.SetDiscountAmount(tips);
+            sale.SetServiceCharge(due);
+            sale.SetPaymentMethod(method);
+            return sale;
+        }
+
+        /// <summary>
+        /// A list's lines with their padding taken out: words joined by single spaces.
+        /// </summary>
+        private static List<string> Lines(System.Collections.IEnumerable items)
+        {
+            List<string> lines = new List<string>();
+            foreach (object item in items)
+            {
+                lines.Add(string.Join(" ", item.ToString().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
+            }
+            return lines;
+        }
+
+        private static void Pump(double seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+    }
+}
