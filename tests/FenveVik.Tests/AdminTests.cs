@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Threading;
 using System.Windows.Forms;
 using FenveVik.Utils;
@@ -87,6 +88,102 @@ namespace FenveVik.Tests
             }
         }
 
+        [Fact]
+        public void DiscountsOkStoresTheCoverChargeForTheNextBillAndCancelLeavesIt()
+        {
+            CoverChargeSubjects subject = PosData.GetCoverChargeSubject();
+            CoverChargeTriggers trigger = PosData.GetCoverChargeTrigger();
+            decimal amount = PosData.GetCoverChargeAmount();
+            CoverChargeValueTypes valueType = PosData.GetCoverChargeValueType();
+            decimal value = PosData.GetCoverChargeValue();
+            using (MainForm form = Till.Open())
+            {
+                try
+                {
+                    string shown = null;
+                    // A fixed 2.50 on every bill under 100.
+                    Menu<DiscountDialog>(form, "btnClient", dialog =>
+                    {
+                        shown = Till.Get<TextBox>(dialog, "valueTextBox").Text;
+                        Till.Get<ComboBox>(dialog, "subjectComboBox").SelectedItem = CoverChargeSubjects.value;
+                        Till.Get<ComboBox>(dialog, "triggerComboBox").SelectedItem = CoverChargeTriggers.less;
+                        Till.Get<TextBox>(dialog, "amountTextBox").Text = "100";
+                        Till.Get<ComboBox>(dialog, "valueTypeComboBox").SelectedItem = CoverChargeValueTypes.amount;
+                        Till.Get<TextBox>(dialog, "valueTextBox").Text = "2.50";
+                        Till.Click(dialog, "okButton");
+                    });
+                    Assert.Equal(value.ToString(System.Globalization.CultureInfo.InvariantCulture), shown);
+                    Menu<DiscountDialog>(form, "btnClient", dialog =>
+                    {
+                        Till.Get<TextBox>(dialog, "valueTextBox").Text = "9";
+                        Till.Click(dialog, "cancelButton");
+                    });
+                    Assert.Equal(2.50m, PosData.GetCoverChargeValue());
+                    Assert.Equal(CoverChargeSubjects.value, PosData.GetCoverChargeSubject());
+
+                    PosData.TaxStore.Clear();
+                    Till.Click(form, "functionButton1");
+                    Pay(form, "0", "5", null);
+                    Sale sale = PosData.TaxStore.gets()[0];
+                    Assert.Equal(2.50m, sale.GetSubtotal());
+                    Assert.Equal(2.50m, sale.GetServiceCharge());
+                }
+                finally
+                {
+                    PosData.SetCoverChargeSubject(subject);
+                    PosData.SetCoverChargeTrigger(trigger);
+                    PosData.SetCoverChargeAmount(amount);
+                    PosData.SetCoverChargeValueType(valueType);
+                    PosData.SetCoverChargeValue(value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Ann has tips of 3 and 3, Bob of 4, and Cy is staff: the report shares them as the
+        /// chosen option says, and the choice is saved only when it changed.
+        /// </summary>
+        [Fact]
+        public void ReportSharesTheTipsThreeWaysAndSavesOnlyAChangedChoice()
+        {
+            string setting = FenveVik.Properties.Settings.Default.gratuityReport;
+            GridCell staff = new GridCell(9, 9, "Cy");
+            int saves = 0;
+            SettingsSavingEventHandler counter = delegate { saves++; };
+            using (MainForm form = Till.Open())
+            {
+                try
+                {
+                    PosData.TaxStore.Clear();
+                    PosData.TaxStore.TryAddReport(Sale("Ann", 3m, 13m, PaymentMethods.cash));
+                    PosData.TaxStore.TryAddReport(Sale("Bob", 4m, 24m, PaymentMethods.card));
+                    PosData.TaxStore.TryAddReport(Sale("Ann", 3m, 13m, PaymentMethods.cash));
+                    PosData.OrderStore.TryAddReceiptPrinter(staff);
+                    FenveVik.Properties.Settings.Default.gratuityReport = "openingWaiterOnly";
+                    FenveVik.Properties.Settings.Default.SettingsSaving += counter;
+
+                    Assert.Equal(new List<string> { "Ann 6.00", "Bob 4.00" }, Report(form, null));
+                    Assert.Equal(0, saves);
+                    Assert.Equal(new List<string> { "Ann 5.00", "Bob 5.00" }, Report(form, "sharedAmongWaitersCheckBox"));
+                    Assert.Equal(1, saves);
+                    Assert.Equal("sharedAmongWaiters", FenveVik.Properties.Settings.Default.gratuityReport);
+
+                    List<string> lines = Report(form, "sharedAmongWaitersAndStaffCheckBox");
+                    Assert.Equal(2, saves);
+                    Assert.Equal(new List<string> { "Ann", "Bob" }, lines.GetRange(0, 2).ConvertAll(line => line.Split(' ')[0]));
+                    Assert.Contains(lines, line => line.StartsWith("Cy "));
+                    Assert.All(lines, line => Assert.EndsWith(" " + (10m / lines.Count).ToString("#,##0.00"), line));
+                }
+                finally
+                {
+                    FenveVik.Properties.Settings.Default.SettingsSaving -= counter;
+                    PosData.OrderStore.TryRemoveReceiptPrinter(staff);
+                    FenveVik.Properties.Settings.Default.gratuityReport = setting;
+                    FenveVik.Properties.Settings.Default.Save();
+                }
+            }
+        }
+
         /// <summary>
         /// Opens the admin menu (with no code set) from the check, picks an entry, answers the
         /// screen it opens, then dismisses the menu when it comes back. Returns how often the
@@ -119,6 +216,30 @@ namespace FenveVik.Tests
         }
 
         /// <summary>
+        /// The gratuity report through the menu: ticks the option (or leaves the loaded one),
+        /// confirms with the dialog's buttonNo, which is the one that saves and opens the report,
+        /// and returns the report's lines.
+        /// </summary>
+        private static List<string> Report(MainForm form, string option)
+        {
+            List<string> lines = null;
+            Menu<GratuityReportDialog>(form, "btnAdmin", dialog =>
+            {
+                if (option != null)
+                {
+                    Till.Get<RadioButton>(dialog, option).Checked = true;
+                }
+                Till.OnDialog<ReportForm>(report =>
+                {
+                    lines = Lines(Till.Get<ListBox>(Till.Get<GratuityReportControl>(report, "GratuityReportsControl"), "sharesListBox").Items);
+                    report.Close();
+                });
+                Till.Click(dialog, "buttonNo");
+            });
+            return lines;
+        }
+
+        /// <summary>
         /// Pays the open check on the number pad: the tip, the cash, the second tender's method
         /// when the cash is short, then the sale key.
         /// </summary>
@@ -137,10 +258,15 @@ namespace FenveVik.Tests
             Till.Click(form, "auxButton1");
         }
 
+        private static int tickets;
+
+        /// <summary>
+        /// The store keeps sales in the order of their ticket numbers, so these follow each other.
+        /// </summary>
         private static Sale Sale(string waiter, decimal tips, decimal due, PaymentMethods method)
         {
             Sale sale = new Sale();
-            sale.SetTicketNumber(Guid.NewGuid().ToString());
+            sale.SetTicketNumber("S" + (++tickets).ToString("D4"));
             sale.SetMemo(waiter);
             sale.SetDiscountAmount(tips);
             sale.SetServiceCharge(due);
