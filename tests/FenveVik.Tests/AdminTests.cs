@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using FenveVik.Utils;
@@ -184,6 +185,69 @@ namespace FenveVik.Tests
             }
         }
 
+        [Fact]
+        public void ResetOrdersRunsOnlyWithItsBoxTickedAndOncePerOpening()
+        {
+            using (MainForm form = Till.Open())
+            {
+                MouseIgnoringListBox list = Till.Get<MouseIgnoringListBox>(form, "ItemList");
+                SaleOrder table = PosData.PaymentStore.gets().Find(order => order.Key() == "2_5");
+                table.Comment("T5");
+                table.AddAddition("x");
+                string item = Lookup(form, "P1");
+                CartItem later = new CartItem();
+                later.SetNote(Guid.NewGuid().ToString());
+                string unticked = null;
+                Menu<SetupForm>(form, "btnInstall", setup =>
+                {
+                    Press(setup, "ordersResetLabel");
+                    unticked = table.Comment();
+                    Till.Get<CheckBox>(setup, "ordersCheckBox").Checked = true;
+                    Press(setup, "ordersResetLabel");
+                    PosData.ItemStore.TryAddReceipt(later);
+                    Press(setup, "ordersResetLabel");
+                    Till.Click(setup, "cancelButton");
+                });
+
+                Assert.Equal("T5", unticked);
+                Assert.Equal("null", table.Comment());
+                Assert.Empty(table.Additions());
+                Assert.Null(PosData.ItemStore.FindReceipt(item));
+                Assert.NotNull(PosData.ItemStore.FindReceipt(later.GetNote()));
+                // The callback rebuilt the receipt: its header, without the item's line.
+                Assert.Equal(Till.Get<int>(form, "FirstItemIndex"), list.Items.Count);
+            }
+        }
+
+        [Fact]
+        public void ResetDataClearsSalesAndOrderLinesOnlyWithItsBoxTickedAndOnce()
+        {
+            using (MainForm form = Till.Open())
+            {
+                PosData.TaxStore.Clear();
+                string item = Lookup(form, "P2");
+                Pay(form, "1", "20", null);
+                Assert.NotNull(PosData.CustomerStore.FindValue(item));
+                int unticked = -1, left = -1;
+                Menu<SetupForm>(form, "btnInstall", setup =>
+                {
+                    Press(setup, "dataResetLabel");
+                    unticked = PosData.TaxStore.gets().Count;
+                    Till.Get<CheckBox>(setup, "dataCheckBox").Checked = true;
+                    Press(setup, "dataResetLabel");
+                    left = PosData.TaxStore.gets().Count;
+                    PosData.TaxStore.TryAddReport(Sale("Ann", 1m, 1m, PaymentMethods.cash));
+                    Press(setup, "dataResetLabel");
+                    Till.Click(setup, "cancelButton");
+                });
+
+                Assert.Equal(1, unticked);
+                Assert.Equal(0, left);
+                Assert.Null(PosData.CustomerStore.FindValue(item));
+                Assert.Single(PosData.TaxStore.gets());
+            }
+        }
+
         /// <summary>
         /// Opens the admin menu (with no code set) from the check, picks an entry, answers the
         /// screen it opens, then dismisses the menu when it comes back. Returns how often the
@@ -240,6 +304,18 @@ namespace FenveVik.Tests
         }
 
         /// <summary>
+        /// Puts a product on the open check by its code and returns the new item's key.
+        /// </summary>
+        private static string Lookup(MainForm form, string code)
+        {
+            Till.Type(form, code);
+            Till.Click(form, "ConfirmButton");
+            Till.Click(form, "Keypad");
+            IList<string> items = Till.Get<SaleOrder>(form, "CurrentCheck").Additions();
+            return items[items.Count - 1];
+        }
+
+        /// <summary>
         /// Pays the open check on the number pad: the tip, the cash, the second tender's method
         /// when the cash is short, then the sale key.
         /// </summary>
@@ -285,6 +361,15 @@ namespace FenveVik.Tests
                 lines.Add(string.Join(" ", item.ToString().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
             }
             return lines;
+        }
+
+        /// <summary>
+        /// Setup's resets are labels, which have no PerformClick: this raises the label's Click.
+        /// </summary>
+        private static void Press(Form form, string label)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Till.Get<Label>(form, label), new object[] { EventArgs.Empty });
+            Application.DoEvents();
         }
 
         private static void Pump(double seconds)
