@@ -41,8 +41,9 @@ namespace FenveVik.Tests
                     Till.Click(form, "Keypad");
                     Assert.Equal(0, menus);
                     Assert.StartsWith(StringTable.Get(-445523504), Till.Get<TimedLabel>(form, "titleLabel").Text);
+                    Assert.False(Till.Get<TimedButton>(form, "Keypad").Enabled);
                     Pump(3.5);
-                    // A new code step is running, so the Keypad confirms again (it is Exit between steps).
+                    // A new code step is running, so the Keypad confirms again.
                     Assert.NotSame(wrong, Till.Get<Delegate>(form, "step"));
                     Till.Type(form, "4321");
                     Till.Click(form, "Keypad");
@@ -194,7 +195,7 @@ namespace FenveVik.Tests
                 SaleOrder table = PosData.PaymentStore.gets().Find(order => order.Key() == "2_5");
                 table.Comment("T5");
                 table.AddAddition("x");
-                string item = Lookup(form, "P1");
+                string item = Till.AddItem(form, "11").GetNote();
                 CartItem later = new CartItem();
                 later.SetNote(Guid.NewGuid().ToString());
                 string unticked = null;
@@ -225,7 +226,7 @@ namespace FenveVik.Tests
             using (MainForm form = Till.Open())
             {
                 PosData.TaxStore.Clear();
-                string item = Lookup(form, "P2");
+                string item = Till.AddItem(form, "12").GetNote();
                 Pay(form, "1", "20", null);
                 Assert.NotNull(PosData.CustomerStore.FindValue(item));
                 int unticked = -1, left = -1;
@@ -304,32 +305,17 @@ namespace FenveVik.Tests
         }
 
         /// <summary>
-        /// Puts a product on the open check by its code and returns the new item's key.
-        /// </summary>
-        private static string Lookup(MainForm form, string code)
-        {
-            Till.Type(form, code);
-            Till.Click(form, "ConfirmButton");
-            Till.Click(form, "Keypad");
-            IList<string> items = Till.Get<SaleOrder>(form, "CurrentCheck").Additions();
-            return items[items.Count - 1];
-        }
-
-        /// <summary>
         /// Pays the open check on the number pad: the tip, the cash, the second tender's method
         /// when the cash is short, then the sale key.
         /// </summary>
         private static void Pay(MainForm form, string tip, string cash, string method)
         {
             Till.Click(form, "functionButton2");
-            Till.Type(form, tip);
-            Till.Click(form, "Keypad");
-            Till.Type(form, cash);
-            Till.Click(form, "Keypad");
+            Till.Step(form, tip);
+            Till.Step(form, cash);
             if (method != null)
             {
-                Till.Type(form, method);
-                Till.Click(form, "Keypad");
+                Till.Step(form, method);
             }
             Till.Click(form, "auxButton1");
         }
