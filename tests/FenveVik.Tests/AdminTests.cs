@@ -32,7 +32,7 @@ namespace FenveVik.Tests
                     Till.Click(form, "CancelButton");
                     Till.Click(form, "confirmToggle");
                     Assert.Equal(0, menus);
-                    Assert.Equal(0, Till.Get<System.Collections.Stack>(form, "undoStack").Count);
+                    Assert.Empty(Till.Get<System.Collections.Stack>(form, "undoStack"));
 
                     // A wrong code shows the countdown, then the code is asked again.
                     Till.Click(form, "CancelButton");
@@ -60,7 +60,7 @@ namespace FenveVik.Tests
                     PosData.SetCurrency(code);
                 }
                 Assert.Equal(check, Lines(Till.Get<MouseIgnoringListBox>(form, "ItemList").Items));
-                Assert.Equal(0, Till.Get<System.Collections.Stack>(form, "undoStack").Count);
+                Assert.Empty(Till.Get<System.Collections.Stack>(form, "undoStack"));
                 Assert.True(Till.Get<Button>(form, "CancelButton").Enabled && Till.Get<Button>(form, "ConfirmButton").Enabled);
             }
         }

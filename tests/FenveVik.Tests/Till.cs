@@ -20,8 +20,8 @@ namespace FenveVik.Tests
 
         /// <summary>
         /// Products reach a till only from the TableStore file or from another till, so the files
-        /// are written before the stores first load: products 11 and 12 in category 1,1 and on
-        /// kitchen route 2,1, whose printer is "Kitchen".
+        /// are written before the stores first load: products 11 and 12 in category 1,1 on route
+        /// 2,1, whose printer is "Kitchen", and 13 on route 2,2, whose printer is "Bar".
         /// </summary>
         public static void Up()
         {
@@ -32,8 +32,8 @@ namespace FenveVik.Tests
             if (!File.Exists(Data + "covercharge.lst"))
             {
                 Directory.CreateDirectory(Data);
-                File.WriteAllLines(Data + "covercharge.lst", new string[] { Product("11", "Soup"), Product("12", "Steak") });
-                File.WriteAllLines(Data + "gratuity.lst", new string[] { Entry("quantity=1~itemid=1~itemname=Food~itemtext="), Entry("quantity=2~itemid=1~itemname=Hot~itemtext=Kitchen") });
+                File.WriteAllLines(Data + "covercharge.lst", new string[] { Product("11", "Soup", "2,1"), Product("12", "Steak", "2,1"), Product("13", "Beer", "2,2") });
+                File.WriteAllLines(Data + "gratuity.lst", new string[] { Entry("quantity=1~itemid=1~itemname=Food~itemtext="), Entry("quantity=2~itemid=1~itemname=Hot~itemtext=Kitchen"), Entry("quantity=2~itemid=2~itemname=Cold~itemtext=Bar") });
             }
             splash = new SplashForm();
             splash.ShowDialog();
@@ -50,10 +50,10 @@ namespace FenveVik.Tests
             splash = null;
         }
 
-        public static string Product(string code, string name)
+        public static string Product(string code, string name, string route)
         {
             AlertRequest product = new AlertRequest();
-            product.Deserialize("code=" + code + "~name=" + name + "~categorykey=1,1~routekey=2,1");
+            product.Deserialize("code=" + code + "~name=" + name + "~categorykey=1,1~routekey=" + route);
             return product.Serialize();
         }
 
@@ -66,7 +66,7 @@ namespace FenveVik.Tests
 
         /// <summary>
         /// The main window as Program builds it, shown, on an empty open check, with no tax, no
-        /// cover charge and no codes set. A window left open by an earlier test is closed first.
+        /// cover charge, no codes and no receipt printer set. A window left open by an earlier test is closed first.
         /// </summary>
         public static MainForm Open()
         {
@@ -87,6 +87,8 @@ namespace FenveVik.Tests
             PosData.SetTaxLabel(string.Empty);
             PosData.SetCurrency(string.Empty);
             PosData.SetLanguage(string.Empty);
+            PosData.SetPrinterModel(string.Empty);
+            PosData.SetPrinterMode(FenveVik.Utils.ReceiptPrinterModes.printReprint);
             MainForm form = new MainForm();
             form.Show();
             Application.DoEvents();
