@@ -88,7 +88,7 @@ interface ITextSettings
 interface IValueSettings
 {
     /// <summary>
-    /// The first text can only be set; it has no getter here.
+    /// Paired getters and setters for three free texts; the first text's getter is below.
     /// </summary>
     void SetFirstText(string text);
     string GetSecondText();
