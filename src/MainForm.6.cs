@@ -243,7 +243,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void OpenLookup()
     {
         AlertRequest product = PosData.TableStore.FindCoverCharge(this.entry);
-        CartItem item = this.ItemList.SelectedItem as CartItem;
+        CartItem item = this.entry.Length == 0 ? this.ItemList.SelectedItem as CartItem : null;
         this.ResetEntry();
         if (product == null & item == null)
         {
@@ -304,6 +304,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 
     private void EndLookup()
     {
+        this.ResetEntry();
         this.PopPanelState();
         this.Keypad.Enabled = true;
         this.ConfirmButton.Enabled = true;

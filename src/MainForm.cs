@@ -231,7 +231,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.CancelButton.Enabled = true;
         this.VoidButton.Enabled = true;
         this.RefreshPanels();
-        this.ShowStatus(string.Empty);
+        this.ResetEntry();
     }
 
     /// <summary>

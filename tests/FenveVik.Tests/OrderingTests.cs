@@ -97,7 +97,9 @@ namespace FenveVik.Tests
             Till.Type(form, "77");
             Till.Click(form, "VoidButton");
             Assert.False(Till.Get<Button>(form, "ConfirmButton").Enabled);
+            Till.Type(form, "5");
             Till.Click(form, "Keypad");
+            Assert.Equal(string.Empty, Till.Get<string>(form, "entry"));
         }
 
         [Fact]
@@ -127,9 +129,19 @@ namespace FenveVik.Tests
             Till.Type(form, "12");
             Till.Click(form, "ConfirmButton");
             Till.Click(form, "slotButton1");
+            Till.Type(form, "4");
             Till.Click(form, "confirmToggle");
             Assert.Empty(Till.Get<SaleOrder>(form, "CurrentCheck").Additions());
             Assert.True(Till.Get<Button>(form, "ConfirmButton").Enabled);
+            Assert.Equal(string.Empty, Till.Get<string>(form, "entry"));
+
+            // With a line selected, an unknown code opens nothing either.
+            CartItem item = Till.AddItem(form, "11", "slotButton2");
+            Till.Type(form, "99");
+            Till.Click(form, "ConfirmButton");
+            Assert.True(Till.Get<Button>(form, "ConfirmButton").Enabled);
+            Assert.Equal(string.Empty, Till.Get<string>(form, "entry"));
+            Assert.Equal(new string[] { "1,2" }, item.GetModifiers());
         }
 
         [Fact]
