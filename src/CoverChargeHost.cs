@@ -17,6 +17,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     private SettingsBroadcaster session;
     private System.Threading.Timer timer;
     private int cycle;
+    private volatile bool stopped;
     private CoverChargeHandler onChanged;
 
     public CoverChargeHost()
@@ -125,6 +126,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
         TimerCallback callback = new TimerCallback(this.cache);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
+        this.stopped = false;
     }
 
     /// <summary>
@@ -132,6 +134,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// </summary>
     public void ClearCoverCharges()
     {
+        this.stopped = true;
         this.timer.Change(-1, -1);
         this.save();
     }
@@ -256,8 +259,8 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     }
 
     /// <summary>
-    /// One-second tick. Errors are swallowed and the timer is always re-armed. A save happens every
-    /// 60 ticks.
+    /// One-second tick. Errors are swallowed and the timer is re-armed until the store is stopped. A save
+    /// happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
     private void cache(object o)
     {
@@ -267,7 +270,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
             this.apply();
             this.decodeMessages();
             this.cycle++;
-            if (this.cycle == 60)
+            if (this.cycle >= 60)
             {
                 this.save();
                 this.cycle = 0;
@@ -276,7 +279,10 @@ internal sealed class CoverChargeHost : ICoverChargeHost
         catch
         {
         }
-        this.timer.Change(0x3e8, -1);
+        if (!this.stopped)
+        {
+            this.timer.Change(0x3e8, -1);
+        }
     }
 
     /// <summary>
@@ -292,15 +298,21 @@ internal sealed class CoverChargeHost : ICoverChargeHost
         if (File.Exists(this.file))
         {
             StreamReader reader = File.OpenText(this.file);
-            while (!reader.EndOfStream)
+            try
             {
-                string json = reader.ReadLine();
-                AlertRequest value = new AlertRequest();
-                value.Deserialize(json);
-                this.TryAddCoverCharge(value);
+                while (!reader.EndOfStream)
+                {
+                    string json = reader.ReadLine();
+                    AlertRequest value = new AlertRequest();
+                    value.Deserialize(json);
+                    this.TryAddCoverCharge(value);
+                }
             }
-            reader.Close();
-            reader.Dispose();
+            finally
+            {
+                reader.Close();
+                reader.Dispose();
+            }
         }
         else
         {
@@ -309,7 +321,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     }
 
     /// <summary>
-    /// Rewrites the file from a snapshot, without a lock around the file.
+    /// Rewrites the file from a snapshot, one save at a time.
     /// </summary>
     private void save()
     {
@@ -317,14 +329,23 @@ internal sealed class CoverChargeHost : ICoverChargeHost
         {
             Directory.CreateDirectory(this.directory);
         }
-        StreamWriter writer = File.CreateText(this.file);
-        List<AlertRequest> list = this.gets();
-        foreach (AlertRequest request in list)
+        lock (this.requests)
         {
-            writer.WriteLine(request.Serialize());
+            StreamWriter writer = File.CreateText(this.file);
+            try
+            {
+                List<AlertRequest> list = this.gets();
+                foreach (AlertRequest request in list)
+                {
+                    writer.WriteLine(request.Serialize());
+                }
+            }
+            finally
+            {
+                writer.Close();
+                writer.Dispose();
+            }
         }
-        writer.Close();
-        writer.Dispose();
     }
 
     private void buildDefaults()

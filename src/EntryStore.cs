@@ -13,6 +13,7 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 	private SettingsBroadcaster db;
 	private Timer timer;
 	private int cnt=0;
+	private volatile bool stopped;
 	
 	private ReceiptPrinterHandler cacheObserver;
 	
@@ -73,8 +74,10 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 		TimerCallback timerDelegate = new TimerCallback(cacheRefresh);
 		this.timer = new Timer(timerDelegate,null,1000,-1);
 		cnt=0;
+		stopped=false;
 	}
 	public void StopCacheThread() {
+		this.stopped=true;
 		this.timer.Change( -1,-1);
 		this.WriteCache();
 	}		
@@ -164,12 +167,14 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 			this.ProcessRequests();
 // Refresh file every minute
 			this.cnt++;
-			if (this.cnt ==60) {
+			if (this.cnt >=60) {
 				this.WriteCache();
 				this.cnt=0;
 			}
 		}catch{}
-		this.timer.Change( 1000,-1);
+		if(!this.stopped) {
+			this.timer.Change( 1000,-1);
+		}
 	}
 	private void LoadCacheFile() {
 		if(!Directory.Exists(this.path)) {
@@ -177,14 +182,17 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 		}
 		if(File.Exists(this.filePath)) {
 			StreamReader sr=File.OpenText(this.filePath);
-			while(!sr.EndOfStream) {
-				string line=sr.ReadLine();
-				GridCell obj=new GridCell();
-				obj.Deserialize(line);
-				TryAddReceiptPrinter(obj);
+			try {
+				while(!sr.EndOfStream) {
+					string line=sr.ReadLine();
+					GridCell obj=new GridCell();
+					obj.Deserialize(line);
+					TryAddReceiptPrinter(obj);
+				}
+			}finally{
+				sr.Close();
+				sr.Dispose();
 			}
-			sr.Close();
-			sr.Dispose();
 			return;
 		}
 		this.createDefaultCacheFile();
@@ -193,13 +201,18 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 		if(!Directory.Exists(this.path)) {
 			Directory.CreateDirectory(this.path);
 		}
-		StreamWriter sw=File.CreateText(this.filePath);
-		List<GridCell> objs=Snapshot();
-		foreach(GridCell obj in objs) {
-			sw.WriteLine(obj.Serialize());
+		lock(this.cacheObjects) {
+			StreamWriter sw=File.CreateText(this.filePath);
+			try {
+				List<GridCell> objs=Snapshot();
+				foreach(GridCell obj in objs) {
+					sw.WriteLine(obj.Serialize());
+				}
+			}finally{
+				sw.Close();
+				sw.Dispose();
+			}
 		}
-		sw.Close();
-		sw.Dispose();
 	}	
 	private void createDefaultCacheFile() {
 		cacheObjects.Add("DateTimeRefresh",new GridCell(1, 0, "sale"));

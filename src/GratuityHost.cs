@@ -17,6 +17,7 @@ internal sealed class GratuityHost : IGratuityHost
     private SettingsBroadcaster session;
     private System.Threading.Timer timer;
     private int cycle;
+    private volatile bool stopped;
     private GratuityHandler onChanged;
 
     public GratuityHost()
@@ -111,6 +112,7 @@ internal sealed class GratuityHost : IGratuityHost
         TimerCallback callback = new TimerCallback(this.cache);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
+        this.stopped = false;
     }
 
     /// <summary>
@@ -118,6 +120,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// </summary>
     public void ClearGratuities()
     {
+        this.stopped = true;
         this.timer.Change(-1, -1);
         this.save();
     }
@@ -242,8 +245,8 @@ internal sealed class GratuityHost : IGratuityHost
     }
 
     /// <summary>
-    /// One-second tick. Errors are swallowed and the timer is always re-armed. A save happens every
-    /// 60 ticks.
+    /// One-second tick. Errors are swallowed and the timer is re-armed until the store is stopped. A save
+    /// happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
     private void cache(object o)
     {
@@ -253,7 +256,7 @@ internal sealed class GratuityHost : IGratuityHost
             this.apply();
             this.decodeMessages();
             this.cycle++;
-            if (this.cycle == 60)
+            if (this.cycle >= 60)
             {
                 this.save();
                 this.cycle = 0;
@@ -262,7 +265,10 @@ internal sealed class GratuityHost : IGratuityHost
         catch
         {
         }
-        this.timer.Change(0x3e8, -1);
+        if (!this.stopped)
+        {
+            this.timer.Change(0x3e8, -1);
+        }
     }
 
     /// <summary>
@@ -278,15 +284,21 @@ internal sealed class GratuityHost : IGratuityHost
         if (File.Exists(this.file))
         {
             StreamReader reader = File.OpenText(this.file);
-            while (!reader.EndOfStream)
+            try
             {
-                string json = reader.ReadLine();
-                ValueEntry value = new ValueEntry();
-                value.Deserialize(json);
-                this.TryAddGratuity(value);
+                while (!reader.EndOfStream)
+                {
+                    string json = reader.ReadLine();
+                    ValueEntry value = new ValueEntry();
+                    value.Deserialize(json);
+                    this.TryAddGratuity(value);
+                }
             }
-            reader.Close();
-            reader.Dispose();
+            finally
+            {
+                reader.Close();
+                reader.Dispose();
+            }
         }
         else
         {
@@ -295,7 +307,7 @@ internal sealed class GratuityHost : IGratuityHost
     }
 
     /// <summary>
-    /// Rewrites the file from a snapshot, without a lock around the file.
+    /// Rewrites the file from a snapshot, one save at a time.
     /// </summary>
     private void save()
     {
@@ -303,14 +315,23 @@ internal sealed class GratuityHost : IGratuityHost
         {
             Directory.CreateDirectory(this.directory);
         }
-        StreamWriter writer = File.CreateText(this.file);
-        List<ValueEntry> list = this.gets();
-        foreach (ValueEntry entry in list)
+        lock (this.entries)
         {
-            writer.WriteLine(entry.Serialize());
+            StreamWriter writer = File.CreateText(this.file);
+            try
+            {
+                List<ValueEntry> list = this.gets();
+                foreach (ValueEntry entry in list)
+                {
+                    writer.WriteLine(entry.Serialize());
+                }
+            }
+            finally
+            {
+                writer.Close();
+                writer.Dispose();
+            }
         }
-        writer.Close();
-        writer.Dispose();
     }
 
     private void buildDefaults()

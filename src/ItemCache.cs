@@ -17,6 +17,7 @@ internal sealed class ItemCache : IValueHost
     private SettingsBroadcaster session;
     private System.Threading.Timer timer;
     private int cycle;
+    private volatile bool stopped;
     private ValueHandler onChanged;
 
     public ItemCache()
@@ -125,6 +126,7 @@ internal sealed class ItemCache : IValueHost
         TimerCallback callback = new TimerCallback(this.cache);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
+        this.stopped = false;
     }
 
     /// <summary>
@@ -132,6 +134,7 @@ internal sealed class ItemCache : IValueHost
     /// </summary>
     public void ClearValues()
     {
+        this.stopped = true;
         this.timer.Change(-1, -1);
         this.save();
     }
@@ -269,8 +272,8 @@ internal sealed class ItemCache : IValueHost
     }
 
     /// <summary>
-    /// One-second tick. Errors are swallowed and the timer is always re-armed. A save happens every
-    /// 60 ticks.
+    /// One-second tick. Errors are swallowed and the timer is re-armed until the store is stopped. A save
+    /// happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
     private void cache(object o)
     {
@@ -280,7 +283,7 @@ internal sealed class ItemCache : IValueHost
             this.apply();
             this.decodeMessages();
             this.cycle++;
-            if (this.cycle == 60)
+            if (this.cycle >= 60)
             {
                 this.save();
                 this.cycle = 0;
@@ -289,7 +292,10 @@ internal sealed class ItemCache : IValueHost
         catch
         {
         }
-        this.timer.Change(0x3e8, -1);
+        if (!this.stopped)
+        {
+            this.timer.Change(0x3e8, -1);
+        }
     }
 
     /// <summary>
@@ -305,15 +311,21 @@ internal sealed class ItemCache : IValueHost
         if (File.Exists(this.file))
         {
             StreamReader reader = File.OpenText(this.file);
-            while (!reader.EndOfStream)
+            try
             {
-                string json = reader.ReadLine();
-                OrderLine value = new OrderLine();
-                value.Deserialize(json);
-                this.TryAddValue(value);
+                while (!reader.EndOfStream)
+                {
+                    string json = reader.ReadLine();
+                    OrderLine value = new OrderLine();
+                    value.Deserialize(json);
+                    this.TryAddValue(value);
+                }
             }
-            reader.Close();
-            reader.Dispose();
+            finally
+            {
+                reader.Close();
+                reader.Dispose();
+            }
         }
         else
         {
@@ -322,7 +334,7 @@ internal sealed class ItemCache : IValueHost
     }
 
     /// <summary>
-    /// Rewrites the file from a snapshot, without a lock around the file.
+    /// Rewrites the file from a snapshot, one save at a time.
     /// </summary>
     private void save()
     {
@@ -330,14 +342,23 @@ internal sealed class ItemCache : IValueHost
         {
             Directory.CreateDirectory(this.directory);
         }
-        StreamWriter writer = File.CreateText(this.file);
-        List<OrderLine> list = this.gets();
-        foreach (OrderLine line in list)
+        lock (this.lines)
         {
-            writer.WriteLine(line.Serialize());
+            StreamWriter writer = File.CreateText(this.file);
+            try
+            {
+                List<OrderLine> list = this.gets();
+                foreach (OrderLine line in list)
+                {
+                    writer.WriteLine(line.Serialize());
+                }
+            }
+            finally
+            {
+                writer.Close();
+                writer.Dispose();
+            }
         }
-        writer.Close();
-        writer.Dispose();
     }
 
     private void buildDefaults()

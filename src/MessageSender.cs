@@ -15,6 +15,8 @@ internal sealed class MessageSender
 	private Queue queue;
 
 	private Timer timer;
+
+	private volatile Boolean stopped;
 	public MessageSender()
 	{
 	}
@@ -121,38 +123,49 @@ internal sealed class MessageSender
 	{
 		try
 		{
-			lock (this.queue.SyncRoot)
+			while (queue.Count > 0)
 			{
-				while (queue.Count > 0)
+				TcpClient client = new TcpClient(host, port);
+				try
 				{
-					TcpClient client = new TcpClient(host, port);
+					client.NoDelay = true;
+					client.LingerState = new LingerOption(true, 0);
+					NetworkStream stream = client.GetStream();
 					try
 					{
-						client.NoDelay = true;
-						client.LingerState = new LingerOption(true, 0);
-						NetworkStream stream = client.GetStream();
-						try
+						String message;
+						lock (this.queue.SyncRoot)
 						{
-							String message = queue.Dequeue() as String;
-							WriteMessage(stream, message);
-							ReadMessage(stream);
+							message = queue.Peek() as String;
 						}
-						finally
+						WriteMessage(stream, message);
+						if (ReadMessage(stream) == null)
 						{
-							stream.Close();
+							break;
+						}
+						lock (this.queue.SyncRoot)
+						{
+							queue.Dequeue();
 						}
 					}
 					finally
 					{
-						client.Close();
+						stream.Close();
 					}
+				}
+				finally
+				{
+					client.Close();
 				}
 			}
 		}
 		catch
 		{
 		}
-		timer.Change(1000, -1);
+		if (!stopped)
+		{
+			timer.Change(1000, -1);
+		}
 	}
 
 	public void Initialize(String host, int port)
@@ -166,6 +179,7 @@ internal sealed class MessageSender
 
 	public void Shutdown()
 	{
+		stopped = true;
 		timer.Change(-1, -1);
 	}
 

@@ -9,6 +9,8 @@ internal sealed class MessageServer
 {
 	private const int MessageMarker = 196503;
 
+	private const int MaxLength = 1048576;
+
 	private List<PricingRule> sessions;
 
 	private List<String> sessionTexts;
@@ -100,7 +102,7 @@ internal sealed class MessageServer
 		if (ReadMarker(stream))
 		{
 			int length = ReadLength(stream);
-			if (length > 0)
+			if (length > 0 && length <= MaxLength)
 			{
 				Byte[] chunk = new Byte[Math.Min(length, 8192)];
 				MemoryStream body = new MemoryStream();
@@ -152,6 +154,7 @@ internal sealed class MessageServer
 			{
 				client.NoDelay = true;
 				client.LingerState = new LingerOption(true, 0);
+				client.ReceiveTimeout = 5000;
 				NetworkStream stream = client.GetStream();
 				try
 				{

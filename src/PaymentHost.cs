@@ -17,6 +17,7 @@ internal sealed class PaymentHost : IPaymentHost
     private SettingsBroadcaster session;
     private System.Threading.Timer timer;
     private int cycle;
+    private volatile bool stopped;
     private PaymentHandler onChanged;
 
     public PaymentHost()
@@ -111,6 +112,7 @@ internal sealed class PaymentHost : IPaymentHost
         TimerCallback callback = new TimerCallback(this.cache);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
+        this.stopped = false;
     }
 
     /// <summary>
@@ -118,6 +120,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// </summary>
     public void ClearPayments()
     {
+        this.stopped = true;
         this.timer.Change(-1, -1);
         this.save();
     }
@@ -242,8 +245,8 @@ internal sealed class PaymentHost : IPaymentHost
     }
 
     /// <summary>
-    /// One-second tick. Errors are swallowed and the timer is always re-armed. A save happens every
-    /// 60 ticks.
+    /// One-second tick. Errors are swallowed and the timer is re-armed until the store is stopped. A save
+    /// happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
     private void cache(object o)
     {
@@ -253,7 +256,7 @@ internal sealed class PaymentHost : IPaymentHost
             this.apply();
             this.decodeMessages();
             this.cycle++;
-            if (this.cycle == 60)
+            if (this.cycle >= 60)
             {
                 this.save();
                 this.cycle = 0;
@@ -262,7 +265,10 @@ internal sealed class PaymentHost : IPaymentHost
         catch
         {
         }
-        this.timer.Change(0x3e8, -1);
+        if (!this.stopped)
+        {
+            this.timer.Change(0x3e8, -1);
+        }
     }
 
     /// <summary>
@@ -278,15 +284,21 @@ internal sealed class PaymentHost : IPaymentHost
         if (File.Exists(this.file))
         {
             StreamReader reader = File.OpenText(this.file);
-            while (!reader.EndOfStream)
+            try
             {
-                string json = reader.ReadLine();
-                ModifierOption value = new ModifierOption();
-                value.Deserialize(json);
-                this.TryAddPayment(value);
+                while (!reader.EndOfStream)
+                {
+                    string json = reader.ReadLine();
+                    ModifierOption value = new ModifierOption();
+                    value.Deserialize(json);
+                    this.TryAddPayment(value);
+                }
             }
-            reader.Close();
-            reader.Dispose();
+            finally
+            {
+                reader.Close();
+                reader.Dispose();
+            }
         }
         else
         {
@@ -295,7 +307,7 @@ internal sealed class PaymentHost : IPaymentHost
     }
 
     /// <summary>
-    /// Rewrites the file from a snapshot, without a lock around the file.
+    /// Rewrites the file from a snapshot, one save at a time.
     /// </summary>
     private void save()
     {
@@ -303,14 +315,23 @@ internal sealed class PaymentHost : IPaymentHost
         {
             Directory.CreateDirectory(this.directory);
         }
-        StreamWriter writer = File.CreateText(this.file);
-        List<ModifierOption> list = this.gets();
-        foreach (ModifierOption option in list)
+        lock (this.options)
         {
-            writer.WriteLine(option.Serialize());
+            StreamWriter writer = File.CreateText(this.file);
+            try
+            {
+                List<ModifierOption> list = this.gets();
+                foreach (ModifierOption option in list)
+                {
+                    writer.WriteLine(option.Serialize());
+                }
+            }
+            finally
+            {
+                writer.Close();
+                writer.Dispose();
+            }
         }
-        writer.Close();
-        writer.Dispose();
     }
 
     private void buildDefaults()

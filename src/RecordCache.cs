@@ -18,6 +18,7 @@ internal sealed class RecordCache : ITaxHost
     private SettingsBroadcaster session;
     private System.Threading.Timer timer;
     private int cycle;
+    private volatile bool stopped;
     private TaxHandler onChanged;
 
     public RecordCache()
@@ -106,14 +107,16 @@ internal sealed class RecordCache : ITaxHost
         // overlap the next one.
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
+        this.stopped = false;
     }
 
     /// <summary>
-    /// Stops the timer and writes the file one last time. A tick that has already started can still
-    /// run alongside this save.
+    /// Stops the timer and writes the file one last time. A tick that has already started finishes
+    /// without re-arming the timer, and its save waits for this one or this one for it.
     /// </summary>
     public void Close()
     {
+        this.stopped = true;
         this.timer.Change(-1, -1);
         this.save();
     }
@@ -250,8 +253,9 @@ internal sealed class RecordCache : ITaxHost
     }
 
     /// <summary>
-    /// Called once a second. An exception stops the rest of that tick but is swallowed, so the
-    /// timer is always re-armed. Sixty ticks give a save about once a minute.
+    /// Called once a second. An exception stops the rest of that tick but is swallowed, and the
+    /// timer is re-armed until Close. Sixty ticks give a save about once a minute; a save that
+    /// failed is tried again on the next tick.
     /// </summary>
     private void cache(object o)
     {
@@ -261,7 +265,7 @@ internal sealed class RecordCache : ITaxHost
             this.apply();
             this.decodeMessages();
             this.cycle++;
-            if (this.cycle == 60)
+            if (this.cycle >= 60)
             {
                 this.save();
                 this.cycle = 0;
@@ -270,7 +274,10 @@ internal sealed class RecordCache : ITaxHost
         catch
         {
         }
-        this.timer.Change(0x3e8, -1);
+        if (!this.stopped)
+        {
+            this.timer.Change(0x3e8, -1);
+        }
     }
 
     /// <summary>
@@ -286,17 +293,23 @@ internal sealed class RecordCache : ITaxHost
         if (File.Exists(this.file))
         {
             StreamReader reader = File.OpenText(this.file);
-            while (!reader.EndOfStream)
+            try
             {
-                string json = reader.ReadLine();
-                SaleOrder value = new SaleOrder();
-                value.Deserialize(json);
-                // Loaded orders are added without broadcasting unless Deserialize leaves them
-                // Dirty.
-                this.TryAddTax(value);
+                while (!reader.EndOfStream)
+                {
+                    string json = reader.ReadLine();
+                    SaleOrder value = new SaleOrder();
+                    value.Deserialize(json);
+                    // Loaded orders are added without broadcasting unless Deserialize leaves them
+                    // Dirty.
+                    this.TryAddTax(value);
+                }
             }
-            reader.Close();
-            reader.Dispose();
+            finally
+            {
+                reader.Close();
+                reader.Dispose();
+            }
         }
         else
         {
@@ -305,8 +318,8 @@ internal sealed class RecordCache : ITaxHost
     }
 
     /// <summary>
-    /// Rewrites the whole file from a snapshot. File writes are not locked, so a save from Close
-    /// can race one from the timer or a file request.
+    /// Rewrites the whole file from a snapshot. The list's lock is held for the whole write, so a
+    /// save from Close, the timer or a file request never runs alongside another.
     /// </summary>
     private void save()
     {
@@ -314,14 +327,23 @@ internal sealed class RecordCache : ITaxHost
         {
             Directory.CreateDirectory(this.directory);
         }
-        StreamWriter writer = File.CreateText(this.file);
-        List<SaleOrder> list = this.gets();
-        foreach (SaleOrder order in list)
+        lock (this.orders)
         {
-            writer.WriteLine(order.Serialize());
+            StreamWriter writer = File.CreateText(this.file);
+            try
+            {
+                List<SaleOrder> list = this.gets();
+                foreach (SaleOrder order in list)
+                {
+                    writer.WriteLine(order.Serialize());
+                }
+            }
+            finally
+            {
+                writer.Close();
+                writer.Dispose();
+            }
         }
-        writer.Close();
-        writer.Dispose();
     }
 
     /// <summary>

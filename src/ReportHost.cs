@@ -18,6 +18,7 @@ internal sealed class ReportHost : IReportHost
     private SettingsBroadcaster session;
     private System.Threading.Timer timer;
     private int cycle;
+    private volatile bool stopped;
     private ReportHandler onChanged;
 
     public ReportHost()
@@ -106,6 +107,7 @@ internal sealed class ReportHost : IReportHost
         TimerCallback callback = new TimerCallback(this.cache);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
+        this.stopped = false;
     }
 
     /// <summary>
@@ -113,6 +115,7 @@ internal sealed class ReportHost : IReportHost
     /// </summary>
     public void ClearReports()
     {
+        this.stopped = true;
         this.timer.Change(-1, -1);
         this.save();
     }
@@ -250,8 +253,8 @@ internal sealed class ReportHost : IReportHost
     }
 
     /// <summary>
-    /// One-second tick. Errors are swallowed and the timer is always re-armed. A save happens every
-    /// 60 ticks.
+    /// One-second tick. Errors are swallowed and the timer is re-armed until the store is stopped. A save
+    /// happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
     private void cache(object o)
     {
@@ -261,7 +264,7 @@ internal sealed class ReportHost : IReportHost
             this.apply();
             this.decodeMessages();
             this.cycle++;
-            if (this.cycle == 60)
+            if (this.cycle >= 60)
             {
                 this.save();
                 this.cycle = 0;
@@ -270,7 +273,10 @@ internal sealed class ReportHost : IReportHost
         catch
         {
         }
-        this.timer.Change(0x3e8, -1);
+        if (!this.stopped)
+        {
+            this.timer.Change(0x3e8, -1);
+        }
     }
 
     /// <summary>
@@ -286,15 +292,21 @@ internal sealed class ReportHost : IReportHost
         if (File.Exists(this.file))
         {
             StreamReader reader = File.OpenText(this.file);
-            while (!reader.EndOfStream)
+            try
             {
-                string json = reader.ReadLine();
-                Sale value = new Sale();
-                value.Deserialize(json);
-                this.TryAddReport(value);
+                while (!reader.EndOfStream)
+                {
+                    string json = reader.ReadLine();
+                    Sale value = new Sale();
+                    value.Deserialize(json);
+                    this.TryAddReport(value);
+                }
             }
-            reader.Close();
-            reader.Dispose();
+            finally
+            {
+                reader.Close();
+                reader.Dispose();
+            }
         }
         else
         {
@@ -303,7 +315,7 @@ internal sealed class ReportHost : IReportHost
     }
 
     /// <summary>
-    /// Rewrites the file from a snapshot, without a lock around the file.
+    /// Rewrites the file from a snapshot, one save at a time.
     /// </summary>
     private void save()
     {
@@ -311,14 +323,23 @@ internal sealed class ReportHost : IReportHost
         {
             Directory.CreateDirectory(this.directory);
         }
-        StreamWriter writer = File.CreateText(this.file);
-        List<Sale> list = this.gets();
-        foreach (Sale sale in list)
+        lock (this.sales)
         {
-            writer.WriteLine(sale.Serialize());
+            StreamWriter writer = File.CreateText(this.file);
+            try
+            {
+                List<Sale> list = this.gets();
+                foreach (Sale sale in list)
+                {
+                    writer.WriteLine(sale.Serialize());
+                }
+            }
+            finally
+            {
+                writer.Close();
+                writer.Dispose();
+            }
         }
-        writer.Close();
-        writer.Dispose();
     }
 
     private void buildDefaults()

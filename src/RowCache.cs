@@ -17,6 +17,7 @@ internal sealed class RowCache : IReceiptHost
     private SettingsBroadcaster session;
     private System.Threading.Timer timer;
     private int cycle;
+    private volatile bool stopped;
     private ReceiptHandler onChanged;
 
     public RowCache()
@@ -124,6 +125,7 @@ internal sealed class RowCache : IReceiptHost
         TimerCallback callback = new TimerCallback(this.cache);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
+        this.stopped = false;
     }
 
     /// <summary>
@@ -131,6 +133,7 @@ internal sealed class RowCache : IReceiptHost
     /// </summary>
     public void ClearReceipts()
     {
+        this.stopped = true;
         this.timer.Change(-1, -1);
         this.save();
     }
@@ -265,8 +268,8 @@ internal sealed class RowCache : IReceiptHost
     }
 
     /// <summary>
-    /// Ticks every second. Exceptions are swallowed and the timer is re-armed. Saves every 60
-    /// ticks.
+    /// Ticks every second. Exceptions are swallowed and the timer is re-armed until the cache is
+    /// stopped. Saves every 60 ticks, and on the next tick after one that failed.
     /// </summary>
     private void cache(object o)
     {
@@ -276,7 +279,7 @@ internal sealed class RowCache : IReceiptHost
             this.apply();
             this.decodeMessages();
             this.cycle++;
-            if (this.cycle == 60)
+            if (this.cycle >= 60)
             {
                 this.save();
                 this.cycle = 0;
@@ -285,7 +288,10 @@ internal sealed class RowCache : IReceiptHost
         catch
         {
         }
-        this.timer.Change(0x3e8, -1);
+        if (!this.stopped)
+        {
+            this.timer.Change(0x3e8, -1);
+        }
     }
 
     /// <summary>
@@ -300,15 +306,21 @@ internal sealed class RowCache : IReceiptHost
         if (File.Exists(this.file))
         {
             StreamReader reader = File.OpenText(this.file);
-            while (!reader.EndOfStream)
+            try
             {
-                string json = reader.ReadLine();
-                CartItem value = new CartItem();
-                value.Deserialize(json);
-                this.TryAddReceipt(value);
+                while (!reader.EndOfStream)
+                {
+                    string json = reader.ReadLine();
+                    CartItem value = new CartItem();
+                    value.Deserialize(json);
+                    this.TryAddReceipt(value);
+                }
             }
-            reader.Close();
-            reader.Dispose();
+            finally
+            {
+                reader.Close();
+                reader.Dispose();
+            }
         }
         else
         {
@@ -317,7 +329,7 @@ internal sealed class RowCache : IReceiptHost
     }
 
     /// <summary>
-    /// Whole-file rewrite from a snapshot taken under the lock.
+    /// Whole-file rewrite from a snapshot taken under the lock, which is held for the whole save.
     /// </summary>
     private void save()
     {
@@ -325,14 +337,23 @@ internal sealed class RowCache : IReceiptHost
         {
             Directory.CreateDirectory(this.directory);
         }
-        StreamWriter writer = File.CreateText(this.file);
-        List<CartItem> list = this.gets();
-        foreach (CartItem item in list)
+        lock (this.items)
         {
-            writer.WriteLine(item.Serialize());
+            StreamWriter writer = File.CreateText(this.file);
+            try
+            {
+                List<CartItem> list = this.gets();
+                foreach (CartItem item in list)
+                {
+                    writer.WriteLine(item.Serialize());
+                }
+            }
+            finally
+            {
+                writer.Close();
+                writer.Dispose();
+            }
         }
-        writer.Close();
-        writer.Dispose();
     }
 
     private void buildDefaults()

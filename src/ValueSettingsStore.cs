@@ -21,6 +21,7 @@ internal sealed class ValueSettingsStore : IValueSettings
     private SettingsBroadcaster session;
     private System.Threading.Timer timer;
     private int cycle;
+    private volatile bool stopped;
     private SettingsHandler onChanged;
 
     public ValueSettingsStore()
@@ -83,6 +84,7 @@ internal sealed class ValueSettingsStore : IValueSettings
         TimerCallback callback = new TimerCallback(this.cache);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
+        this.stopped = false;
     }
 
     /// <summary>
@@ -90,6 +92,7 @@ internal sealed class ValueSettingsStore : IValueSettings
     /// </summary>
     public void Clear()
     {
+        this.stopped = true;
         this.timer.Change(-1, -1);
         this.save();
     }
@@ -180,8 +183,8 @@ internal sealed class ValueSettingsStore : IValueSettings
     }
 
     /// <summary>
-    /// One-second tick. Errors are swallowed and the timer is always re-armed. A save happens every
-    /// 60 ticks.
+    /// One-second tick. Errors are swallowed and the timer is re-armed until the store is stopped. A save
+    /// happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
     private void cache(object o)
     {
@@ -191,7 +194,7 @@ internal sealed class ValueSettingsStore : IValueSettings
             this.apply();
             this.decodeMessages();
             this.cycle++;
-            if (this.cycle == 60)
+            if (this.cycle >= 60)
             {
                 this.save();
                 this.cycle = 0;
@@ -200,7 +203,10 @@ internal sealed class ValueSettingsStore : IValueSettings
         catch
         {
         }
-        this.timer.Change(0x3e8, -1);
+        if (!this.stopped)
+        {
+            this.timer.Change(0x3e8, -1);
+        }
     }
 
     /// <summary>
@@ -216,31 +222,37 @@ internal sealed class ValueSettingsStore : IValueSettings
         if (File.Exists(this.file))
         {
             StreamReader reader = File.OpenText(this.file);
-            string line = reader.ReadLine();
-            if (line != null)
+            try
             {
-                lock (this.rule)
+                string line = reader.ReadLine();
+                if (line != null)
                 {
-                    this.rule.Deserialize(line);
+                    lock (this.rule)
+                    {
+                        this.rule.Deserialize(line);
+                    }
+                }
+                line = reader.ReadLine();
+                if (line != null)
+                {
+                    this.firstText = line;
+                }
+                line = reader.ReadLine();
+                if (line != null)
+                {
+                    this.secondText = line;
+                }
+                line = reader.ReadLine();
+                if (line != null)
+                {
+                    this.thirdText = line;
                 }
             }
-            line = reader.ReadLine();
-            if (line != null)
+            finally
             {
-                this.firstText = line;
+                reader.Close();
+                reader.Dispose();
             }
-            line = reader.ReadLine();
-            if (line != null)
-            {
-                this.secondText = line;
-            }
-            line = reader.ReadLine();
-            if (line != null)
-            {
-                this.thirdText = line;
-            }
-            reader.Close();
-            reader.Dispose();
         }
         else
         {
@@ -249,7 +261,7 @@ internal sealed class ValueSettingsStore : IValueSettings
     }
 
     /// <summary>
-    /// Rewrites the file, without a lock around the file.
+    /// Rewrites the file, one save at a time.
     /// </summary>
     private void save()
     {
@@ -257,16 +269,22 @@ internal sealed class ValueSettingsStore : IValueSettings
         {
             Directory.CreateDirectory(this.directory);
         }
-        StreamWriter writer = File.CreateText(this.file);
         lock (this.rule)
         {
-            writer.WriteLine(this.rule.Serialize());
+            StreamWriter writer = File.CreateText(this.file);
+            try
+            {
+                writer.WriteLine(this.rule.Serialize());
+                writer.WriteLine(this.firstText);
+                writer.WriteLine(this.secondText);
+                writer.WriteLine(this.thirdText);
+            }
+            finally
+            {
+                writer.Close();
+                writer.Dispose();
+            }
         }
-        writer.WriteLine(this.firstText);
-        writer.WriteLine(this.secondText);
-        writer.WriteLine(this.thirdText);
-        writer.Close();
-        writer.Dispose();
     }
 
     /// <summary>

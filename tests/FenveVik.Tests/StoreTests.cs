@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using FenveVik.Data.Domain;
@@ -124,6 +126,8 @@ namespace FenveVik.Tests
         {
             MessageServer server = new MessageServer();
             server.Start(10330);
+            // A till that connects and sends nothing holds the server up only until its read times out.
+            TcpClient idle = new TcpClient("127.0.0.1", 10330);
             MessageSender sender = new MessageSender();
             sender.Initialize("127.0.0.1", 10330);
             ModifierOption option = new ModifierOption(1, 3, "Salad", "", 4m);
@@ -139,8 +143,60 @@ namespace FenveVik.Tests
             ValueEntry channel = Wait(server.DequeueChannel);
             Assert.Equal(new object[] { DBActions.remove, "1,4", "Drinks" }, new object[] { channel.DbAction, channel.ToKey(), channel.GetText() });
             Assert.Null(server.DequeueTask());
+            idle.Close();
             sender.Shutdown();
             server.Stop();
+        }
+
+        /// <summary>
+        /// A peer that drops the connection before it answers (here one that is restarting) gets
+        /// the message again once its server is up.
+        /// </summary>
+        [Fact]
+        public void AMessageIsKeptUntilThePeerAnswers()
+        {
+            TcpListener restarting = new TcpListener(IPAddress.Loopback, 10350);
+            restarting.Start();
+            MessageSender sender = new MessageSender();
+            sender.Initialize("127.0.0.1", 10350);
+            sender.EnqueueTask(new ModifierOption(1, 4, "Tea", "", 1m));
+            TcpClient dropped = restarting.AcceptTcpClient();
+            dropped.LingerState = new LingerOption(true, 0);
+            dropped.Close();
+            restarting.Stop();
+            MessageServer server = new MessageServer();
+            server.Start(10350);
+            Assert.Equal("1,4", Wait(server.DequeueTask).ToKey());
+            sender.Shutdown();
+            server.Stop();
+        }
+
+        /// <summary>
+        /// A save that fails on the minute's tick (a folder stands where the file goes) is made on
+        /// the next tick, and a tick still running when the cache closes does not start it again.
+        /// </summary>
+        [Fact]
+        public void AFailedSaveIsMadeOnTheNextTickAndAClosedCacheStaysStopped()
+        {
+            string dir = Folder("orders");
+            SettingsBroadcaster link = Link(10360);
+            RecordCache orders = new RecordCache();
+            orders.ConnectTax(dir, link);
+            orders.SetTaxEnabled(true);
+            string file = Till.Get<string>(orders, "file");
+            Directory.CreateDirectory(file);
+            FieldInfo cycle = typeof(RecordCache).GetField("cycle", BindingFlags.Instance | BindingFlags.NonPublic);
+            cycle.SetValue(orders, 59);
+            Wait(() => (int)cycle.GetValue(orders) >= 60 ? file : null);
+            Directory.Delete(file);
+            Wait(() => File.Exists(file) ? file : null);
+
+            orders.Close();
+            Till.Call(orders, "cache", new object[] { null });
+            int ticks = (int)cycle.GetValue(orders);
+            Thread.Sleep(2500);
+            Assert.Equal(ticks, (int)cycle.GetValue(orders));
+            link.Stop();
         }
 
         /// <summary>
