@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using FenveVik.Utils;
 using Xunit;
 
@@ -111,6 +113,35 @@ namespace FenveVik.Tests
             string reprint = Printed(() => Till.Click(form, "functionButton1"))["Front"];
             Assert.Contains(StringTable.Get(-445520048), reprint);
             Assert.Contains(item.ToString(), reprint);
+        }
+
+        /// <summary>
+        /// A culture whose long date and long time take more than the 42 columns of the line.
+        /// </summary>
+        [Fact]
+        public void ALongDateAndTimeKeepASpaceOnTheScreenAndEveryTicket()
+        {
+            CultureInfo culture = (CultureInfo)CultureInfo.GetCultureInfo("es-MX").Clone();
+            culture.DateTimeFormat.LongTimePattern = "hh:mm:ss tt 'hora del centro'";
+            CultureInfo before = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = culture;
+            try
+            {
+                CartItem item;
+                MainForm form = PayCash("Front", ReceiptPrinterModes.reprint, out item);
+                string date = DateTime.Now.ToLongDateString() + " ";
+                Assert.StartsWith(date, Till.Get<MouseIgnoringListBox>(form, "ItemList").Items[1].ToString());
+                Dictionary<string, string> paid = Printed(() => Till.Click(form, "auxButton1"));
+                Till.AddItem(form, "12");
+                Dictionary<string, string> billed = Printed(() => Till.Click(form, "functionButton1"));
+                Assert.Contains(date, paid["Front"]);
+                Assert.Contains(date, paid["Kitchen"]);
+                Assert.Contains(date, billed["Front"]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
+            }
         }
 
         [Fact]
