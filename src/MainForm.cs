@@ -844,11 +844,15 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                     foreach (ModifierOption selected in new List<ModifierOption>(this.multiSelectedEntries))
                     {
                         // Picking an option clears any earlier pick from the same group. Its mark
-                        // is turned back to black through its button. Example: with groups A and
-                        // B, picking A2 while A1 and B1 are chosen leaves B1 and A2.
+                        // is turned back to black through its button when that is on this page.
+                        // Example: with groups A and B, picking A2 while A1 and B1 are chosen
+                        // leaves B1 and A2.
                         if (selected.Group.Equals(option.Group))
                         {
-                            this.ToggleMultiSelectMark(this.FindSlotButton(selected));
+                            if (selected.Page == this.currentPage)
+                            {
+                                this.ToggleMultiSelectMark(this.FindSlotButton(selected));
+                            }
                             this.multiSelectedEntries.Remove(selected);
                         }
                     }

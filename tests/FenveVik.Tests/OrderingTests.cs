@@ -119,6 +119,15 @@ namespace FenveVik.Tests
         }
 
         [Fact]
+        public void AnOptionPickedOnAnotherPageReplacesThePickOfItsGroup()
+        {
+            PosData.ProductStore.TryAddPayment(new ModifierOption(2, 1, "A3", "A", 3m));
+            MainForm form = Till.OpenWithOptions();
+            CartItem item = Till.AddItem(form, "11", "slotButton1", "nextPageButton", "slotButton1");
+            Assert.Equal(new string[] { "2,1" }, item.GetModifiers());
+        }
+
+        [Fact]
         public void AnUnknownCodeOrACancelAddsNothing()
         {
             MainForm form = Till.OpenWithOptions();
