@@ -65,7 +65,7 @@ internal sealed class PromptForm : Form
 		this.buttonYes.Size = new System.Drawing.Size(80, 30);
 		this.buttonYes.TabIndex = 3;
 		this.buttonYes.TabStop = false;
-		this.buttonYes.Text = "Save";
+		this.buttonYes.Text = "Cancel";
 		this.buttonYes.UseVisualStyleBackColor = true;
 		this.buttonYes.Click += new System.EventHandler(this.buttonYes_Click);
 
@@ -75,7 +75,7 @@ internal sealed class PromptForm : Form
 		this.buttonNo.Size = new System.Drawing.Size(80, 30);
 		this.buttonNo.TabIndex = 4;
 		this.buttonNo.TabStop = false;
-		this.buttonNo.Text = "Cancel";
+		this.buttonNo.Text = "Save";
 		this.buttonNo.UseVisualStyleBackColor = true;
 		this.buttonNo.Click += new System.EventHandler(this.buttonNo_Click);
 

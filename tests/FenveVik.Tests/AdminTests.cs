@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -138,6 +139,18 @@ namespace FenveVik.Tests
                     PosData.SetCoverChargeValueType(valueType);
                     PosData.SetCoverChargeValue(value);
                 }
+            }
+        }
+
+        [Theory]
+        [InlineData("Save", DialogResult.OK)]
+        [InlineData("Cancel", DialogResult.Cancel)]
+        public void ThePromptClosesAsItsButtonSays(string caption, DialogResult result)
+        {
+            using (PromptForm prompt = new PromptForm())
+            {
+                Till.OnDialog<PromptForm>(shown => Till.Click(shown, shown.Controls.OfType<Button>().Single(button => button.Text == caption).Name));
+                Assert.Equal(result, prompt.ShowDialog());
             }
         }
 
