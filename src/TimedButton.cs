@@ -10,8 +10,8 @@ internal sealed partial class TimedButton : Button
 	/// </summary>
 	private System.ComponentModel.Container components = null;
 	/// <summary>
-	/// Blink timer. The constructor creates it outside the designer container, so Dispose here does
-	/// not release it.
+	/// Blink timer. The constructor creates it outside the designer container, so Dispose releases
+	/// it itself.
 	/// </summary>
 	private Timer _BlinkingTimer;
 	/// <summary>
@@ -32,6 +32,9 @@ internal sealed partial class TimedButton : Button
 	{
 		if (disposing && this.components != null) {
 			this.components.Dispose();
+		}
+		if (disposing) {
+			this._BlinkingTimer.Dispose();
 		}
 		base.Dispose(disposing);
 	}

@@ -8,7 +8,8 @@ internal sealed partial class TimedLabel : Label
 	/// </summary>
 	private System.ComponentModel.Container components = null;
 	/// <summary>
-	/// Created in code rather than by the designer, so components.Dispose does not cover it.
+	/// Created in code rather than by the designer, so components.Dispose does not cover it; Dispose
+	/// releases it itself.
 	/// </summary>
 	private Timer _BlinkingTimer;
 
@@ -25,6 +26,9 @@ internal sealed partial class TimedLabel : Label
 	{
 		if (disposing && this.components != null) {
 			this.components.Dispose();
+		}
+		if (disposing) {
+			this._BlinkingTimer.Dispose();
 		}
 		base.Dispose(disposing);
 	}
