@@ -259,8 +259,8 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     }
 
     /// <summary>
-    /// One-second tick. Errors are swallowed and the timer is re-armed until the store is stopped. A save
-    /// happens every 60 ticks, and on the next tick after one that failed.
+    /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
+    /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
     private void cache(object o)
     {

@@ -245,8 +245,8 @@ internal sealed class GratuityHost : IGratuityHost
     }
 
     /// <summary>
-    /// One-second tick. Errors are swallowed and the timer is re-armed until the store is stopped. A save
-    /// happens every 60 ticks, and on the next tick after one that failed.
+    /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
+    /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
     private void cache(object o)
     {

@@ -83,7 +83,7 @@ internal sealed class GratuityReportDialog : Form
 		this.buttonYes.Size = new System.Drawing.Size(80, 30);
 		this.buttonYes.TabIndex = 4;
 		this.buttonYes.TabStop = false;
-		this.buttonYes.Text = "Save";
+		this.buttonYes.Text = "Cancel";
 		this.buttonYes.UseVisualStyleBackColor = true;
 		this.buttonYes.Click += new System.EventHandler(this.buttonCancel_Click);
 
@@ -94,7 +94,7 @@ internal sealed class GratuityReportDialog : Form
 		this.buttonNo.Size = new System.Drawing.Size(80, 30);
 		this.buttonNo.TabIndex = 5;
 		this.buttonNo.TabStop = false;
-		this.buttonNo.Text = "Cancel";
+		this.buttonNo.Text = "Save";
 		this.buttonNo.UseVisualStyleBackColor = true;
 		this.buttonNo.Click += new System.EventHandler(this.buttonReportOption);
 

@@ -295,8 +295,8 @@ namespace FenveVik.Tests
 
         /// <summary>
         /// The gratuity report through the menu: ticks the option (or leaves the loaded one),
-        /// confirms with the dialog's buttonNo, which is the one that saves and opens the report,
-        /// and returns the report's lines.
+        /// confirms with the dialog's Save button, which saves the choice and opens the report, and
+        /// returns the report's lines.
         /// </summary>
         private static List<string> Report(MainForm form, string option)
         {
@@ -312,7 +312,7 @@ namespace FenveVik.Tests
                     lines = Lines(Till.Get<ListBox>(Till.Get<GratuityReportControl>(report, "GratuityReportsControl"), "sharesListBox").Items);
                     report.Close();
                 });
-                Till.Click(dialog, "buttonNo");
+                Till.Click(dialog, dialog.Controls.OfType<Button>().Single(button => button.Text == "Save").Name);
             });
             return lines;
         }
