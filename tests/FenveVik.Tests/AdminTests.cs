@@ -149,7 +149,7 @@ namespace FenveVik.Tests
         {
             using (PromptForm prompt = new PromptForm())
             {
-                Till.OnDialog<PromptForm>(shown => Till.Click(shown, shown.Controls.OfType<Button>().Single(button => button.Text == caption).Name));
+                Till.OnDialog<PromptForm>(shown => PressCaptioned(shown, caption));
                 Assert.Equal(result, prompt.ShowDialog());
             }
         }
@@ -294,6 +294,14 @@ namespace FenveVik.Tests
         }
 
         /// <summary>
+        /// Presses the dialog's button by its caption, the text that a user reads.
+        /// </summary>
+        private static void PressCaptioned(Form dialog, string caption)
+        {
+            Till.Click(dialog, dialog.Controls.OfType<Button>().Single(button => button.Text == caption).Name);
+        }
+
+        /// <summary>
         /// The gratuity report through the menu: ticks the option (or leaves the loaded one),
         /// confirms with the dialog's Save button, which saves the choice and opens the report, and
         /// returns the report's lines.
@@ -312,7 +320,7 @@ namespace FenveVik.Tests
                     lines = Lines(Till.Get<ListBox>(Till.Get<GratuityReportControl>(report, "GratuityReportsControl"), "sharesListBox").Items);
                     report.Close();
                 });
-                Till.Click(dialog, dialog.Controls.OfType<Button>().Single(button => button.Text == "Save").Name);
+                PressCaptioned(dialog, "Save");
             });
             return lines;
         }
