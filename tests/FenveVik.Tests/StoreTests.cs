@@ -11,9 +11,9 @@ using Xunit;
 namespace FenveVik.Tests
 {
     /// <summary>
-    /// Issue 7: the stores on disk and between tills, the session and the licence checks. Stores of
-    /// their own get a folder and a broadcaster (with its message server) on a port of their own, so
-    /// the run's shared till is not touched.
+    /// The stores on disk and between tills, the session and the licence checks. Stores of their own
+    /// get a folder and a broadcaster (with its message server) on a port of their own, so the run's
+    /// shared till is not touched.
     /// </summary>
     public class StoreTests
     {
