@@ -803,8 +803,8 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         functionButton3.TabStop = false;
         functionButton3.Text = StringTable.qz(-445529820);
         functionButton3.UseVisualStyleBackColor = true;
-        confirmToggle.fl(false);
-        confirmToggle.fl(System.Drawing.Color.Teal);
+        confirmToggle.SetBlinking(false);
+        confirmToggle.SetBlinkColor(System.Drawing.Color.Teal);
         confirmToggle.Font = new System.Drawing.Font(StringTable.qz(-445523977), 14.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
         confirmToggle.ForeColor = System.Drawing.Color.Teal;
         confirmToggle.Location = new System.Drawing.Point(3, 168);
@@ -966,8 +966,8 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         auxButton1.UseVisualStyleBackColor = true;
         auxButton1.Visible = false;
         auxButton1.Click += new System.EventHandler(OnAuxButton1Clicked);
-        Keypad.fl(false);
-        Keypad.fl(System.Drawing.Color.Red);
+        Keypad.SetBlinking(false);
+        Keypad.SetBlinkColor(System.Drawing.Color.Red);
         Keypad.Font = new System.Drawing.Font(StringTable.qz(-445523977), 14.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
         Keypad.ForeColor = System.Drawing.Color.Red;
         Keypad.Location = new System.Drawing.Point(5, 540);

@@ -36,7 +36,7 @@ internal sealed partial class TimedButton
 	/// <summary>
 	/// Starts or stops blinking; stopping restores the original back colour.
 	/// </summary>
-	public void fl(bool value)
+	public void SetBlinking(bool value)
 	{
 		if (value) {
 			if (!this._BlinkingTimer.Enabled) {
@@ -56,7 +56,7 @@ internal sealed partial class TimedButton
 	/// <summary>
 	/// Sets the blink colour.
 	/// </summary>
-	public void fl(Color value)
+	public void SetBlinkColor(Color value)
 	{
 		this._BlinkColor = value;
 	}
@@ -72,12 +72,12 @@ internal sealed partial class TimedButton
 			this.MouseEnter += new EventHandler(this.OnBlinkMouseEnter);
 		}
 		else {
-			this.fl(false);
+			this.SetBlinking(false);
 		}
 	}
 
 	private void OnBlinkMouseEnter(object sender, EventArgs e)
 	{
-		this.fl(true);
+		this.SetBlinking(true);
 	}
 }
