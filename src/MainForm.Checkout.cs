@@ -129,9 +129,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     {
         FieldLayout state = undoStack.Pop() as FieldLayout;
         SuspendLayout();
-        titleLabel.Text = state.Name();
-        titleLabel.SetHighlighted(state.IsEnabled());
-        titleLabel.TextAlign = state.HeaderAlignment();
+        titleLabel.Text = state.Title();
+        titleLabel.SetHighlighted(state.IsTitleHighlighted());
+        titleLabel.TextAlign = state.TitleAlignment();
         // A saved value that starts with this prefix is not restored, and the label is left empty.
         if (state.Value().StartsWith(StringTable.Get(-445521345)))
         {
@@ -141,7 +141,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         {
             valueLabel.Text = state.Value();
         }
-        valueLabel.SetHighlighted(state.IsLocked());
+        valueLabel.SetHighlighted(state.IsValueHighlighted());
         valueLabel.TextAlign = state.ValueAlignment();
         ResumeLayout();
     }

@@ -3,39 +3,39 @@ using System.Drawing;
 using System.Windows.Forms;
 
 internal sealed class FieldLayout {
-	private string Message;
-	private bool OKOnly;
-	private string CButton;
-	private ContentAlignment CAlignment;
-	private bool BOnly;
-	private ContentAlignment BAlignment;
+	private string title;
+	private bool titleHighlighted;
+	private string value;
+	private ContentAlignment titleAlignment;
+	private bool valueHighlighted;
+	private ContentAlignment valueAlignment;
 	
-	public FieldLayout(string message, bool okOnly, ContentAlignment cAlignment, string cButton,bool bOnly, ContentAlignment bAlignment) {
-		this.Message=message;
-		this.OKOnly=okOnly;
-		this.CAlignment=cAlignment;
-		this.CButton=cButton;
-		this.BOnly=bOnly;
-		this.BAlignment=bAlignment;
+	public FieldLayout(string title, bool titleHighlighted, ContentAlignment titleAlignment, string value,bool valueHighlighted, ContentAlignment valueAlignment) {
+		this.title=title;
+		this.titleHighlighted=titleHighlighted;
+		this.titleAlignment=titleAlignment;
+		this.value=value;
+		this.valueHighlighted=valueHighlighted;
+		this.valueAlignment=valueAlignment;
 	}
-	public string Name() {
-		return this.Message;
+	public string Title() {
+		return this.title;
 	}
-	public bool IsEnabled() {
-		return OKOnly;
+	public bool IsTitleHighlighted() {
+		return titleHighlighted;
 	}
-	public ContentAlignment HeaderAlignment() {
-		return CAlignment;
+	public ContentAlignment TitleAlignment() {
+		return titleAlignment;
 	}
 	
 	public string Value() {
-		return CButton;
+		return value;
 	}
-	public bool IsLocked() {
-		return BOnly;
+	public bool IsValueHighlighted() {
+		return valueHighlighted;
 	}
 	public ContentAlignment ValueAlignment() {
-		return BAlignment;
+		return valueAlignment;
 	}
 }
 
