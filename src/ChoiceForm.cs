@@ -33,32 +33,32 @@ internal sealed class ChoiceForm : Form
         this.messageLabel.Text = text;
     }
 
-    private void YesClick(object e, EventArgs @as)
+    private void YesClick(object sender, EventArgs e)
     {
         this.choice = ChoiceResult.Yes;
         // Yes and No both close with OK, so callers must use GetChoice to tell them apart.
         this.DialogResult = DialogResult.OK;
     }
 
-    private void NoClick(object e, EventArgs @as)
+    private void NoClick(object sender, EventArgs e)
     {
         this.choice = ChoiceResult.No;
         this.DialogResult = DialogResult.OK;
     }
 
-    private void CancelClick(object e, EventArgs @as)
+    private void CancelClick(object sender, EventArgs e)
     {
         this.choice = ChoiceResult.Cancel;
         this.DialogResult = DialogResult.Cancel;
     }
 
-    protected override void Dispose(bool a)
+    protected override void Dispose(bool disposing)
     {
-        if (a && this.components != null)
+        if (disposing && this.components != null)
         {
             this.components.Dispose();
         }
-        base.Dispose(a);
+        base.Dispose(disposing);
     }
 
     private void InitializeComponent()

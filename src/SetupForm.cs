@@ -30,7 +30,7 @@ internal sealed class SetupForm : Form
     }
 
     // Resets every stored order, then clears the items and notifies the caller.
-    private void ResetOrdersClick(object e, EventArgs @as)
+    private void ResetOrdersClick(object sender, EventArgs e)
     {
         // A nonzero progress value means this reset already ran, so a second click does nothing.
         if (this.ordersCheckBox.Checked && this.ordersProgressBar.Value == 0)
@@ -51,7 +51,7 @@ internal sealed class SetupForm : Form
     }
 
     // Clears the tax and customer data.
-    private void ResetDataClick(object e, EventArgs @as)
+    private void ResetDataClick(object sender, EventArgs e)
     {
         if (this.dataCheckBox.Checked && this.dataProgressBar.Value == 0)
         {
@@ -63,18 +63,18 @@ internal sealed class SetupForm : Form
         }
     }
 
-    private void CancelClick(object e, EventArgs @as)
+    private void CancelClick(object sender, EventArgs e)
     {
         this.DialogResult = DialogResult.Cancel;
     }
 
-    protected override void Dispose(bool a)
+    protected override void Dispose(bool disposing)
     {
-        if (a && this.components != null)
+        if (disposing && this.components != null)
         {
             this.components.Dispose();
         }
-        base.Dispose(a);
+        base.Dispose(disposing);
     }
 
     private void InitializeComponent()
