@@ -11,8 +11,8 @@ internal sealed class PromptForm : Form
 	private TimedLabel promptCaption;
 	private System.Windows.Forms.Label errorPrompt;
 	private System.Windows.Forms.TextBox errorText;
-	private System.Windows.Forms.Button buttonYes;
-	private System.Windows.Forms.Button buttonNo;
+	private System.Windows.Forms.Button buttonCancel;
+	private System.Windows.Forms.Button buttonSave;
 
 	public PromptForm() : base()
 	{
@@ -36,8 +36,8 @@ internal sealed class PromptForm : Form
 		System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PromptForm));
 		this.errorPrompt = new System.Windows.Forms.Label();
 		this.errorText = new System.Windows.Forms.TextBox();
-		this.buttonYes = new System.Windows.Forms.Button();
-		this.buttonNo = new System.Windows.Forms.Button();
+		this.buttonCancel = new System.Windows.Forms.Button();
+		this.buttonSave = new System.Windows.Forms.Button();
 		this.promptCaption = new TimedLabel();
 		this.SuspendLayout();
 
@@ -58,26 +58,26 @@ internal sealed class PromptForm : Form
 		this.errorText.Size = new System.Drawing.Size(180, 23);
 		this.errorText.TabIndex = 2;
 
-		this.buttonYes.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-		this.buttonYes.ForeColor = System.Drawing.Color.Red;
-		this.buttonYes.Location = new System.Drawing.Point(65, 130);
-		this.buttonYes.Name = "buttonYes";
-		this.buttonYes.Size = new System.Drawing.Size(80, 30);
-		this.buttonYes.TabIndex = 3;
-		this.buttonYes.TabStop = false;
-		this.buttonYes.Text = "Cancel";
-		this.buttonYes.UseVisualStyleBackColor = true;
-		this.buttonYes.Click += new System.EventHandler(this.buttonYes_Click);
+		this.buttonCancel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+		this.buttonCancel.ForeColor = System.Drawing.Color.Red;
+		this.buttonCancel.Location = new System.Drawing.Point(65, 130);
+		this.buttonCancel.Name = "buttonCancel";
+		this.buttonCancel.Size = new System.Drawing.Size(80, 30);
+		this.buttonCancel.TabIndex = 3;
+		this.buttonCancel.TabStop = false;
+		this.buttonCancel.Text = "Cancel";
+		this.buttonCancel.UseVisualStyleBackColor = true;
+		this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
 
-		this.buttonNo.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-		this.buttonNo.Location = new System.Drawing.Point(155, 130);
-		this.buttonNo.Name = "buttonNo";
-		this.buttonNo.Size = new System.Drawing.Size(80, 30);
-		this.buttonNo.TabIndex = 4;
-		this.buttonNo.TabStop = false;
-		this.buttonNo.Text = "Save";
-		this.buttonNo.UseVisualStyleBackColor = true;
-		this.buttonNo.Click += new System.EventHandler(this.buttonNo_Click);
+		this.buttonSave.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+		this.buttonSave.Location = new System.Drawing.Point(155, 130);
+		this.buttonSave.Name = "buttonSave";
+		this.buttonSave.Size = new System.Drawing.Size(80, 30);
+		this.buttonSave.TabIndex = 4;
+		this.buttonSave.TabStop = false;
+		this.buttonSave.Text = "Save";
+		this.buttonSave.UseVisualStyleBackColor = true;
+		this.buttonSave.Click += new System.EventHandler(this.buttonSave_Click);
 
 		this.promptCaption.SetBlinking(false);
 		this.promptCaption.Font = new System.Drawing.Font("Microsoft Sans Serif", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -93,8 +93,8 @@ internal sealed class PromptForm : Form
 		this.BackColor = System.Drawing.Color.SteelBlue;
 		this.ClientSize = new System.Drawing.Size(300, 170);
 		this.ControlBox = false;
-		this.Controls.Add(this.buttonNo);
-		this.Controls.Add(this.buttonYes);
+		this.Controls.Add(this.buttonSave);
+		this.Controls.Add(this.buttonCancel);
 		this.Controls.Add(this.errorText);
 		this.Controls.Add(this.errorPrompt);
 		this.Controls.Add(this.promptCaption);
@@ -122,12 +122,12 @@ internal sealed class PromptForm : Form
 		this.errorText.Text = text;
 	}
 
-	private void buttonYes_Click(object sender, EventArgs e)
+	private void buttonCancel_Click(object sender, EventArgs e)
 	{
 		this.DialogResult = DialogResult.Cancel;
 	}
 
-	private void buttonNo_Click(object sender, EventArgs e)
+	private void buttonSave_Click(object sender, EventArgs e)
 	{
 		this.DialogResult = DialogResult.OK;
 	}
