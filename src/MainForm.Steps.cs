@@ -353,7 +353,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void OpenSplit()
     {
         TransferForm split = new TransferForm();
-        split.SetSelectionModel(this.CurrentCheck);
+        split.SetOrder(this.CurrentCheck);
         split.ShowDialog();
         split.Dispose();
         this.RefreshCheck();

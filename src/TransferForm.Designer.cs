@@ -67,11 +67,11 @@ sealed class TransferForm : Form
     #endregion
     #region Methods
 
-    public SaleOrder GetSelectionModel()
+    public SaleOrder GetOrder()
     {
         return this.order;
     }
-    public void SetSelectionModel(SaleOrder value)
+    public void SetOrder(SaleOrder value)
     {
         this.order = value;
         this.LoadItems();
