@@ -11,7 +11,7 @@ sealed class TransferForm : Form
     /// </summary>
     private IContainer components = null;
 
-    private TimedLabel labelManageMenuLabel;
+    private TimedLabel labelTitle;
     private Button buttonOk;
     private GroupBox groupBoxDueEmployees;
     private ListBox listBoxDueEmployees;
@@ -165,7 +165,7 @@ sealed class TransferForm : Form
         this.buttonLeftOne = new System.Windows.Forms.Button();
         this.buttonRightAll = new System.Windows.Forms.Button();
         this.buttonLeftAll = new System.Windows.Forms.Button();
-        this.labelManageMenuLabel = new TimedLabel();
+        this.labelTitle = new TimedLabel();
         this.groupBoxDueEmployees.SuspendLayout();
         this.groupBoxSplitEmployees.SuspendLayout();
         this.SuspendLayout();
@@ -301,15 +301,15 @@ sealed class TransferForm : Form
         this.buttonLeftAll.UseVisualStyleBackColor = true;
         this.buttonLeftAll.Click += new System.EventHandler(this.SwitchAllLeft);
 
-        this.labelManageMenuLabel.SetBlinking(false);
-        this.labelManageMenuLabel.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-        this.labelManageMenuLabel.ForeColor = System.Drawing.Color.Yellow;
-        this.labelManageMenuLabel.Location = new System.Drawing.Point(55, 10);
-        this.labelManageMenuLabel.Name = "labelManageMenuLabel";
-        this.labelManageMenuLabel.Size = new System.Drawing.Size(610, 25);
-        this.labelManageMenuLabel.TabIndex = 0;
-        this.labelManageMenuLabel.Text = "SPLIT  TENDER";
-        this.labelManageMenuLabel.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+        this.labelTitle.SetBlinking(false);
+        this.labelTitle.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+        this.labelTitle.ForeColor = System.Drawing.Color.Yellow;
+        this.labelTitle.Location = new System.Drawing.Point(55, 10);
+        this.labelTitle.Name = "labelTitle";
+        this.labelTitle.Size = new System.Drawing.Size(610, 25);
+        this.labelTitle.TabIndex = 0;
+        this.labelTitle.Text = "SPLIT  TENDER";
+        this.labelTitle.TextAlign = System.Drawing.ContentAlignment.TopCenter;
 
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
         this.BackColor = System.Drawing.Color.SteelBlue;
@@ -322,7 +322,7 @@ sealed class TransferForm : Form
         this.Controls.Add(this.groupBoxSplitEmployees);
         this.Controls.Add(this.groupBoxDueEmployees);
         this.Controls.Add(this.buttonOk);
-        this.Controls.Add(this.labelManageMenuLabel);
+        this.Controls.Add(this.labelTitle);
         this.Font = new System.Drawing.Font("Arial Black", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
         this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
         this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
