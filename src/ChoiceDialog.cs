@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// Splash form used when starting the application.
+/// Dialog offering Server, Client, Admin, Install, Upgrade or Cancel; read the pick with GetResult after it closes.
 /// </summary>
 sealed class ChoiceDialog : Form
 {
