@@ -42,7 +42,7 @@ sealed partial class SplashForm : Form
 
     #region Window Event Handlers
 
-    private void Processor_Shown(object sender, EventArgs e)
+    private void SplashForm_Shown(object sender, EventArgs e)
     {
         labelError.Text = String.Empty;
         labelStatus.Text = String.Empty;
@@ -264,7 +264,7 @@ sealed partial class SplashForm : Form
         this.ShowInTaskbar = false;
         this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
         this.Text = " ";
-        this.Shown += new System.EventHandler(this.Processor_Shown);
+        this.Shown += new System.EventHandler(this.SplashForm_Shown);
 
         this.panelStartup.ResumeLayout(false);
         this.panelStartup.PerformLayout();
