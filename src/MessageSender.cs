@@ -164,7 +164,7 @@ internal sealed class MessageSender
 		}
 		if (!stopped)
 		{
-			timer.Change(1000, -1);
+			timer.Change(1000, Timeout.Infinite);
 		}
 	}
 
@@ -173,14 +173,13 @@ internal sealed class MessageSender
 		this.host = host;
 		this.port = port;
 		this.queue = new Queue();
-		TimerCallback callback = new TimerCallback(this.SendPending);
-		this.timer = new Timer(callback, null, 1000, -1);
+		this.timer = new Timer(new TimerCallback(this.SendPending), null, 1000, Timeout.Infinite);
 	}
 
 	public void Shutdown()
 	{
 		stopped = true;
-		timer.Change(-1, -1);
+		timer.Change(Timeout.Infinite, Timeout.Infinite);
 	}
 
 	public void EnqueueText(String text)

@@ -320,7 +320,7 @@ internal sealed class MessageServer
 		}
 		if (!stopped)
 		{
-			timer.Change(0, -1);
+			timer.Change(0, Timeout.Infinite);
 		}
 	}
 
@@ -347,14 +347,13 @@ internal sealed class MessageServer
 		stopped = false;
 		listener = new TcpListener(IPAddress.Any, port);
 		listener.Start();
-		TimerCallback callback = new TimerCallback(AcceptConnection);
-		timer = new Timer(callback, null, 1000, -1);
+		timer = new Timer(new TimerCallback(AcceptConnection), null, 1000, Timeout.Infinite);
 	}
 
 	public void Stop()
 	{
 		stopped = true;
-		timer.Change(-1, -1);
+		timer.Change(Timeout.Infinite, Timeout.Infinite);
 		listener.Stop();
 	}
 
