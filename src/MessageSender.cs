@@ -190,7 +190,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueSession(PricingRule item)
+	public void EnqueuePricingRule(PricingRule item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -198,7 +198,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueChannel(ValueEntry item)
+	public void EnqueueValueEntry(ValueEntry item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -206,7 +206,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueTask(ModifierOption item)
+	public void EnqueueModifierOption(ModifierOption item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -214,7 +214,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueAlert(AlertRequest item)
+	public void EnqueueAlertRequest(AlertRequest item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -222,7 +222,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueEvent(GridCell item)
+	public void EnqueueGridCell(GridCell item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -230,7 +230,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueNotice(SaleOrder item)
+	public void EnqueueSaleOrder(SaleOrder item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -238,7 +238,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueReport(Sale item)
+	public void EnqueueSale(Sale item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -246,7 +246,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueOrder(CartItem item)
+	public void EnqueueCartItem(CartItem item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -254,7 +254,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueSignal(OrderLine item)
+	public void EnqueueOrderLine(OrderLine item)
 	{
 		lock (queue.SyncRoot)
 		{

@@ -357,7 +357,7 @@ internal sealed class MessageServer
 		listener.Stop();
 	}
 
-	public PricingRule DequeueSession()
+	public PricingRule DequeuePricingRule()
 	{
 		lock (sessions)
 		{
@@ -371,7 +371,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueSessionText()
+	public String DequeuePricingRuleText()
 	{
 		lock (sessionTexts)
 		{
@@ -385,7 +385,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public ValueEntry DequeueChannel()
+	public ValueEntry DequeueValueEntry()
 	{
 		lock (channels)
 		{
@@ -399,7 +399,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueChannelText()
+	public String DequeueValueEntryText()
 	{
 		lock (channelTexts)
 		{
@@ -413,7 +413,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public ModifierOption DequeueTask()
+	public ModifierOption DequeueModifierOption()
 	{
 		lock (tasks)
 		{
@@ -427,7 +427,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueTaskText()
+	public String DequeueModifierOptionText()
 	{
 		lock (taskTexts)
 		{
@@ -441,7 +441,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public AlertRequest DequeueAlert()
+	public AlertRequest DequeueAlertRequest()
 	{
 		lock (alerts)
 		{
@@ -455,7 +455,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueAlertText()
+	public String DequeueAlertRequestText()
 	{
 		lock (alertTexts)
 		{
@@ -469,7 +469,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public GridCell DequeueEvent()
+	public GridCell DequeueGridCell()
 	{
 		lock (events)
 		{
@@ -483,7 +483,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueEventText()
+	public String DequeueGridCellText()
 	{
 		lock (eventTexts)
 		{
@@ -497,7 +497,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public SaleOrder DequeueNotice()
+	public SaleOrder DequeueSaleOrder()
 	{
 		lock (notices)
 		{
@@ -511,7 +511,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueNoticeText()
+	public String DequeueSaleOrderText()
 	{
 		lock (noticeTexts)
 		{
@@ -525,7 +525,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public Sale DequeueReport()
+	public Sale DequeueSale()
 	{
 		lock (reports)
 		{
@@ -539,7 +539,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueReportText()
+	public String DequeueSaleText()
 	{
 		lock (reportTexts)
 		{
@@ -553,7 +553,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public CartItem DequeueOrder()
+	public CartItem DequeueCartItem()
 	{
 		lock (orders)
 		{
@@ -567,7 +567,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueOrderText()
+	public String DequeueCartItemText()
 	{
 		lock (orderTexts)
 		{
@@ -581,7 +581,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public OrderLine DequeueSignal()
+	public OrderLine DequeueOrderLine()
 	{
 		lock (signals)
 		{
@@ -595,7 +595,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueSignalText()
+	public String DequeueOrderLineText()
 	{
 		lock (signalTexts)
 		{

@@ -254,7 +254,7 @@ sealed class SettingsBroadcaster
     {
         foreach (MessageSender mclt in _listeners)
         {
-            mclt.EnqueueSession(data);
+            mclt.EnqueuePricingRule(data);
         }
     }
 
@@ -264,7 +264,7 @@ sealed class SettingsBroadcaster
     /// <returns>The settings object if available, null otherwise.</returns>
     public PricingRule GetSettings()
     {
-        return _client.DequeueSession();
+        return _client.DequeuePricingRule();
     }
 
     /// <summary>
@@ -309,7 +309,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetSettingsText()
     {
-        String text = _client.DequeueSessionText();
+        String text = _client.DequeuePricingRuleText();
         if (text != null)
         {
             // Received text is trimmed to start at "IP"; the same applies to every Get*Text
@@ -328,7 +328,7 @@ sealed class SettingsBroadcaster
     {
         foreach (MessageSender mclt in _listeners)
         {
-            mclt.EnqueueChannel(data);
+            mclt.EnqueueValueEntry(data);
         }
     }
 
@@ -338,7 +338,7 @@ sealed class SettingsBroadcaster
     /// <returns>The gratuity object if available, null otherwise.</returns>
     public ValueEntry GetGratuity()
     {
-        return _client.DequeueChannel();
+        return _client.DequeueValueEntry();
     }
 
     /// <summary>
@@ -381,7 +381,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetGratuityText()
     {
-        String text = _client.DequeueChannelText();
+        String text = _client.DequeueValueEntryText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -398,7 +398,7 @@ sealed class SettingsBroadcaster
     {
         foreach (MessageSender mclt in _listeners)
         {
-            mclt.EnqueueTask(data);
+            mclt.EnqueueModifierOption(data);
         }
     }
 
@@ -408,7 +408,7 @@ sealed class SettingsBroadcaster
     /// <returns>The payment object if available, null otherwise.</returns>
     public ModifierOption GetPayment()
     {
-        return _client.DequeueTask();
+        return _client.DequeueModifierOption();
     }
 
     /// <summary>
@@ -451,7 +451,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetPaymentText()
     {
-        String text = _client.DequeueTaskText();
+        String text = _client.DequeueModifierOptionText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -468,7 +468,7 @@ sealed class SettingsBroadcaster
     {
         foreach (MessageSender mclt in _listeners)
         {
-            mclt.EnqueueAlert(data);
+            mclt.EnqueueAlertRequest(data);
         }
     }
 
@@ -478,7 +478,7 @@ sealed class SettingsBroadcaster
     /// <returns>The cover charge object if available, null otherwise.</returns>
     public AlertRequest GetCoverCharge()
     {
-        return _client.DequeueAlert();
+        return _client.DequeueAlertRequest();
     }
 
     /// <summary>
@@ -521,7 +521,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetCoverChargeText()
     {
-        String text = _client.DequeueAlertText();
+        String text = _client.DequeueAlertRequestText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -538,7 +538,7 @@ sealed class SettingsBroadcaster
     {
         foreach (MessageSender mclt in _listeners)
         {
-            mclt.EnqueueEvent(data);
+            mclt.EnqueueGridCell(data);
         }
     }
 
@@ -548,7 +548,7 @@ sealed class SettingsBroadcaster
     /// <returns>The receipt printer object if available, null otherwise.</returns>
     public GridCell GetReceiptPrinter()
     {
-        return _client.DequeueEvent();
+        return _client.DequeueGridCell();
     }
 
     /// <summary>
@@ -591,7 +591,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetReceiptPrinterText()
     {
-        String text = _client.DequeueEventText();
+        String text = _client.DequeueGridCellText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -608,7 +608,7 @@ sealed class SettingsBroadcaster
     {
         foreach (MessageSender mclt in _listeners)
         {
-            mclt.EnqueueNotice(data);
+            mclt.EnqueueSaleOrder(data);
         }
     }
 
@@ -618,7 +618,7 @@ sealed class SettingsBroadcaster
     /// <returns>The tax object if available, null otherwise.</returns>
     public SaleOrder GetTax()
     {
-        return _client.DequeueNotice();
+        return _client.DequeueSaleOrder();
     }
 
     /// <summary>
@@ -661,7 +661,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetTaxText()
     {
-        String text = _client.DequeueNoticeText();
+        String text = _client.DequeueSaleOrderText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -678,7 +678,7 @@ sealed class SettingsBroadcaster
     {
         foreach (MessageSender mclt in _listeners)
         {
-            mclt.EnqueueReport(data);
+            mclt.EnqueueSale(data);
         }
     }
 
@@ -688,7 +688,7 @@ sealed class SettingsBroadcaster
     /// <returns>The report object if available, null otherwise.</returns>
     public Sale GetReport()
     {
-        return _client.DequeueReport();
+        return _client.DequeueSale();
     }
 
     /// <summary>
@@ -730,7 +730,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetReportText()
     {
-        String text = _client.DequeueReportText();
+        String text = _client.DequeueSaleText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -747,7 +747,7 @@ sealed class SettingsBroadcaster
     {
         foreach (MessageSender mclt in _listeners)
         {
-            mclt.EnqueueOrder(data);
+            mclt.EnqueueCartItem(data);
         }
     }
 
@@ -757,7 +757,7 @@ sealed class SettingsBroadcaster
     /// <returns>The receipt object if available, null otherwise.</returns>
     public CartItem GetReceipt()
     {
-        return _client.DequeueOrder();
+        return _client.DequeueCartItem();
     }
 
     /// <summary>
@@ -799,7 +799,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetReceiptText()
     {
-        String text = _client.DequeueOrderText();
+        String text = _client.DequeueCartItemText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -816,7 +816,7 @@ sealed class SettingsBroadcaster
     {
         foreach (MessageSender mclt in _listeners)
         {
-            mclt.EnqueueSignal(data);
+            mclt.EnqueueOrderLine(data);
         }
     }
 
@@ -826,7 +826,7 @@ sealed class SettingsBroadcaster
     /// <returns>The value object if available, null otherwise.</returns>
     public OrderLine GetValue()
     {
-        return _client.DequeueSignal();
+        return _client.DequeueOrderLine();
     }
 
     /// <summary>
@@ -868,7 +868,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetValueText()
     {
-        String text = _client.DequeueSignalText();
+        String text = _client.DequeueOrderLineText();
         if (text != null)
         {
             return GetIpFromString(text);

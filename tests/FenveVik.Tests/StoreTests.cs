@@ -132,17 +132,17 @@ namespace FenveVik.Tests
             sender.Initialize("127.0.0.1", 10330);
             ModifierOption option = new ModifierOption(1, 3, "Salad", "", 4m);
             option.DbAction = DBActions.update;
-            sender.EnqueueTask(option);
-            sender.EnqueueAlert(Record<AlertRequest>("mode=add~code=P7~name=Tart"));
-            sender.EnqueueChannel(Record<ValueEntry>("mode=remove~quantity=1~itemid=4~itemname=Drinks"));
+            sender.EnqueueModifierOption(option);
+            sender.EnqueueAlertRequest(Record<AlertRequest>("mode=add~code=P7~name=Tart"));
+            sender.EnqueueValueEntry(Record<ValueEntry>("mode=remove~quantity=1~itemid=4~itemname=Drinks"));
 
-            ModifierOption task = Wait(server.DequeueTask);
+            ModifierOption task = Wait(server.DequeueModifierOption);
             Assert.Equal(new object[] { DBActions.update, "1,3", "Salad", 4m }, new object[] { task.DbAction, task.ToKey(), task.GetName(), task.GetPrice() });
-            AlertRequest alert = Wait(server.DequeueAlert);
+            AlertRequest alert = Wait(server.DequeueAlertRequest);
             Assert.Equal(new object[] { DBActions.add, "P7", "Tart" }, new object[] { alert.DbAction, alert.ToKey(), alert.GetName() });
-            ValueEntry channel = Wait(server.DequeueChannel);
+            ValueEntry channel = Wait(server.DequeueValueEntry);
             Assert.Equal(new object[] { DBActions.remove, "1,4", "Drinks" }, new object[] { channel.DbAction, channel.ToKey(), channel.GetText() });
-            Assert.Null(server.DequeueTask());
+            Assert.Null(server.DequeueModifierOption());
             idle.Close();
             sender.Shutdown();
             server.Stop();
@@ -159,14 +159,14 @@ namespace FenveVik.Tests
             restarting.Start();
             MessageSender sender = new MessageSender();
             sender.Initialize("127.0.0.1", 10350);
-            sender.EnqueueTask(new ModifierOption(1, 4, "Tea", "", 1m));
+            sender.EnqueueModifierOption(new ModifierOption(1, 4, "Tea", "", 1m));
             TcpClient dropped = restarting.AcceptTcpClient();
             dropped.LingerState = new LingerOption(true, 0);
             dropped.Close();
             restarting.Stop();
             MessageServer server = new MessageServer();
             server.Start(10350);
-            Assert.Equal("1,4", Wait(server.DequeueTask).ToKey());
+            Assert.Equal("1,4", Wait(server.DequeueModifierOption).ToKey());
             sender.Shutdown();
             server.Stop();
         }
@@ -214,11 +214,11 @@ namespace FenveVik.Tests
             peer.Initialize("127.0.0.1", 10340);
             ModifierOption sent = new ModifierOption(3, 1, "Cola", "", 2m);
             sent.DbAction = DBActions.add;
-            peer.EnqueueTask(sent);
+            peer.EnqueueModifierOption(sent);
             ModifierOption held = Wait(() => options.FindPayment("3,1"));
             sent.DbAction = DBActions.update;
             sent.SetPrice(2.5m);
-            peer.EnqueueTask(sent);
+            peer.EnqueueModifierOption(sent);
             Wait(() => held.GetPrice() == 2.5m ? held : null);
             Assert.Same(held, options.FindPayment("3,1"));
             peer.Shutdown();
