@@ -35,7 +35,7 @@ internal sealed class MulticastListener
 		return this.localAddress;
 	}
 
-	public int GetId()
+	public int GetPort()
 	{
 		return this.localPort;
 	}
