@@ -4,24 +4,24 @@ using System.Windows.Forms;
 
 internal static class Program
 {
-	static Mutex mux;
+	static Mutex mutex;
 	[STAThread]
 	static void Main()
 	{
-		bool aNotRunning;
+		bool createdNew;
 		// A named mutex owned for the process lifetime lets only one instance start. When another
 		// process already holds it, Main returns at once.
-		mux = new Mutex(true, "ServipointForWindows", out aNotRunning);
-		if (aNotRunning == true)
+		mutex = new Mutex(true, "ServipointForWindows", out createdNew);
+		if (createdNew == true)
 		{
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
 
-			SplashForm loginForm = new SplashForm();
-			loginForm.ShowDialog();
+			SplashForm splashForm = new SplashForm();
+			splashForm.ShowDialog();
 			Application.Run(new MainForm());
-			loginForm.ShowDialog();
-			loginForm.Dispose();
+			splashForm.ShowDialog();
+			splashForm.Dispose();
 		}
 	}
 }
