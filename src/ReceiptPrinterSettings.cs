@@ -113,7 +113,7 @@ internal sealed class ReceiptPrinterSettings : RecordBase
 		SortedList sl = StringToSortedList(payload);
 		int index = sl.IndexOfKey("mode");
 		if (index > -1) {
-			// Enum.Parse needs the enum name as Serialize wrote it, for example "Insert" and not a
+			// Enum.Parse needs the enum name as Serialize wrote it, for example "add" and not a
 			// number.
 			DbAction = (DBActions)Enum.Parse(typeof(DBActions), sl.GetByIndex(index) as string);
 		}
