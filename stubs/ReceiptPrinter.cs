@@ -38,7 +38,7 @@ internal static class ReceiptPrinter
 		StringBuilder text = new StringBuilder();
 		text.AppendLine("PRINTER: " + printer);
 		text.AppendLine("JOB: " + jobName);
-		text.AppendLine(new string('-', 42));
+		text.AppendLine(new string('-', ReceiptWriter.LineWidth));
 		Render(job, text);
 
 		File.WriteAllText(path, text.ToString(), Encoding.UTF8);
