@@ -164,7 +164,7 @@ internal sealed class MessageSender
 		}
 		if (!stopped)
 		{
-			timer.Change(1000, -1);
+			timer.Change(1000, Timeout.Infinite);
 		}
 	}
 
@@ -173,14 +173,13 @@ internal sealed class MessageSender
 		this.host = host;
 		this.port = port;
 		this.queue = new Queue();
-		TimerCallback callback = new TimerCallback(this.SendPending);
-		this.timer = new Timer(callback, null, 1000, -1);
+		this.timer = new Timer(new TimerCallback(this.SendPending), null, 1000, Timeout.Infinite);
 	}
 
 	public void Shutdown()
 	{
 		stopped = true;
-		timer.Change(-1, -1);
+		timer.Change(Timeout.Infinite, Timeout.Infinite);
 	}
 
 	public void EnqueueText(String text)
@@ -191,7 +190,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueSession(PricingRule item)
+	public void EnqueuePricingRule(PricingRule item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -199,7 +198,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueChannel(ValueEntry item)
+	public void EnqueueValueEntry(ValueEntry item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -207,7 +206,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueTask(ModifierOption item)
+	public void EnqueueModifierOption(ModifierOption item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -215,7 +214,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueAlert(AlertRequest item)
+	public void EnqueueAlertRequest(AlertRequest item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -223,7 +222,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueEvent(GridCell item)
+	public void EnqueueGridCell(GridCell item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -231,7 +230,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueNotice(SaleOrder item)
+	public void EnqueueSaleOrder(SaleOrder item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -239,7 +238,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueReport(Sale item)
+	public void EnqueueSale(Sale item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -247,7 +246,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueOrder(CartItem item)
+	public void EnqueueCartItem(CartItem item)
 	{
 		lock (queue.SyncRoot)
 		{
@@ -255,7 +254,7 @@ internal sealed class MessageSender
 		}
 	}
 
-	public void EnqueueSignal(OrderLine item)
+	public void EnqueueOrderLine(OrderLine item)
 	{
 		lock (queue.SyncRoot)
 		{

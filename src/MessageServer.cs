@@ -320,7 +320,7 @@ internal sealed class MessageServer
 		}
 		if (!stopped)
 		{
-			timer.Change(0, -1);
+			timer.Change(0, Timeout.Infinite);
 		}
 	}
 
@@ -347,18 +347,17 @@ internal sealed class MessageServer
 		stopped = false;
 		listener = new TcpListener(IPAddress.Any, port);
 		listener.Start();
-		TimerCallback callback = new TimerCallback(AcceptConnection);
-		timer = new Timer(callback, null, 1000, -1);
+		timer = new Timer(new TimerCallback(AcceptConnection), null, 1000, Timeout.Infinite);
 	}
 
 	public void Stop()
 	{
 		stopped = true;
-		timer.Change(-1, -1);
+		timer.Change(Timeout.Infinite, Timeout.Infinite);
 		listener.Stop();
 	}
 
-	public PricingRule DequeueSession()
+	public PricingRule DequeuePricingRule()
 	{
 		lock (sessions)
 		{
@@ -372,7 +371,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueSessionText()
+	public String DequeuePricingRuleText()
 	{
 		lock (sessionTexts)
 		{
@@ -386,7 +385,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public ValueEntry DequeueChannel()
+	public ValueEntry DequeueValueEntry()
 	{
 		lock (channels)
 		{
@@ -400,7 +399,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueChannelText()
+	public String DequeueValueEntryText()
 	{
 		lock (channelTexts)
 		{
@@ -414,7 +413,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public ModifierOption DequeueTask()
+	public ModifierOption DequeueModifierOption()
 	{
 		lock (tasks)
 		{
@@ -428,7 +427,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueTaskText()
+	public String DequeueModifierOptionText()
 	{
 		lock (taskTexts)
 		{
@@ -442,7 +441,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public AlertRequest DequeueAlert()
+	public AlertRequest DequeueAlertRequest()
 	{
 		lock (alerts)
 		{
@@ -456,7 +455,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueAlertText()
+	public String DequeueAlertRequestText()
 	{
 		lock (alertTexts)
 		{
@@ -470,7 +469,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public GridCell DequeueEvent()
+	public GridCell DequeueGridCell()
 	{
 		lock (events)
 		{
@@ -484,7 +483,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueEventText()
+	public String DequeueGridCellText()
 	{
 		lock (eventTexts)
 		{
@@ -498,7 +497,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public SaleOrder DequeueNotice()
+	public SaleOrder DequeueSaleOrder()
 	{
 		lock (notices)
 		{
@@ -512,7 +511,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueNoticeText()
+	public String DequeueSaleOrderText()
 	{
 		lock (noticeTexts)
 		{
@@ -526,7 +525,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public Sale DequeueReport()
+	public Sale DequeueSale()
 	{
 		lock (reports)
 		{
@@ -540,7 +539,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueReportText()
+	public String DequeueSaleText()
 	{
 		lock (reportTexts)
 		{
@@ -554,7 +553,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public CartItem DequeueOrder()
+	public CartItem DequeueCartItem()
 	{
 		lock (orders)
 		{
@@ -568,7 +567,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueOrderText()
+	public String DequeueCartItemText()
 	{
 		lock (orderTexts)
 		{
@@ -582,7 +581,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public OrderLine DequeueSignal()
+	public OrderLine DequeueOrderLine()
 	{
 		lock (signals)
 		{
@@ -596,7 +595,7 @@ internal sealed class MessageServer
 		return null;
 	}
 
-	public String DequeueSignalText()
+	public String DequeueOrderLineText()
 	{
 		lock (signalTexts)
 		{
