@@ -480,7 +480,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                 switch ((ChoiceResult)menu.GetResult())
                 {
                     case ChoiceResult.Summary:
-                        ReportForm2 summary = new ReportForm2();
+                        SalesSummaryForm summary = new SalesSummaryForm();
                         summary.ShowDialog();
                         summary.Dispose();
                         break;

@@ -78,7 +78,7 @@ namespace FenveVik.Tests
                 PosData.TaxStore.TryAddReport(Sale("Bob", 0m, 12.5m, PaymentMethods.cheque));
 
                 List<string> lines = null;
-                int menus = Menu<ReportForm2>(form, "btnServer", summary =>
+                int menus = Menu<SalesSummaryForm>(form, "btnServer", summary =>
                 {
                     lines = Lines(Till.Get<ListBox>(summary, "summaryListBox").Items);
                     Till.Click(summary, "closeButton");

@@ -10,9 +10,9 @@ using FenveVik.Utils;
 /// Summary of the stored sales (PosData.TaxStore): the number of sales, the sums of their cover
 /// charges, tips and amounts due, then the count and amount due per payment method.
 /// </summary>
-internal sealed class ReportForm2 : Form
+internal sealed class SalesSummaryForm : Form
 {
-    public ReportForm2()
+    public SalesSummaryForm()
     {
         this.SuspendLayout();
         InitializeComponent();
@@ -133,7 +133,7 @@ internal sealed class ReportForm2 : Form
         base.Controls.Add(this.titleLabel);
         this.Font = new Font(StringTable.Get(-445523977), 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
         base.FormBorderStyle = FormBorderStyle.None;
-        this.Name = "ReportForm2";
+        this.Name = "SalesSummaryForm";
         this.ShowInTaskbar = false;
         base.StartPosition = FormStartPosition.CenterScreen;
         this.Text = StringTable.Get(-445524277);
