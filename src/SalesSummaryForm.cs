@@ -24,9 +24,9 @@ internal sealed class SalesSummaryForm : Form
         // Lines: sales count, cover charges, tips, amounts due, an empty line, then one line per
         // payment method with its count and amount due.
         this.summaryListBox.Items.Add(Line(string.Empty, sales.Count.ToString(), string.Empty));
-        this.summaryListBox.Items.Add(Line(PosData.GetCompanyName(), string.Empty, totals.Amount1.ToString("#,##0.00")));
-        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520626), string.Empty, totals.Amount2.ToString("#,##0.00")));
-        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520601), string.Empty, totals.Amount3.ToString("#,##0.00")));
+        this.summaryListBox.Items.Add(Line(PosData.GetCompanyName(), string.Empty, totals.CoverCharges.ToString("#,##0.00")));
+        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520626), string.Empty, totals.Tips.ToString("#,##0.00")));
+        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520601), string.Empty, totals.AmountsDue.ToString("#,##0.00")));
         this.summaryListBox.Items.Add(string.Empty);
         foreach (ItemBatch batch in GroupByPaymentMethod(sales))
         {
@@ -35,17 +35,17 @@ internal sealed class SalesSummaryForm : Form
     }
 
     /// <summary>
-    /// Sums of the sales, read as SaleOrder.BuildReceipt stores a check: Amount1 the cover charges
-    /// (the check's Subtotal), Amount2 the tips (its Discount), Amount3 the amounts due (its Tax).
+    /// Sums of the sales, read as SaleOrder.BuildReceipt stores a check: the cover charges (the
+    /// check's Subtotal), the tips (its Discount) and the amounts due (its Tax).
     /// </summary>
     internal static Totals SumSales(List<Sale> sales)
     {
         Totals totals = new Totals();
         foreach (Sale sale in sales)
         {
-            totals.Amount1 += sale.GetSubtotal();
-            totals.Amount2 += sale.GetDiscountAmount();
-            totals.Amount3 += sale.GetServiceCharge();
+            totals.CoverCharges += sale.GetSubtotal();
+            totals.Tips += sale.GetDiscountAmount();
+            totals.AmountsDue += sale.GetServiceCharge();
         }
         return totals;
     }

@@ -7,9 +7,9 @@ using FenveVik.Utils;
 /// </summary>
 internal sealed class Totals
 {
-	public decimal Amount1;
-	public decimal Amount2;
-	public decimal Amount3;
+	public decimal CoverCharges;
+	public decimal Tips;
+	public decimal AmountsDue;
 	public decimal Amount4;
 	public decimal Amount5;
 	public decimal Amount6;
