@@ -81,7 +81,7 @@ internal sealed class GratuityReportControl : UserControl
     /// sharedAmongWaiters: all tips are split evenly among the waiters;
     /// sharedAmongWaitersAndStaff: all tips are split evenly among the waiters and the staff.
     /// Shares are not rounded. A sale's tips are its discount amount: SaleOrder.BuildReceipt stores
-    /// the check's Discount there, the amount of the tip step that receipts print as tips.
+    /// the check's Tip there, the amount of the tip step that receipts print as tips.
     /// </summary>
     internal static List<KeyValuePair<string, decimal>> ComputeShares(GratuityReports option, List<Sale> sales, List<string> staff)
     {

@@ -594,16 +594,16 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         switch (PosData.GetTaxMode())
         {
             case TaxModes.taxDisabled:
-                return total + CurrentCheck.Subtotal() + CurrentCheck.Discount();
+                return total + CurrentCheck.CoverCharge() + CurrentCheck.Tip();
             case TaxModes.taxInclusive:
-                return total + CurrentCheck.Subtotal() + CurrentCheck.Discount();
+                return total + CurrentCheck.CoverCharge() + CurrentCheck.Tip();
             case TaxModes.taxExclusive:
                 switch (PosData.GetCoverChargeType())
                 {
                     case CoverChargeTypes.gratuity:
-                        return total + tax + CurrentCheck.Subtotal() + CurrentCheck.Discount();
+                        return total + tax + CurrentCheck.CoverCharge() + CurrentCheck.Tip();
                     case CoverChargeTypes.income:
-                        return total + tax + CurrentCheck.Subtotal() + CalculateTaxAmount(CurrentCheck.Subtotal()) + CurrentCheck.Discount();
+                        return total + tax + CurrentCheck.CoverCharge() + CalculateTaxAmount(CurrentCheck.CoverCharge()) + CurrentCheck.Tip();
                 }
                 break;
         }

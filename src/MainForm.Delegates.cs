@@ -34,15 +34,15 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 				// Any later change to a print mode for the same check produces a reprint instead.
 				if (!check.Paid())
 				{
-					WriteReceipt(check.Additions(), check.Comment(), check.Reference(), check.Subtotal(), check.Discount(), check.Tip(), check.ServiceCharge(), check.PaymentMethod(), openDrawer, check.Items());
+					WriteReceipt(check.Additions(), check.Comment(), check.Reference(), check.CoverCharge(), check.Tip(), check.CashPaid(), check.OtherPaid(), check.PaymentMethod(), openDrawer, check.Items());
 					check.Paid(true);
 				}
 				else
-					WriteReprint(check.Additions(), check.Comment(), check.Reference(), check.Subtotal(), check.Discount(), check.Tip(), check.ServiceCharge(), check.PaymentMethod(), openDrawer, check.Items());
+					WriteReprint(check.Additions(), check.Comment(), check.Reference(), check.CoverCharge(), check.Tip(), check.CashPaid(), check.OtherPaid(), check.PaymentMethod(), openDrawer, check.Items());
 				break;
 			case ReceiptPrinterModes.reprint:
 			case ReceiptPrinterModes.reprintOpen:
-				WriteReprint(check.Additions(), check.Comment(), check.Reference(), check.Subtotal(), check.Discount(), check.Tip(), check.ServiceCharge(), check.PaymentMethod(), mode == ReceiptPrinterModes.reprintOpen, check.Items());
+				WriteReprint(check.Additions(), check.Comment(), check.Reference(), check.CoverCharge(), check.Tip(), check.CashPaid(), check.OtherPaid(), check.PaymentMethod(), mode == ReceiptPrinterModes.reprintOpen, check.Items());
 				break;
 		}
 	}

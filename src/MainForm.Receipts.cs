@@ -885,10 +885,7 @@
 
 							this.RoutePrintJobs(this.CurrentCheck);
 
-							// Argument order maps the check fields to the receipt: Subtotal is the
-							// cover charge, Discount is the extra charge, Tip is the cash paid and
-							// ServiceCharge is the other tender.
-							this.WriteReceipt(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.Subtotal(), this.CurrentCheck.Discount(), this.CurrentCheck.Tip(), this.CurrentCheck.ServiceCharge(), this.CurrentCheck.PaymentMethod(), true, this.CurrentCheck.Items());
+							this.WriteReceipt(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Tip(), this.CurrentCheck.CashPaid(), this.CurrentCheck.OtherPaid(), this.CurrentCheck.PaymentMethod(), true, this.CurrentCheck.Items());
 							this.CurrentCheck.Paid(true);
 
 							this.SaveCheck();
@@ -911,11 +908,11 @@
 
 					// Cancel clears the tender amounts but keeps the cover amount, then asks for
 					// the tender again.
-					this.CurrentCheck.Tip(0);
-					this.CurrentCheck.ServiceCharge(0);
-					this.CurrentCheck.Total(0);
+					this.CurrentCheck.CashPaid(0);
+					this.CurrentCheck.OtherPaid(0);
+					this.CurrentCheck.ChangeDue(0);
 
-					this.ShowTip(this.CurrentCheck.Tip()); this.ShowServiceCharge(this.CurrentCheck.ServiceCharge()); this.ShowTotal(this.CurrentCheck.Total());
+					this.ShowTip(this.CurrentCheck.CashPaid()); this.ShowServiceCharge(this.CurrentCheck.OtherPaid()); this.ShowTotal(this.CurrentCheck.ChangeDue());
 
 					this.ClearReceiptLines();
 
@@ -959,12 +956,12 @@
 				case MainForm.PaymentAction.Confirm:
 
 					this.CurrentCheck.PaymentMethod(PaymentMethods.cash);
-					this.CurrentCheck.Tip(amount);
+					this.CurrentCheck.CashPaid(amount);
 
 					// Cash tendered below the amount due leads to a choice of a second tender for
 					// the rest. Otherwise the tendered amount covers the check and the rest is
 					// change.
-					if (this.CurrentCheck.Tip() < this.CurrentCheck.Tax()) {
+					if (this.CurrentCheck.CashPaid() < this.CurrentCheck.TotalDue()) {
 
 						this.RefreshPanels();
 
@@ -973,13 +970,13 @@
 					}
 					else {
 
-						// Total holds the change owed: tendered plus other tender minus due. For
-						// example, 25.00 cash against 20.00 due gives 5.00.
-						this.CurrentCheck.Total(this.CurrentCheck.Tip() + this.CurrentCheck.ServiceCharge() - this.CurrentCheck.Tax());
+						// The change owed is tendered plus other tender minus due. For example,
+						// 25.00 cash against 20.00 due gives 5.00.
+						this.CurrentCheck.ChangeDue(this.CurrentCheck.CashPaid() + this.CurrentCheck.OtherPaid() - this.CurrentCheck.TotalDue());
 
-						this.BuildReceiptBody(this.CurrentCheck.Additions(), this.CurrentCheck.Subtotal(), this.CurrentCheck.Discount(), this.CurrentCheck.Tip(), this.CurrentCheck.ServiceCharge(), this.CurrentCheck.PaymentMethod(), this.CurrentCheck.Items());
+						this.BuildReceiptBody(this.CurrentCheck.Additions(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Tip(), this.CurrentCheck.CashPaid(), this.CurrentCheck.OtherPaid(), this.CurrentCheck.PaymentMethod(), this.CurrentCheck.Items());
 
-						this.ShowTotal(this.CurrentCheck.Total());
+						this.ShowTotal(this.CurrentCheck.ChangeDue());
 
 						this.PopPanelState();
 
@@ -1000,13 +997,13 @@
 					this.CurrentCheck.PaymentMethod(PaymentMethods.cash);
 					// Cancel at the tender stage also clears the cover amount, and the flow
 					// restarts from amount entry.
-					this.CurrentCheck.Discount(0);
 					this.CurrentCheck.Tip(0);
-					this.CurrentCheck.ServiceCharge(0);
-					this.CurrentCheck.Total(0);
+					this.CurrentCheck.CashPaid(0);
+					this.CurrentCheck.OtherPaid(0);
+					this.CurrentCheck.ChangeDue(0);
 
-					this.ShowDiscount(this.CurrentCheck.Discount());
-					this.ShowTip(this.CurrentCheck.Tip()); this.ShowServiceCharge(this.CurrentCheck.ServiceCharge()); this.ShowTotal(this.CurrentCheck.Total());
+					this.ShowDiscount(this.CurrentCheck.Tip());
+					this.ShowTip(this.CurrentCheck.CashPaid()); this.ShowServiceCharge(this.CurrentCheck.OtherPaid()); this.ShowTotal(this.CurrentCheck.ChangeDue());
 
 					this.PopPanelState();
 
@@ -1046,12 +1043,12 @@
 
 				case MainForm.CoverChargeAction.Confirm:
 
-					this.CurrentCheck.Discount(amount);
-					// Tax holds the total due once the cover amount is known. The tender steps
-					// compare cash against this value.
-					this.CurrentCheck.Tax(this.GetTotalDue());
+					this.CurrentCheck.Tip(amount);
+					// The total due is kept once the tip is known. The tender steps compare
+					// cash against this value.
+					this.CurrentCheck.TotalDue(this.GetTotalDue());
 
-					this.ShowTax(this.CurrentCheck.Tax());
+					this.ShowTax(this.CurrentCheck.TotalDue());
 
 					this.PopPanelState();
 
@@ -1069,8 +1066,8 @@
 				// further step.
 				case MainForm.CoverChargeAction.Cancel:
 
-					this.CurrentCheck.Discount(0);
-					this.CurrentCheck.Tax(0);
+					this.CurrentCheck.Tip(0);
+					this.CurrentCheck.TotalDue(0);
 
 					this.RefreshTotals();
 
@@ -1181,16 +1178,15 @@
 		private void FinishPayment()
 		{
 
-			// Subtotal carries the cover charge. Zero means no cover line is printed on the
-			// summary.
+			// A cover charge of zero means no cover line is printed on the summary.
 			if (PosData.HasCoverCharge() == true) {
 
-				this.CurrentCheck.Subtotal(this.GetCoverCharge());
+				this.CurrentCheck.CoverCharge(this.GetCoverCharge());
 
 			}
 			else {
 
-				this.CurrentCheck.Subtotal(0);
+				this.CurrentCheck.CoverCharge(0);
 
 			}
 
@@ -1202,7 +1198,7 @@
 				if (this.CurrentCheck.HasChanges() == true) {
 
 					this.RoutePrintJobs(this.CurrentCheck);
-					this.WriteSummaryReceipt(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.Subtotal(), this.CurrentCheck.Items());
+					this.WriteSummaryReceipt(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Items());
 
 					this.CurrentCheck.Closed(true);
 
@@ -1213,7 +1209,7 @@
 			}
 
 			this.RoutePrintJobs(this.CurrentCheck);
-			this.WriteSummaryReprint(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.Subtotal(), this.CurrentCheck.Items());
+			this.WriteSummaryReprint(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Items());
 
 		}
 
@@ -1227,7 +1223,7 @@
 					// A positive cash amount means the check is split, so card, cheque and other
 					// become their cash-and-X forms. Picking cash leaves the method as cash, which
 					// was set when the amount was confirmed.
-					if (this.CurrentCheck.Tip() > 0) {
+					if (this.CurrentCheck.CashPaid() > 0) {
 
 						switch (paymentMethod) {
 
@@ -1258,15 +1254,15 @@
 					// The second tender takes whatever the cash left unpaid, so the total (change)
 					// here always comes out to zero. For example, due 20.00 and cash 5.00 gives
 					// other 15.00 and total 5 + 15 - 20 = 0.
-					this.CurrentCheck.ServiceCharge(this.CurrentCheck.Tax() - this.CurrentCheck.Tip());
-					this.CurrentCheck.Total(this.CurrentCheck.Tip() + this.CurrentCheck.ServiceCharge() - this.CurrentCheck.Tax());
+					this.CurrentCheck.OtherPaid(this.CurrentCheck.TotalDue() - this.CurrentCheck.CashPaid());
+					this.CurrentCheck.ChangeDue(this.CurrentCheck.CashPaid() + this.CurrentCheck.OtherPaid() - this.CurrentCheck.TotalDue());
 
-					this.BuildReceiptBody(this.CurrentCheck.Additions(), this.CurrentCheck.Subtotal(), this.CurrentCheck.Discount(), this.CurrentCheck.Tip(), this.CurrentCheck.ServiceCharge(), this.CurrentCheck.PaymentMethod(), this.CurrentCheck.Items());
+					this.BuildReceiptBody(this.CurrentCheck.Additions(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Tip(), this.CurrentCheck.CashPaid(), this.CurrentCheck.OtherPaid(), this.CurrentCheck.PaymentMethod(), this.CurrentCheck.Items());
 
 					this.ShowPaymentMethod(this.CurrentCheck.PaymentMethod());
-					this.ShowServiceCharge(this.CurrentCheck.ServiceCharge());
+					this.ShowServiceCharge(this.CurrentCheck.OtherPaid());
 
-					this.ShowTotal(this.CurrentCheck.Total());
+					this.ShowTotal(this.CurrentCheck.ChangeDue());
 
 					this.PopPanelState();
 
@@ -1283,11 +1279,11 @@
 				case MainForm.PaymentSelector.Cancel:
 
 					this.CurrentCheck.PaymentMethod(PaymentMethods.cash);
-					this.CurrentCheck.Tip(0);
-					this.CurrentCheck.ServiceCharge(0);
-					this.CurrentCheck.Total(0);
+					this.CurrentCheck.CashPaid(0);
+					this.CurrentCheck.OtherPaid(0);
+					this.CurrentCheck.ChangeDue(0);
 
-					this.ShowTip(this.CurrentCheck.Tip()); this.ShowServiceCharge(this.CurrentCheck.ServiceCharge()); this.ShowTotal(this.CurrentCheck.Total());
+					this.ShowTip(this.CurrentCheck.CashPaid()); this.ShowServiceCharge(this.CurrentCheck.OtherPaid()); this.ShowTotal(this.CurrentCheck.ChangeDue());
 
 					this.PopPanelState();
 

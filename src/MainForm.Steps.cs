@@ -507,15 +507,15 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     #region Totals and payment options
 
     /// <summary>
-    /// The summary rows: amount due, tips (Discount), cash or other tender (Tip, ServiceCharge)
-    /// and change (Total).
+    /// The summary rows: amount due, tips (Tip), cash or other tender (CashPaid, OtherPaid)
+    /// and change (ChangeDue).
     /// </summary>
     private void RefreshTotals()
     {
         this.ShowTax(this.GetTotalDue());
-        this.ShowDiscount(this.CurrentCheck.Discount());
-        this.ShowTip(this.CurrentCheck.Tip());
-        this.ShowTotal(this.CurrentCheck.Total());
+        this.ShowDiscount(this.CurrentCheck.Tip());
+        this.ShowTip(this.CurrentCheck.CashPaid());
+        this.ShowTotal(this.CurrentCheck.ChangeDue());
     }
 
     private void ShowTax(decimal amount)

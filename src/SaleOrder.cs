@@ -15,7 +15,7 @@ internal sealed class SaleOrder : RecordBase
 {
 	private int _EventType;
 	private int _EventHours;
-	private string _CoverCharge;
+	private string _Reference;
 	/// <summary>
 	/// Lists are readonly and exposed only as read-only views, so changes go through the methods
 	/// below and set Dirty.
@@ -42,11 +42,11 @@ internal sealed class SaleOrder : RecordBase
 	public SaleOrder()
 	{
 	}
-	public SaleOrder(int et, int eh, string CoverCharge)
+	public SaleOrder(int series, int sequence, string reference)
 	{
-		_EventType = et;
-		_EventHours = eh;
-		_CoverCharge = CoverCharge;
+		_EventType = series;
+		_EventHours = sequence;
+		_Reference = reference;
 	}
 
 	public string Key()
@@ -63,12 +63,12 @@ internal sealed class SaleOrder : RecordBase
 	}
 	public string Reference()
 	{
-		return _CoverCharge;
+		return _Reference;
 	}
-	public void Reference(string CoverCharge)
+	public void Reference(string reference)
 	{
 		base.Dirty = true;
-		_CoverCharge = CoverCharge;
+		_Reference = reference;
 	}
 	public ReadOnlyCollection<string> Items()
 	{
@@ -126,56 +126,56 @@ internal sealed class SaleOrder : RecordBase
 		base.Dirty = true;
 		_CoverUnits = CoverUnits;
 	}
-	public decimal Subtotal()
+	public decimal CoverCharge()
 	{
 		return _ItemsTaxable;
 	}
-	public void Subtotal(decimal ItemsTaxable)
+	public void CoverCharge(decimal ItemsTaxable)
 	{
 		base.Dirty = true;
 		_ItemsTaxable = ItemsTaxable;
 	}
-	public decimal Discount()
+	public decimal Tip()
 	{
 		return _ItemsTaxesIncluded;
 	}
-	public void Discount(decimal ItemsTaxesIncluded)
+	public void Tip(decimal ItemsTaxesIncluded)
 	{
 		base.Dirty = true;
 		_ItemsTaxesIncluded = ItemsTaxesIncluded;
 	}
-	public decimal Tax()
+	public decimal TotalDue()
 	{
 		return _ItemsTaxesAdded;
 	}
-	public void Tax(decimal ItemsTaxesAdded)
+	public void TotalDue(decimal ItemsTaxesAdded)
 	{
 		base.Dirty = true;
 		_ItemsTaxesAdded = ItemsTaxesAdded;
 	}
-	public decimal Tip()
+	public decimal CashPaid()
 	{
 		return _RentalFees;
 	}
-	public void Tip(decimal RentalFees)
+	public void CashPaid(decimal RentalFees)
 	{
 		base.Dirty = true;
 		_RentalFees = RentalFees;
 	}
-	public decimal ServiceCharge()
+	public decimal OtherPaid()
 	{
 		return _SurCharge;
 	}
-	public void ServiceCharge(decimal SurCharge)
+	public void OtherPaid(decimal SurCharge)
 	{
 		base.Dirty = true;
 		_SurCharge = SurCharge;
 	}
-	public decimal Total()
+	public decimal ChangeDue()
 	{
 		return _Tips;
 	}
-	public void Total(decimal Tips)
+	public void ChangeDue(decimal Tips)
 	{
 		base.Dirty = true;
 		_Tips = Tips;
@@ -307,7 +307,7 @@ internal sealed class SaleOrder : RecordBase
 	/// </summary>
 	public SaleOrder Clone()
 	{
-		SaleOrder ev = new SaleOrder(_EventType, _EventHours, _CoverCharge);
+		SaleOrder ev = new SaleOrder(_EventType, _EventHours, _Reference);
 		foreach (string item in _Items) {
 			ev.AddItem(item);
 		}
@@ -321,12 +321,12 @@ internal sealed class SaleOrder : RecordBase
 		}
 		ev.Comment(_PromoCode);
 		ev.Covers(_CoverUnits);
-		ev.Subtotal(_ItemsTaxable);
-		ev.Discount(_ItemsTaxesIncluded);
-		ev.Tax(_ItemsTaxesAdded);
-		ev.Tip(_RentalFees);
-		ev.ServiceCharge(_SurCharge);
-		ev.Total(_Tips);
+		ev.CoverCharge(_ItemsTaxable);
+		ev.Tip(_ItemsTaxesIncluded);
+		ev.TotalDue(_ItemsTaxesAdded);
+		ev.CashPaid(_RentalFees);
+		ev.OtherPaid(_SurCharge);
+		ev.ChangeDue(_Tips);
 		ev.PaymentMethod(_PaymentType);
 		ev.Paid(_ProformaInvoice);
 		ev.Closed(_EventConfirmed);
@@ -343,7 +343,7 @@ internal sealed class SaleOrder : RecordBase
 	{
 		_EventType = ev.Series();
 		_EventHours = ev.Sequence();
-		_CoverCharge = ev.Reference();
+		_Reference = ev.Reference();
 		_Items.Clear();
 		foreach (string item in ev.Items()) {
 			_Items.Add(item);
@@ -360,12 +360,12 @@ internal sealed class SaleOrder : RecordBase
 		}
 		_PromoCode = ev.Comment();
 		_CoverUnits = ev.Covers();
-		_ItemsTaxable = ev.Subtotal();
-		_ItemsTaxesIncluded = ev.Discount();
-		_ItemsTaxesAdded = ev.Tax();
-		_RentalFees = ev.Tip();
-		_SurCharge = ev.ServiceCharge();
-		_Tips = ev.Total();
+		_ItemsTaxable = ev.CoverCharge();
+		_ItemsTaxesIncluded = ev.Tip();
+		_ItemsTaxesAdded = ev.TotalDue();
+		_RentalFees = ev.CashPaid();
+		_SurCharge = ev.OtherPaid();
+		_Tips = ev.ChangeDue();
 		_PaymentType = ev.PaymentMethod();
 		_ProformaInvoice = ev.Paid();
 		_EventConfirmed = ev.Closed();
@@ -397,7 +397,7 @@ internal sealed class SaleOrder : RecordBase
 	/// </summary>
 	public Sale BuildReceipt()
 	{
-		Sale sale = new Sale(_CoverCharge);
+		Sale sale = new Sale(_Reference);
 		sale.SetTicketNumber(_ReferenceNumber);
 		GridCell cell = PosData.OrderStore.FindReceiptPrinter(Cashier());
 		if (cell != null) {
@@ -443,7 +443,7 @@ internal sealed class SaleOrder : RecordBase
 		sb.Append(this._EventHours);
 		sb.Append('~');
 		sb.Append("covercharge=");
-		sb.Append(this._CoverCharge);
+		sb.Append(this._Reference);
 		sb.Append('~');
 		// Repeated values get keys numbered from 1 (itemid1, itemid2 and so on), which Deserialize
 		// reads back in order.
@@ -544,7 +544,7 @@ internal sealed class SaleOrder : RecordBase
 		}
 		index = sl.IndexOfKey("covercharge");
 		if (index > -1) {
-			this._CoverCharge = sl.GetByIndex(index) as string;
+			this._Reference = sl.GetByIndex(index) as string;
 		}
 		// Reading stops at the first missing number. After itemid1 and itemid3, only itemid1 is
 		// loaded.

@@ -36,7 +36,7 @@ internal sealed class SalesSummaryForm : Form
 
     /// <summary>
     /// Sums of the sales, read as SaleOrder.BuildReceipt stores a check: the cover charges (the
-    /// check's Subtotal), the tips (its Discount) and the amounts due (its Tax).
+    /// sale's Subtotal), the tips (its Discount) and the amounts due (its ServiceCharge).
     /// </summary>
     internal static Totals SumSales(List<Sale> sales)
     {

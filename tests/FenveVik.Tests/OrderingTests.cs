@@ -224,7 +224,7 @@ namespace FenveVik.Tests
             PosData.SetTaxMode(TaxModes.taxExclusive);
             Assert.Equal(11m, Till.Due(form));
             PosData.SetCoverChargeType(CoverChargeTypes.income);
-            Till.Get<SaleOrder>(form, "CurrentCheck").Subtotal(10m);
+            Till.Get<SaleOrder>(form, "CurrentCheck").CoverCharge(10m);
             Assert.Equal(22m, Till.Due(form));
             PosData.SetCoverChargeType(CoverChargeTypes.gratuity);
             Assert.Equal(21m, Till.Due(form));

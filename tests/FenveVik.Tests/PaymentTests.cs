@@ -49,7 +49,7 @@ namespace FenveVik.Tests
 
             SaleOrder check = Check(form);
             Assert.Equal(3, check.Covers());
-            Assert.Equal(7.5m, check.Subtotal());
+            Assert.Equal(7.5m, check.CoverCharge());
             Assert.True(check.Closed());
             Assert.All(check.Additions(), key => Assert.False(PosData.ItemStore.FindReceipt(key).GetTaxExempt()));
             Assert.Equal(21m, Till.Due(form));
@@ -71,10 +71,10 @@ namespace FenveVik.Tests
 
             Till.Click(form, "functionButton2");
             Till.Step(form, "2");
-            Assert.Equal(15.5m, check.Tax());
+            Assert.Equal(15.5m, check.TotalDue());
             Till.Step(form, "20");
             Assert.Equal(PaymentMethods.cash, check.PaymentMethod());
-            Assert.Equal(4.5m, check.Total());
+            Assert.Equal(4.5m, check.ChangeDue());
             Assert.True(Till.Get<Button>(form, "auxButton1").Visible);
 
             Till.Click(form, "auxButton1");
@@ -108,15 +108,15 @@ namespace FenveVik.Tests
             Till.Step(form, "5");
             Till.Step(form, "1");
             Assert.Equal(PaymentMethods.cashAndCard, check.PaymentMethod());
-            Assert.Equal(8.5m, check.ServiceCharge());
-            Assert.Equal(0m, check.Total());
+            Assert.Equal(8.5m, check.OtherPaid());
+            Assert.Equal(0m, check.ChangeDue());
 
             // Cancelling the sale asks for the tender again; exactly the amount due gives no change.
             Till.Click(form, "auxButton2");
-            Assert.Equal(0m, check.ServiceCharge());
+            Assert.Equal(0m, check.OtherPaid());
             Till.Step(form, "13.5");
             Assert.Equal(PaymentMethods.cash, check.PaymentMethod());
-            Assert.Equal(0m, check.Total());
+            Assert.Equal(0m, check.ChangeDue());
             Till.Click(form, "auxButton1");
             Assert.Empty(check.Additions());
             // What was typed in the steps does not run into the next product code.
@@ -146,7 +146,7 @@ namespace FenveVik.Tests
             Till.Step(form, string.Empty);
             Till.Step(form, "2");
             Assert.Equal(PaymentMethods.cheque, Check(form).PaymentMethod());
-            Assert.Equal(13.5m, Check(form).ServiceCharge());
+            Assert.Equal(13.5m, Check(form).OtherPaid());
         }
 
         [Fact]
@@ -160,14 +160,14 @@ namespace FenveVik.Tests
             Till.Click(form, "confirmToggle");
             // The second tender's cancel asks for the cash again.
             Till.Step(form, "1");
-            Assert.Equal(1m, check.Tip());
+            Assert.Equal(1m, check.CashPaid());
             Till.Click(form, "confirmToggle");
             Till.Click(form, "confirmToggle");
             // The tender's cancel clears the tip and asks for it again; its cancel ends the flow.
-            Assert.Equal(0m, check.Discount());
+            Assert.Equal(0m, check.Tip());
             Assert.True(Locked(form));
             Till.Click(form, "confirmToggle");
-            Assert.Equal(0m, check.Tax());
+            Assert.Equal(0m, check.TotalDue());
             Assert.False(Locked(form));
             Assert.Empty(Till.Get<System.Collections.Stack>(form, "undoStack"));
         }
