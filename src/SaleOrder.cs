@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Text;
 using FenveVik.Data.Domain;
 using FenveVik.Utils;
-using flag = System.Boolean;
 
 /// <summary>
 /// A sale order. Items, Additions and Removals are lists of id strings. Order identity is Series
@@ -34,8 +33,8 @@ internal sealed class SaleOrder : RecordBase
 	private decimal _SurCharge;
 	private decimal _Tips;
 	private PaymentMethods _PaymentType;
-	private flag _ProformaInvoice;
-	private flag _EventConfirmed;
+	private bool _ProformaInvoice;
+	private bool _EventConfirmed;
 	private string _ReferenceNumber = string.Empty;
 	private DateTime _Date = DateTime.Now;
 
@@ -189,11 +188,11 @@ internal sealed class SaleOrder : RecordBase
 		base.Dirty = true;
 		_PaymentType = PaymentType;
 	}
-	public flag Paid()
+	public bool Paid()
 	{
 		return _ProformaInvoice;
 	}
-	public void Paid(flag ProformaInvoice)
+	public void Paid(bool ProformaInvoice)
 	{
 		base.Dirty = true;
 		_ProformaInvoice = ProformaInvoice;
