@@ -25,7 +25,7 @@ sealed class CartItem : RecordBase
 	private string productCode;
 	private decimal unitPrice;
 	private readonly List<string> modifiers = new List<string>();
-	private bool taxExempt;
+	private bool needsCooking;
 
 	#endregion
 
@@ -80,15 +80,15 @@ sealed class CartItem : RecordBase
 		return modifiers.AsReadOnly();
 	}
 
-	public bool GetTaxExempt()
+	public bool GetNeedsCooking()
 	{
-		return taxExempt;
+		return needsCooking;
 	}
 
-	public void SetTaxExempt(bool value)
+	public void SetNeedsCooking(bool value)
 	{
 		Dirty = true;
-		taxExempt = value;
+		needsCooking = value;
 	}
 
 	/// <summary>
@@ -156,7 +156,7 @@ sealed class CartItem : RecordBase
 		{
 			modifiers.Add(modifierName);
 		}
-		taxExempt = item.GetTaxExempt();
+		needsCooking = item.GetNeedsCooking();
 	}
 
 	/// <summary>
@@ -192,7 +192,7 @@ sealed class CartItem : RecordBase
 			}
 		}
 
-		result.SetTaxExempt(taxExempt);
+		result.SetNeedsCooking(needsCooking);
 		result.Dirty = true;
 
 		return result;
@@ -236,9 +236,8 @@ sealed class CartItem : RecordBase
 	}
 
 	/// <summary>
-	/// Keys differ from field names: note is written as DishName, product code as
-	/// KitchenTicketPaperName and tax exemption as NeedsCooking; Deserialize must use the same
-	/// keys.
+	/// Keys differ from field names: note is written as DishName and product code as
+	/// KitchenTicketPaperName; Deserialize must use the same keys.
 	/// </summary>
 	public override string Serialize()
 	{
@@ -272,7 +271,7 @@ sealed class CartItem : RecordBase
 		}
 
 		result.Append("~NeedsCooking=");
-		result.Append(taxExempt);
+		result.Append(needsCooking);
 
 		return result.ToString();
 	}
@@ -335,7 +334,7 @@ sealed class CartItem : RecordBase
 		index = list.IndexOfKey("NeedsCooking");
 		if (index > -1)
 		{
-			taxExempt = Convert.ToBoolean((string)list.GetByIndex(index));
+			needsCooking = Convert.ToBoolean((string)list.GetByIndex(index));
 		}
 	}
 

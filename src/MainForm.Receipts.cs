@@ -661,9 +661,9 @@
 				// Only additions still flagged are routed, and the flag is cleared at once.
 				// RoutePrintJobs runs on confirm and again on each FinishPayment, and clearing the
 				// flag keeps an item from being sent to its kitchen printer twice.
-				if (item != null && item.GetTaxExempt() == true) {
+				if (item != null && item.GetNeedsCooking() == true) {
 
-					item.SetTaxExempt(false);
+					item.SetNeedsCooking(false);
 
 					order.Cashier(order.Till());
 					order.AddItem(order.Cashier());
@@ -1401,7 +1401,7 @@
 
 				// With no password configured, or for a flagged item, the item is removed at once.
 				// Otherwise its key is kept in act until the password step confirms.
-				if (PosData.GetLanguage().Equals(string.Empty) | item.GetTaxExempt()) {
+				if (PosData.GetLanguage().Equals(string.Empty) | item.GetNeedsCooking()) {
 
 					this.CurrentCheck.RemoveAddition(item.GetNote());
 					this.RefreshCheck();

@@ -266,7 +266,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// The new item is still to be sent to the kitchen, which its tax-exempt flag marks.
+    /// The new item is still to be sent to the kitchen, which its needs-cooking flag marks.
     /// </summary>
     private void AddCheckItem(MultiSelectionResult result, AlertRequest product, ReadOnlyCollection<ModifierOption> options)
     {
@@ -280,7 +280,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             {
                 item.AddModifier(option.ToKey());
             }
-            item.SetTaxExempt(true);
+            item.SetNeedsCooking(true);
             PosData.ItemStore.TryAddReceipt(item);
             this.SelectCheckKey(item.GetNote());
         }

@@ -29,7 +29,7 @@ sealed class OrderLine : RecordBase
 	private decimal unitPrice;
 	private readonly List<string> optionNames = new List<string>();
 	private readonly List<decimal> optionPrices = new List<decimal>();
-	private bool taxExempt;
+	private bool needsCooking;
 
 	#endregion
 
@@ -100,15 +100,15 @@ sealed class OrderLine : RecordBase
 		return optionPrices.AsReadOnly();
 	}
 
-	public bool GetTaxExempt()
+	public bool GetNeedsCooking()
 	{
-		return taxExempt;
+		return needsCooking;
 	}
 
-	public void SetTaxExempt(bool value)
+	public void SetNeedsCooking(bool value)
 	{
 		Dirty = true;
-		taxExempt = value;
+		needsCooking = value;
 	}
 
 	/// <summary>
@@ -165,7 +165,7 @@ sealed class OrderLine : RecordBase
 		{
 			optionPrices.Add(optionPrice);
 		}
-		taxExempt = line.GetTaxExempt();
+		needsCooking = line.GetNeedsCooking();
 	}
 
 	/// <summary>
@@ -215,7 +215,7 @@ sealed class OrderLine : RecordBase
 		}
 
 		result.Append("~NeedsCooking=");
-		result.Append(taxExempt);
+		result.Append(needsCooking);
 
 		return result.ToString();
 	}
@@ -295,7 +295,7 @@ sealed class OrderLine : RecordBase
 		index = list.IndexOfKey("NeedsCooking");
 		if (index > -1)
 		{
-			taxExempt = Convert.ToBoolean((string)list.GetByIndex(index));
+			needsCooking = Convert.ToBoolean((string)list.GetByIndex(index));
 		}
 	}
 

@@ -111,7 +111,7 @@ namespace FenveVik.Tests
             Assert.Equal("11", item.GetProductCode());
             Assert.Equal(new string[] { "1,3", "1,2" }, item.GetModifiers());
             Assert.Equal(1, item.GetQuantity());
-            Assert.True(item.GetTaxExempt());
+            Assert.True(item.GetNeedsCooking());
             Assert.Same(item, PosData.ItemStore.FindReceipt(item.GetNote()));
             Assert.Contains(item.GetNote(), Till.Get<SaleOrder>(form, "CurrentCheck").Additions());
             Assert.Equal(2.5m, Till.Due(form));
@@ -181,7 +181,7 @@ namespace FenveVik.Tests
             Assert.DoesNotContain(first.GetNote(), Till.Get<SaleOrder>(form, "CurrentCheck").Additions());
 
             CartItem sent = Till.AddItem(form, "12", "slotButton3");
-            sent.SetTaxExempt(false);
+            sent.SetNeedsCooking(false);
             Till.Click(form, "SelectButton");
             Till.Type(form, "98");
             Till.Click(form, "Keypad");
@@ -204,7 +204,7 @@ namespace FenveVik.Tests
         {
             MainForm form = Till.OpenWithOptions();
             CartItem item = Till.AddItem(form, "11", "slotButton2");
-            item.SetTaxExempt(false);
+            item.SetNeedsCooking(false);
             Label due = Till.Get<Label>(form, "summaryValueLabel1");
             due.Text = string.Empty;
             Till.Click(form, "SelectButton");

@@ -51,7 +51,7 @@ namespace FenveVik.Tests
             Assert.Equal(3, check.Covers());
             Assert.Equal(7.5m, check.CoverCharge());
             Assert.True(check.Closed());
-            Assert.All(check.Additions(), key => Assert.False(PosData.ItemStore.FindReceipt(key).GetTaxExempt()));
+            Assert.All(check.Additions(), key => Assert.False(PosData.ItemStore.FindReceipt(key).GetNeedsCooking()));
             Assert.Equal(21m, Till.Due(form));
             Assert.False(Locked(form));
 

@@ -160,7 +160,7 @@ namespace FenveVik.Tests
             Assert.DoesNotContain("Beer", tickets["Kitchen"]);
             Assert.Contains(beer.ToShortString(), tickets["Bar"]);
             Assert.DoesNotContain("Soup", tickets["Bar"]);
-            Assert.False(soup.GetTaxExempt() | beer.GetTaxExempt() | steak.GetTaxExempt());
+            Assert.False(soup.GetNeedsCooking() | beer.GetNeedsCooking() | steak.GetNeedsCooking());
 
             Till.AddItem(form, "13");
             tickets = Printed(() => Till.Click(form, "functionButton1"));
