@@ -906,7 +906,7 @@
 
 				case MainForm.SaleAction.Cancel:
 
-					// Cancel clears the tender amounts but keeps the cover amount, then asks for
+					// Cancel clears the tender amounts but keeps the tip, then asks for
 					// the tender again.
 					this.CurrentCheck.CashPaid(0);
 					this.CurrentCheck.OtherPaid(0);
@@ -995,7 +995,7 @@
 				case MainForm.PaymentAction.Cancel:
 
 					this.CurrentCheck.PaymentMethod(PaymentMethods.cash);
-					// Cancel at the tender stage also clears the cover amount, and the flow
+					// Cancel at the tender stage also clears the tip, and the flow
 					// restarts from amount entry.
 					this.CurrentCheck.Tip(0);
 					this.CurrentCheck.CashPaid(0);
@@ -1037,7 +1037,7 @@
 
 		}
 
-		private void HandleCoverCharge(MainForm.CoverChargeAction action, decimal amount)
+		private void HandleTipEntry(MainForm.CoverChargeAction action, decimal amount)
 		{
 			switch (action) {
 
@@ -1100,7 +1100,7 @@
 			// The status line shows the total due in the configured number format next to the
 			// check reference.
 			this.SetStatusText(StringTable.Get(-445520213) + this.GetTotalDue().ToString(StringTable.Get(-445527978)), false, Drawing.ContentAlignment.MiddleRight, this.CurrentCheck.Reference(), false, Drawing.ContentAlignment.MiddleRight);
-			this.BeginStep(new MainForm.AmountStep(this.HandleCoverCharge));
+			this.BeginStep(new MainForm.AmountStep(this.HandleTipEntry));
 
 		}
 
