@@ -302,7 +302,7 @@
 			// The date and time share a 42-character line, with the gap filling the space between
 			// them. For example, a 27-character date and an 8-character time leave 7 spaces. A
 			// combined length of 42 or more leaves a single space.
-			padding = Math.Max(1, 42 - date.Length - time.Length);
+			padding = Math.Max(1, ReceiptWriter.LineWidth - date.Length - time.Length);
 
 			writer.AddLine(date + new String(' ', padding) + time, false);
 			writer.AddLine(StringTable.Get(-445520512) + PosData.GetReceiptHeader(), false);
@@ -573,7 +573,7 @@
 			date = DateTime.Now.ToLongDateString();
 			time = DateTime.Now.ToLongTimeString();
 			// Same 42-character split as the receipt header.
-			padding = Math.Max(1, 42 - date.Length - time.Length);
+			padding = Math.Max(1, ReceiptWriter.LineWidth - date.Length - time.Length);
 
 			writer.AddLine(date + new String(' ', padding) + time, false);
 
