@@ -779,7 +779,7 @@
 
 			// The name and timestamp are set before BuildReceipt so the stored receipt carries
 			// them.
-			this.CurrentCheck.Notes(PosData.PrinterStore.GetNextName());
+			this.CurrentCheck.TicketNumber(PosData.PrinterStore.GetNextName());
 			this.CurrentCheck.Timestamp(DateTime.Now);
 
 			PosData.TaxStore.TryAddReport(this.CurrentCheck.BuildReceipt());

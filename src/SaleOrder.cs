@@ -206,11 +206,11 @@ internal sealed class SaleOrder : RecordBase
 		base.Dirty = true;
 		_EventConfirmed = EventConfirmed;
 	}
-	public string Notes()
+	public string TicketNumber()
 	{
 		return _ReferenceNumber;
 	}
-	public void Notes(string ReferenceNumber)
+	public void TicketNumber(string ReferenceNumber)
 	{
 		base.Dirty = true;
 		_ReferenceNumber = ReferenceNumber;
@@ -268,8 +268,8 @@ internal sealed class SaleOrder : RecordBase
 	}
 	/// <summary>
 	/// If the order has pending removals, they become the new additions and the items and cashier
-	/// stay. If not, the whole order is cleared. In both cases totals, flags and notes are reset,
-	/// and the timestamp becomes now.
+	/// stay. If not, the whole order is cleared. In both cases totals, flags and the ticket number
+	/// are reset, and the timestamp becomes now.
 	/// </summary>
 	public void Reset()
 	{
@@ -329,7 +329,7 @@ internal sealed class SaleOrder : RecordBase
 		ev.PaymentMethod(_PaymentType);
 		ev.Paid(_ProformaInvoice);
 		ev.Closed(_EventConfirmed);
-		ev.Notes(_ReferenceNumber);
+		ev.TicketNumber(_ReferenceNumber);
 		ev.Timestamp(_Date);
 		ev.Dirty = true;
 		return ev;
@@ -368,7 +368,7 @@ internal sealed class SaleOrder : RecordBase
 		_PaymentType = ev.PaymentMethod();
 		_ProformaInvoice = ev.Paid();
 		_EventConfirmed = ev.Closed();
-		_ReferenceNumber = ev.Notes();
+		_ReferenceNumber = ev.TicketNumber();
 		_Date = ev.Timestamp();
 	}
 

@@ -82,7 +82,7 @@ namespace FenveVik.Tests
             Assert.False(Locked(form));
             SaleOrder previous = Till.Get<SaleOrder>(form, "PreviousCheck");
             Assert.Equal(items, previous.Additions());
-            Sale sale = PosData.TaxStore.FindReport(previous.Notes());
+            Sale sale = PosData.TaxStore.FindReport(previous.TicketNumber());
             Assert.Equal(2m, sale.GetDiscountAmount());
             Assert.Equal(15.5m, sale.GetServiceCharge());
             Assert.Equal(20m, sale.GetTaxAmount());
@@ -94,7 +94,7 @@ namespace FenveVik.Tests
 
             // The files hold them once the till has stopped.
             Till.Down();
-            Assert.Contains(File.ReadAllLines(Till.Data + "report.lst"), text => text.Contains(previous.Notes()));
+            Assert.Contains(File.ReadAllLines(Till.Data + "report.lst"), text => text.Contains(previous.TicketNumber()));
             Assert.Contains(File.ReadAllLines(Till.Data + StringTable.qz(-445524981)), text => text.Contains(items[2]));
         }
 
