@@ -302,7 +302,7 @@
 			// The date and time share a 42-character line, with the gap filling the space between
 			// them. For example, a 27-character date and an 8-character time leave 7 spaces. A
 			// combined length of 42 or more leaves a single space.
-			padding = Math.Max(1, 42 - date.Length - time.Length);
+			padding = Math.Max(1, ReceiptWriter.LineWidth - date.Length - time.Length);
 
 			writer.AddLine(date + new String(' ', padding) + time, false);
 			writer.AddLine(StringTable.Get(-445520512) + PosData.GetReceiptHeader(), false);
@@ -573,7 +573,7 @@
 			date = DateTime.Now.ToLongDateString();
 			time = DateTime.Now.ToLongTimeString();
 			// Same 42-character split as the receipt header.
-			padding = Math.Max(1, 42 - date.Length - time.Length);
+			padding = Math.Max(1, ReceiptWriter.LineWidth - date.Length - time.Length);
 
 			writer.AddLine(date + new String(' ', padding) + time, false);
 
@@ -661,9 +661,9 @@
 				// Only additions still flagged are routed, and the flag is cleared at once.
 				// RoutePrintJobs runs on confirm and again on each FinishPayment, and clearing the
 				// flag keeps an item from being sent to its kitchen printer twice.
-				if (item != null && item.GetTaxExempt() == true) {
+				if (item != null && item.GetNeedsCooking() == true) {
 
-					item.SetTaxExempt(false);
+					item.SetNeedsCooking(false);
 
 					order.Cashier(order.Till());
 					order.AddItem(order.Cashier());
@@ -779,7 +779,7 @@
 
 			// The name and timestamp are set before BuildReceipt so the stored receipt carries
 			// them.
-			this.CurrentCheck.Notes(PosData.PrinterStore.GetNextName());
+			this.CurrentCheck.TicketNumber(PosData.PrinterStore.GetNextName());
 			this.CurrentCheck.Timestamp(DateTime.Now);
 
 			PosData.TaxStore.TryAddReport(this.CurrentCheck.BuildReceipt());
@@ -885,10 +885,7 @@
 
 							this.RoutePrintJobs(this.CurrentCheck);
 
-							// Argument order maps the check fields to the receipt: Subtotal is the
-							// cover charge, Discount is the extra charge, Tip is the cash paid and
-							// ServiceCharge is the other tender.
-							this.WriteReceipt(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.Subtotal(), this.CurrentCheck.Discount(), this.CurrentCheck.Tip(), this.CurrentCheck.ServiceCharge(), this.CurrentCheck.PaymentMethod(), true, this.CurrentCheck.Items());
+							this.WriteReceipt(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Tip(), this.CurrentCheck.CashPaid(), this.CurrentCheck.OtherPaid(), this.CurrentCheck.PaymentMethod(), true, this.CurrentCheck.Items());
 							this.CurrentCheck.Paid(true);
 
 							this.SaveCheck();
@@ -909,13 +906,13 @@
 
 				case MainForm.SaleAction.Cancel:
 
-					// Cancel clears the tender amounts but keeps the cover amount, then asks for
+					// Cancel clears the tender amounts but keeps the tip, then asks for
 					// the tender again.
-					this.CurrentCheck.Tip(0);
-					this.CurrentCheck.ServiceCharge(0);
-					this.CurrentCheck.Total(0);
+					this.CurrentCheck.CashPaid(0);
+					this.CurrentCheck.OtherPaid(0);
+					this.CurrentCheck.ChangeDue(0);
 
-					this.ShowTip(this.CurrentCheck.Tip()); this.ShowServiceCharge(this.CurrentCheck.ServiceCharge()); this.ShowTotal(this.CurrentCheck.Total());
+					this.ShowTip(this.CurrentCheck.CashPaid()); this.ShowServiceCharge(this.CurrentCheck.OtherPaid()); this.ShowTotal(this.CurrentCheck.ChangeDue());
 
 					this.ClearReceiptLines();
 
@@ -959,12 +956,12 @@
 				case MainForm.PaymentAction.Confirm:
 
 					this.CurrentCheck.PaymentMethod(PaymentMethods.cash);
-					this.CurrentCheck.Tip(amount);
+					this.CurrentCheck.CashPaid(amount);
 
 					// Cash tendered below the amount due leads to a choice of a second tender for
 					// the rest. Otherwise the tendered amount covers the check and the rest is
 					// change.
-					if (this.CurrentCheck.Tip() < this.CurrentCheck.Tax()) {
+					if (this.CurrentCheck.CashPaid() < this.CurrentCheck.TotalDue()) {
 
 						this.RefreshPanels();
 
@@ -973,13 +970,13 @@
 					}
 					else {
 
-						// Total holds the change owed: tendered plus other tender minus due. For
-						// example, 25.00 cash against 20.00 due gives 5.00.
-						this.CurrentCheck.Total(this.CurrentCheck.Tip() + this.CurrentCheck.ServiceCharge() - this.CurrentCheck.Tax());
+						// The change owed is tendered plus other tender minus due. For example,
+						// 25.00 cash against 20.00 due gives 5.00.
+						this.CurrentCheck.ChangeDue(this.CurrentCheck.CashPaid() + this.CurrentCheck.OtherPaid() - this.CurrentCheck.TotalDue());
 
-						this.BuildReceiptBody(this.CurrentCheck.Additions(), this.CurrentCheck.Subtotal(), this.CurrentCheck.Discount(), this.CurrentCheck.Tip(), this.CurrentCheck.ServiceCharge(), this.CurrentCheck.PaymentMethod(), this.CurrentCheck.Items());
+						this.BuildReceiptBody(this.CurrentCheck.Additions(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Tip(), this.CurrentCheck.CashPaid(), this.CurrentCheck.OtherPaid(), this.CurrentCheck.PaymentMethod(), this.CurrentCheck.Items());
 
-						this.ShowTotal(this.CurrentCheck.Total());
+						this.ShowTotal(this.CurrentCheck.ChangeDue());
 
 						this.PopPanelState();
 
@@ -998,15 +995,15 @@
 				case MainForm.PaymentAction.Cancel:
 
 					this.CurrentCheck.PaymentMethod(PaymentMethods.cash);
-					// Cancel at the tender stage also clears the cover amount, and the flow
+					// Cancel at the tender stage also clears the tip, and the flow
 					// restarts from amount entry.
-					this.CurrentCheck.Discount(0);
 					this.CurrentCheck.Tip(0);
-					this.CurrentCheck.ServiceCharge(0);
-					this.CurrentCheck.Total(0);
+					this.CurrentCheck.CashPaid(0);
+					this.CurrentCheck.OtherPaid(0);
+					this.CurrentCheck.ChangeDue(0);
 
-					this.ShowDiscount(this.CurrentCheck.Discount());
-					this.ShowTip(this.CurrentCheck.Tip()); this.ShowServiceCharge(this.CurrentCheck.ServiceCharge()); this.ShowTotal(this.CurrentCheck.Total());
+					this.ShowDiscount(this.CurrentCheck.Tip());
+					this.ShowTip(this.CurrentCheck.CashPaid()); this.ShowServiceCharge(this.CurrentCheck.OtherPaid()); this.ShowTotal(this.CurrentCheck.ChangeDue());
 
 					this.PopPanelState();
 
@@ -1040,18 +1037,18 @@
 
 		}
 
-		private void HandleCoverCharge(MainForm.CoverChargeAction action, decimal amount)
+		private void HandleTipEntry(MainForm.CoverChargeAction action, decimal amount)
 		{
 			switch (action) {
 
 				case MainForm.CoverChargeAction.Confirm:
 
-					this.CurrentCheck.Discount(amount);
-					// Tax holds the total due once the cover amount is known. The tender steps
-					// compare cash against this value.
-					this.CurrentCheck.Tax(this.GetTotalDue());
+					this.CurrentCheck.Tip(amount);
+					// The total due is kept once the tip is known. The tender steps compare
+					// cash against this value.
+					this.CurrentCheck.TotalDue(this.GetTotalDue());
 
-					this.ShowTax(this.CurrentCheck.Tax());
+					this.ShowTax(this.CurrentCheck.TotalDue());
 
 					this.PopPanelState();
 
@@ -1069,8 +1066,8 @@
 				// further step.
 				case MainForm.CoverChargeAction.Cancel:
 
-					this.CurrentCheck.Discount(0);
-					this.CurrentCheck.Tax(0);
+					this.CurrentCheck.Tip(0);
+					this.CurrentCheck.TotalDue(0);
 
 					this.RefreshTotals();
 
@@ -1103,7 +1100,7 @@
 			// The status line shows the total due in the configured number format next to the
 			// check reference.
 			this.SetStatusText(StringTable.Get(-445520213) + this.GetTotalDue().ToString(StringTable.Get(-445527978)), false, Drawing.ContentAlignment.MiddleRight, this.CurrentCheck.Reference(), false, Drawing.ContentAlignment.MiddleRight);
-			this.BeginStep(new MainForm.AmountStep(this.HandleCoverCharge));
+			this.BeginStep(new MainForm.AmountStep(this.HandleTipEntry));
 
 		}
 
@@ -1181,16 +1178,15 @@
 		private void FinishPayment()
 		{
 
-			// Subtotal carries the cover charge. Zero means no cover line is printed on the
-			// summary.
+			// A cover charge of zero means no cover line is printed on the summary.
 			if (PosData.HasCoverCharge() == true) {
 
-				this.CurrentCheck.Subtotal(this.GetCoverCharge());
+				this.CurrentCheck.CoverCharge(this.GetCoverCharge());
 
 			}
 			else {
 
-				this.CurrentCheck.Subtotal(0);
+				this.CurrentCheck.CoverCharge(0);
 
 			}
 
@@ -1202,7 +1198,7 @@
 				if (this.CurrentCheck.HasChanges() == true) {
 
 					this.RoutePrintJobs(this.CurrentCheck);
-					this.WriteSummaryReceipt(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.Subtotal(), this.CurrentCheck.Items());
+					this.WriteSummaryReceipt(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Items());
 
 					this.CurrentCheck.Closed(true);
 
@@ -1213,7 +1209,7 @@
 			}
 
 			this.RoutePrintJobs(this.CurrentCheck);
-			this.WriteSummaryReprint(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.Subtotal(), this.CurrentCheck.Items());
+			this.WriteSummaryReprint(this.CurrentCheck.Additions(), this.CurrentCheck.Comment(), this.CurrentCheck.Reference(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Items());
 
 		}
 
@@ -1227,7 +1223,7 @@
 					// A positive cash amount means the check is split, so card, cheque and other
 					// become their cash-and-X forms. Picking cash leaves the method as cash, which
 					// was set when the amount was confirmed.
-					if (this.CurrentCheck.Tip() > 0) {
+					if (this.CurrentCheck.CashPaid() > 0) {
 
 						switch (paymentMethod) {
 
@@ -1258,15 +1254,15 @@
 					// The second tender takes whatever the cash left unpaid, so the total (change)
 					// here always comes out to zero. For example, due 20.00 and cash 5.00 gives
 					// other 15.00 and total 5 + 15 - 20 = 0.
-					this.CurrentCheck.ServiceCharge(this.CurrentCheck.Tax() - this.CurrentCheck.Tip());
-					this.CurrentCheck.Total(this.CurrentCheck.Tip() + this.CurrentCheck.ServiceCharge() - this.CurrentCheck.Tax());
+					this.CurrentCheck.OtherPaid(this.CurrentCheck.TotalDue() - this.CurrentCheck.CashPaid());
+					this.CurrentCheck.ChangeDue(this.CurrentCheck.CashPaid() + this.CurrentCheck.OtherPaid() - this.CurrentCheck.TotalDue());
 
-					this.BuildReceiptBody(this.CurrentCheck.Additions(), this.CurrentCheck.Subtotal(), this.CurrentCheck.Discount(), this.CurrentCheck.Tip(), this.CurrentCheck.ServiceCharge(), this.CurrentCheck.PaymentMethod(), this.CurrentCheck.Items());
+					this.BuildReceiptBody(this.CurrentCheck.Additions(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Tip(), this.CurrentCheck.CashPaid(), this.CurrentCheck.OtherPaid(), this.CurrentCheck.PaymentMethod(), this.CurrentCheck.Items());
 
 					this.ShowPaymentMethod(this.CurrentCheck.PaymentMethod());
-					this.ShowServiceCharge(this.CurrentCheck.ServiceCharge());
+					this.ShowServiceCharge(this.CurrentCheck.OtherPaid());
 
-					this.ShowTotal(this.CurrentCheck.Total());
+					this.ShowTotal(this.CurrentCheck.ChangeDue());
 
 					this.PopPanelState();
 
@@ -1283,11 +1279,11 @@
 				case MainForm.PaymentSelector.Cancel:
 
 					this.CurrentCheck.PaymentMethod(PaymentMethods.cash);
-					this.CurrentCheck.Tip(0);
-					this.CurrentCheck.ServiceCharge(0);
-					this.CurrentCheck.Total(0);
+					this.CurrentCheck.CashPaid(0);
+					this.CurrentCheck.OtherPaid(0);
+					this.CurrentCheck.ChangeDue(0);
 
-					this.ShowTip(this.CurrentCheck.Tip()); this.ShowServiceCharge(this.CurrentCheck.ServiceCharge()); this.ShowTotal(this.CurrentCheck.Total());
+					this.ShowTip(this.CurrentCheck.CashPaid()); this.ShowServiceCharge(this.CurrentCheck.OtherPaid()); this.ShowTotal(this.CurrentCheck.ChangeDue());
 
 					this.PopPanelState();
 
@@ -1405,7 +1401,7 @@
 
 				// With no password configured, or for a flagged item, the item is removed at once.
 				// Otherwise its key is kept in act until the password step confirms.
-				if (PosData.GetLanguage().Equals(string.Empty) | item.GetTaxExempt()) {
+				if (PosData.GetLanguage().Equals(string.Empty) | item.GetNeedsCooking()) {
 
 					this.CurrentCheck.RemoveAddition(item.GetNote());
 					this.RefreshCheck();

@@ -266,7 +266,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// The new item is still to be sent to the kitchen, which its tax-exempt flag marks.
+    /// The new item is still to be sent to the kitchen, which its needs-cooking flag marks.
     /// </summary>
     private void AddCheckItem(MultiSelectionResult result, AlertRequest product, ReadOnlyCollection<ModifierOption> options)
     {
@@ -280,7 +280,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             {
                 item.AddModifier(option.ToKey());
             }
-            item.SetTaxExempt(true);
+            item.SetNeedsCooking(true);
             PosData.ItemStore.TryAddReceipt(item);
             this.SelectCheckKey(item.GetNote());
         }
@@ -507,15 +507,15 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     #region Totals and payment options
 
     /// <summary>
-    /// The summary rows: amount due, tips (Discount), cash or other tender (Tip, ServiceCharge)
-    /// and change (Total).
+    /// The summary rows: amount due, tips (Tip), cash or other tender (CashPaid, OtherPaid)
+    /// and change (ChangeDue).
     /// </summary>
     private void RefreshTotals()
     {
         this.ShowTax(this.GetTotalDue());
-        this.ShowDiscount(this.CurrentCheck.Discount());
-        this.ShowTip(this.CurrentCheck.Tip());
-        this.ShowTotal(this.CurrentCheck.Total());
+        this.ShowDiscount(this.CurrentCheck.Tip());
+        this.ShowTip(this.CurrentCheck.CashPaid());
+        this.ShowTotal(this.CurrentCheck.ChangeDue());
     }
 
     private void ShowTax(decimal amount)

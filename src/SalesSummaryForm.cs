@@ -10,9 +10,9 @@ using FenveVik.Utils;
 /// Summary of the stored sales (PosData.TaxStore): the number of sales, the sums of their cover
 /// charges, tips and amounts due, then the count and amount due per payment method.
 /// </summary>
-internal sealed class ReportForm2 : Form
+internal sealed class SalesSummaryForm : Form
 {
-    public ReportForm2()
+    public SalesSummaryForm()
     {
         this.SuspendLayout();
         InitializeComponent();
@@ -24,9 +24,9 @@ internal sealed class ReportForm2 : Form
         // Lines: sales count, cover charges, tips, amounts due, an empty line, then one line per
         // payment method with its count and amount due.
         this.summaryListBox.Items.Add(Line(string.Empty, sales.Count.ToString(), string.Empty));
-        this.summaryListBox.Items.Add(Line(PosData.GetCompanyName(), string.Empty, totals.Amount1.ToString("#,##0.00")));
-        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520626), string.Empty, totals.Amount2.ToString("#,##0.00")));
-        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520601), string.Empty, totals.Amount3.ToString("#,##0.00")));
+        this.summaryListBox.Items.Add(Line(PosData.GetCompanyName(), string.Empty, totals.CoverCharges.ToString("#,##0.00")));
+        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520626), string.Empty, totals.Tips.ToString("#,##0.00")));
+        this.summaryListBox.Items.Add(Line(StringTable.Get(-445520601), string.Empty, totals.AmountsDue.ToString("#,##0.00")));
         this.summaryListBox.Items.Add(string.Empty);
         foreach (ItemBatch batch in GroupByPaymentMethod(sales))
         {
@@ -35,17 +35,17 @@ internal sealed class ReportForm2 : Form
     }
 
     /// <summary>
-    /// Sums of the sales, read as SaleOrder.BuildReceipt stores a check: Amount1 the cover charges
-    /// (the check's Subtotal), Amount2 the tips (its Discount), Amount3 the amounts due (its Tax).
+    /// Sums of the sales, read as SaleOrder.BuildReceipt stores a check: the cover charges (the
+    /// sale's Subtotal), the tips (its Discount) and the amounts due (its ServiceCharge).
     /// </summary>
     internal static Totals SumSales(List<Sale> sales)
     {
         Totals totals = new Totals();
         foreach (Sale sale in sales)
         {
-            totals.Amount1 += sale.GetSubtotal();
-            totals.Amount2 += sale.GetDiscountAmount();
-            totals.Amount3 += sale.GetServiceCharge();
+            totals.CoverCharges += sale.GetSubtotal();
+            totals.Tips += sale.GetDiscountAmount();
+            totals.AmountsDue += sale.GetServiceCharge();
         }
         return totals;
     }
@@ -133,7 +133,7 @@ internal sealed class ReportForm2 : Form
         base.Controls.Add(this.titleLabel);
         this.Font = new Font(StringTable.Get(-445523977), 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
         base.FormBorderStyle = FormBorderStyle.None;
-        this.Name = "ReportForm2";
+        this.Name = "SalesSummaryForm";
         this.ShowInTaskbar = false;
         base.StartPosition = FormStartPosition.CenterScreen;
         this.Text = StringTable.Get(-445524277);
