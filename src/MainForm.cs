@@ -135,10 +135,10 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         switch (type)
         {
             case Refund.Selected:
-                // OnSlotClicked bumps Nexus just before this call. A button created in that same
+                // OnSlotClicked bumps TapCount just before this call. A button created in that same
                 // click was set to -1, so it arrives here as 0 and skips the choice dialog. An
                 // existing item that started at 0 arrives as 1 and gets the dialog.
-                if (option.Nexus > 0)
+                if (option.TapCount > 0)
                 {
                     // The panel state is saved before the modal dialogs and restored after them,
                     // so the grid behind them comes back unchanged.
@@ -375,7 +375,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                     // Set to -1 so that the increment below brings it to 0. Example: create, then
                     // -1 becomes 0, so RunSlotAction skips the choice dialog. The next tap gives
                     // 1, which opens it.
-                    option.Nexus = -1;
+                    option.TapCount = -1;
                     button.Text = option.Name;
                     button.Tag = option;
                     PosData.ProductStore.TryAddPayment(option);
@@ -396,7 +396,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             // re-enter while the dialogs are open. The callback re-attaches them through
             // BindSlotHandler.
             this.DetachSlotHandlers();
-            option.Nexus++;
+            option.TapCount++;
             this.commandHandler.Invoke(Refund.Selected, option);
         }
     }
@@ -610,7 +610,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                 option = entryEditorDialog.ProductProperty;
                 if (!option.Name.Equals(string.Empty))
                 {
-                    option.Nexus = -1;
+                    option.TapCount = -1;
                     button.Text = option.Name;
                     button.Tag = option;
                     PosData.ProductStore.TryAddPayment(option);
@@ -626,7 +626,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         if (option != null)
         {
             // The use count rises on every tap, including the tap that deselects an item.
-            option.Nexus++;
+            option.TapCount++;
             if (this.ToggleSlotSelection(button))
             {
                 // The Contains checks keep the list free of duplicates, even if the colour and the
@@ -834,7 +834,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         ModifierOption option = button.Tag as ModifierOption;
         if (option != null)
         {
-            option.Nexus++;
+            option.TapCount++;
             if (this.ToggleMultiSelectMark(button))
             {
                 if (!this.multiSelectedEntries.Contains(option))

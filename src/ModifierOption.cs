@@ -17,7 +17,7 @@ internal sealed class ModifierOption : RecordBase
 	/// <summary>
 	/// Counts taps on this till. It is not serialized, not copied and does not set Dirty.
 	/// </summary>
-	public int Nexus;
+	public int TapCount;
 
 	public ModifierOption()
 	{
@@ -81,7 +81,7 @@ internal sealed class ModifierOption : RecordBase
 	}
 
 	/// <summary>
-	/// Copies page, slot, name, group and price. Nexus, DbAction and Dirty stay as they are.
+	/// Copies page, slot, name, group and price. TapCount, DbAction and Dirty stay as they are.
 	/// </summary>
 	public void CopyFrom(ModifierOption option)
 	{
