@@ -80,7 +80,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
         return null;
     }
 
-    public List<AlertRequest> gets()
+    public List<AlertRequest> Snapshot()
     {
         List<AlertRequest> list;
         SortedList<string, AlertRequest> requests = this.requests;
@@ -123,7 +123,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
         this.directory = directory;
         this.file = this.directory + "covercharge.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -152,7 +152,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void notify(AlertRequest value, DBActions action)
@@ -166,9 +166,9 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// Broadcasts each request edited locally since the last tick as an update, then clears its Dirty
     /// flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<AlertRequest> list = this.gets();
+        List<AlertRequest> list = this.Snapshot();
         foreach (AlertRequest request in list)
         {
             if (request.Dirty)
@@ -262,11 +262,11 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -289,7 +289,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// One line per record. Duplicate keys are skipped. If there is no file, the list starts
     /// empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -334,7 +334,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<AlertRequest> list = this.gets();
+                List<AlertRequest> list = this.Snapshot();
                 foreach (AlertRequest request in list)
                 {
                     writer.WriteLine(request.Serialize());

@@ -80,7 +80,7 @@ internal sealed class GratuityHost : IGratuityHost
         return null;
     }
 
-    public List<ValueEntry> gets()
+    public List<ValueEntry> Snapshot()
     {
         List<ValueEntry> list;
         SortedList<string, ValueEntry> entries = this.entries;
@@ -109,7 +109,7 @@ internal sealed class GratuityHost : IGratuityHost
         this.directory = directory;
         this.file = this.directory + "gratuity.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -138,7 +138,7 @@ internal sealed class GratuityHost : IGratuityHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void notify(ValueEntry value, DBActions action)
@@ -152,9 +152,9 @@ internal sealed class GratuityHost : IGratuityHost
     /// Broadcasts each entry edited locally since the last tick as an update, then clears its Dirty
     /// flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<ValueEntry> list = this.gets();
+        List<ValueEntry> list = this.Snapshot();
         foreach (ValueEntry entry in list)
         {
             if (entry.Dirty)
@@ -248,11 +248,11 @@ internal sealed class GratuityHost : IGratuityHost
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -275,7 +275,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// One line per record. Duplicate keys are skipped. If there is no file, the list starts
     /// empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -320,7 +320,7 @@ internal sealed class GratuityHost : IGratuityHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<ValueEntry> list = this.gets();
+                List<ValueEntry> list = this.Snapshot();
                 foreach (ValueEntry entry in list)
                 {
                     writer.WriteLine(entry.Serialize());

@@ -27,7 +27,7 @@ internal sealed class GratuityReportControl : UserControl
     {
         this.titleLabel.Text = option.ToString();
         this.sharesListBox.Items.Clear();
-        foreach (KeyValuePair<string, decimal> share in ComputeShares(option, PosData.TaxStore.gets(), StaffNames(PosData.OrderStore.Snapshot())))
+        foreach (KeyValuePair<string, decimal> share in ComputeShares(option, PosData.TaxStore.Snapshot(), StaffNames(PosData.OrderStore.Snapshot())))
         {
             this.sharesListBox.Items.Add(share.Key.PadRight(22, ' ') + share.Value.ToString("#,##0.00").PadLeft(10, ' '));
         }

@@ -127,7 +127,7 @@ interface IReportHost
     void ClearReports();
     void SetReportEnabled(bool enabled);
     void Clear();
-    System.Collections.Generic.List<Sale> gets();
+    System.Collections.Generic.List<Sale> Snapshot();
 }
 
 /// <summary>
@@ -142,7 +142,7 @@ interface ITaxHost
     void ConnectTax(string name, SettingsBroadcaster broadcaster);
     void SetTaxEnabled(bool enabled);
     void Close();
-    System.Collections.Generic.List<SaleOrder> gets();
+    System.Collections.Generic.List<SaleOrder> Snapshot();
 }
 
 /// <summary>

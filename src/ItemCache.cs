@@ -80,7 +80,7 @@ internal sealed class ItemCache : IValueHost
         return null;
     }
 
-    public List<OrderLine> gets()
+    public List<OrderLine> Snapshot()
     {
         List<OrderLine> list;
         SortedList<string, OrderLine> lines = this.lines;
@@ -123,7 +123,7 @@ internal sealed class ItemCache : IValueHost
         this.directory = directory;
         this.file = this.directory + StringTable.qz(-445524981);
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -152,7 +152,7 @@ internal sealed class ItemCache : IValueHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void sendClear()
@@ -171,9 +171,9 @@ internal sealed class ItemCache : IValueHost
     /// Broadcasts each line edited locally since the last tick as an update, then clears its Dirty
     /// flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<OrderLine> list = this.gets();
+        List<OrderLine> list = this.Snapshot();
         foreach (OrderLine line in list)
         {
             if (line.Dirty)
@@ -275,11 +275,11 @@ internal sealed class ItemCache : IValueHost
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -302,7 +302,7 @@ internal sealed class ItemCache : IValueHost
     /// One line per record. Duplicate notes are skipped. If there is no file, the list starts
     /// empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -347,7 +347,7 @@ internal sealed class ItemCache : IValueHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<OrderLine> list = this.gets();
+                List<OrderLine> list = this.Snapshot();
                 foreach (OrderLine line in list)
                 {
                     writer.WriteLine(line.Serialize());

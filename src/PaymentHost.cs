@@ -80,7 +80,7 @@ internal sealed class PaymentHost : IPaymentHost
         return null;
     }
 
-    public List<ModifierOption> gets()
+    public List<ModifierOption> Snapshot()
     {
         List<ModifierOption> list;
         SortedList<string, ModifierOption> options = this.options;
@@ -109,7 +109,7 @@ internal sealed class PaymentHost : IPaymentHost
         this.directory = directory;
         this.file = this.directory + "payment.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -138,7 +138,7 @@ internal sealed class PaymentHost : IPaymentHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void notify(ModifierOption value, DBActions action)
@@ -152,9 +152,9 @@ internal sealed class PaymentHost : IPaymentHost
     /// Broadcasts each option edited locally since the last tick as an update, then clears its Dirty
     /// flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<ModifierOption> list = this.gets();
+        List<ModifierOption> list = this.Snapshot();
         foreach (ModifierOption option in list)
         {
             if (option.Dirty)
@@ -248,11 +248,11 @@ internal sealed class PaymentHost : IPaymentHost
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -275,7 +275,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// One line per record. Duplicate keys are skipped. If there is no file, the list starts
     /// empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -320,7 +320,7 @@ internal sealed class PaymentHost : IPaymentHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<ModifierOption> list = this.gets();
+                List<ModifierOption> list = this.Snapshot();
                 foreach (ModifierOption option in list)
                 {
                     writer.WriteLine(option.Serialize());

@@ -72,7 +72,7 @@ internal sealed class RecordCache : ITaxHost
     /// Returns a copy of the values taken under the lock, so callers can iterate while the timer
     /// thread changes the list. The orders in it are the same shared objects.
     /// </summary>
-    public List<SaleOrder> gets()
+    public List<SaleOrder> Snapshot()
     {
         List<SaleOrder> list;
         SortedList<string, SaleOrder> orders = this.orders;
@@ -102,7 +102,7 @@ internal sealed class RecordCache : ITaxHost
         this.directory = directory;
         this.file = this.directory + StringTable.qz(-445525240);
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         // One-shot timer (period -1). The callback re-arms it itself, so a slow tick can never
         // overlap the next one.
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
@@ -136,7 +136,7 @@ internal sealed class RecordCache : ITaxHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     /// <summary>
@@ -154,9 +154,9 @@ internal sealed class RecordCache : ITaxHost
     /// Pushes local edits. Any order marked Dirty since the last tick is broadcast as an update,
     /// except the entry with the reserved key, which is only cleared.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<SaleOrder> list = this.gets();
+        List<SaleOrder> list = this.Snapshot();
         foreach (SaleOrder order in list)
         {
             if (order.Dirty)
@@ -257,11 +257,11 @@ internal sealed class RecordCache : ITaxHost
     /// timer is re-armed until Close. Sixty ticks give a save about once a minute; a save that
     /// failed is tried again on the next tick.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -284,7 +284,7 @@ internal sealed class RecordCache : ITaxHost
     /// Loads one serialized order per line. Lines whose key is already present are skipped by
     /// TryAddTax.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -332,7 +332,7 @@ internal sealed class RecordCache : ITaxHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<SaleOrder> list = this.gets();
+                List<SaleOrder> list = this.Snapshot();
                 foreach (SaleOrder order in list)
                 {
                     writer.WriteLine(order.Serialize());
@@ -348,7 +348,7 @@ internal sealed class RecordCache : ITaxHost
 
     /// <summary>
     /// Called only when no cache file exists, and runs without the lock before the timer's first
-    /// tick. The entry under the first key is the one receive() never broadcasts.
+    /// tick. The entry under the first key is the one sendEdits() never broadcasts.
     /// </summary>
     private void buildDefaults()
     {

@@ -19,7 +19,7 @@ internal sealed class ReportForm2 : Form
         FormStyler.CenterForm(this);
         this.ResumeLayout(false);
 
-        List<Sale> sales = PosData.TaxStore.gets();
+        List<Sale> sales = PosData.TaxStore.Snapshot();
         Totals totals = SumSales(sales);
         // Lines: sales count, cover charges, tips, amounts due, an empty line, then one line per
         // payment method with its count and amount due.

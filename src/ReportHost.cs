@@ -61,7 +61,7 @@ internal sealed class ReportHost : IReportHost
         return null;
     }
 
-    public List<Sale> gets()
+    public List<Sale> Snapshot()
     {
         List<Sale> list;
         SortedList<string, Sale> sales = this.sales;
@@ -104,7 +104,7 @@ internal sealed class ReportHost : IReportHost
         this.directory = directory;
         this.file = this.directory + "report.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -133,7 +133,7 @@ internal sealed class ReportHost : IReportHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void sendClear()
@@ -152,9 +152,9 @@ internal sealed class ReportHost : IReportHost
     /// Broadcasts each sale edited locally since the last tick as an update, then clears its Dirty
     /// flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<Sale> list = this.gets();
+        List<Sale> list = this.Snapshot();
         foreach (Sale sale in list)
         {
             if (sale.Dirty)
@@ -256,11 +256,11 @@ internal sealed class ReportHost : IReportHost
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -283,7 +283,7 @@ internal sealed class ReportHost : IReportHost
     /// One line per record. Duplicate keys are skipped. If there is no file, the list starts
     /// empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -328,7 +328,7 @@ internal sealed class ReportHost : IReportHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<Sale> list = this.gets();
+                List<Sale> list = this.Snapshot();
                 foreach (Sale sale in list)
                 {
                     writer.WriteLine(sale.Serialize());

@@ -79,7 +79,7 @@ internal sealed class RowCache : IReceiptHost
         return null;
     }
 
-    public List<CartItem> gets()
+    public List<CartItem> Snapshot()
     {
         List<CartItem> list;
         SortedList<string, CartItem> items = this.items;
@@ -122,7 +122,7 @@ internal sealed class RowCache : IReceiptHost
         this.directory = directory;
         this.file = this.directory + StringTable.qz(-445524970);
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -151,7 +151,7 @@ internal sealed class RowCache : IReceiptHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void sendClear()
@@ -169,9 +169,9 @@ internal sealed class RowCache : IReceiptHost
     /// <summary>
     /// Sends every Dirty item as an update and clears the flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<CartItem> list = this.gets();
+        List<CartItem> list = this.Snapshot();
         foreach (CartItem item in list)
         {
             if (item.Dirty)
@@ -271,11 +271,11 @@ internal sealed class RowCache : IReceiptHost
     /// Ticks every second. Exceptions are swallowed and the timer is re-armed until the cache is
     /// stopped. Saves every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -297,7 +297,7 @@ internal sealed class RowCache : IReceiptHost
     /// <summary>
     /// Reads one item per line. Duplicates are skipped. No file means the list starts empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -342,7 +342,7 @@ internal sealed class RowCache : IReceiptHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<CartItem> list = this.gets();
+                List<CartItem> list = this.Snapshot();
                 foreach (CartItem item in list)
                 {
                     writer.WriteLine(item.Serialize());

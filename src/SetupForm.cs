@@ -35,7 +35,7 @@ internal sealed class SetupForm : Form
         // A nonzero progress value means this reset already ran, so a second click does nothing.
         if (this.ordersCheckBox.Checked && this.ordersProgressBar.Value == 0)
         {
-            foreach (SaleOrder order in PosData.PaymentStore.gets())
+            foreach (SaleOrder order in PosData.PaymentStore.Snapshot())
             {
                 order.Reset();
                 // The bar has Maximum 33; steps past that leave it full.

@@ -81,7 +81,7 @@ internal sealed class ValueSettingsStore : IValueSettings
         this.directory = directory;
         this.file = this.directory + "settings.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -110,7 +110,7 @@ internal sealed class ValueSettingsStore : IValueSettings
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void notify(PricingRule value, DBActions action)
@@ -123,7 +123,7 @@ internal sealed class ValueSettingsStore : IValueSettings
     /// <summary>
     /// Broadcasts the rule as an update when it was edited locally since the last tick.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
         if (this.rule.Dirty)
         {
@@ -186,11 +186,11 @@ internal sealed class ValueSettingsStore : IValueSettings
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -213,7 +213,7 @@ internal sealed class ValueSettingsStore : IValueSettings
     /// Line 1 is the rule, lines 2 to 4 the three texts. A missing line leaves its value as it is.
     /// If there is no file, the defaults are built.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {

@@ -127,7 +127,7 @@ namespace FenveVik.Tests
                     PosData.TaxStore.Clear();
                     Till.Click(form, "functionButton1");
                     Pay(form, "0", "5", null);
-                    Sale sale = PosData.TaxStore.gets()[0];
+                    Sale sale = PosData.TaxStore.Snapshot()[0];
                     Assert.Equal(2.50m, sale.GetSubtotal());
                     Assert.Equal(2.50m, sale.GetServiceCharge());
                 }
@@ -205,7 +205,7 @@ namespace FenveVik.Tests
             using (MainForm form = Till.Open())
             {
                 MouseIgnoringListBox list = Till.Get<MouseIgnoringListBox>(form, "ItemList");
-                SaleOrder table = PosData.PaymentStore.gets().Find(order => order.Key() == "2_5");
+                SaleOrder table = PosData.PaymentStore.Snapshot().Find(order => order.Key() == "2_5");
                 table.Comment("T5");
                 table.AddAddition("x");
                 string item = Till.AddItem(form, "11").GetNote();
@@ -246,10 +246,10 @@ namespace FenveVik.Tests
                 Menu<SetupForm>(form, "btnInstall", setup =>
                 {
                     Press(setup, "dataResetLabel");
-                    unticked = PosData.TaxStore.gets().Count;
+                    unticked = PosData.TaxStore.Snapshot().Count;
                     Till.Get<CheckBox>(setup, "dataCheckBox").Checked = true;
                     Press(setup, "dataResetLabel");
-                    left = PosData.TaxStore.gets().Count;
+                    left = PosData.TaxStore.Snapshot().Count;
                     PosData.TaxStore.TryAddReport(Sale("Ann", 1m, 1m, PaymentMethods.cash));
                     Press(setup, "dataResetLabel");
                     Till.Click(setup, "cancelButton");
@@ -258,7 +258,7 @@ namespace FenveVik.Tests
                 Assert.Equal(1, unticked);
                 Assert.Equal(0, left);
                 Assert.Null(PosData.CustomerStore.FindValue(item));
-                Assert.Single(PosData.TaxStore.gets());
+                Assert.Single(PosData.TaxStore.Snapshot());
             }
         }
 

@@ -192,7 +192,7 @@ namespace FenveVik.Tests
             Wait(() => File.Exists(file) ? file : null);
 
             orders.Close();
-            Till.Call(orders, "cache", new object[] { null });
+            Till.Call(orders, "tick", new object[] { null });
             int ticks = (int)cycle.GetValue(orders);
             Thread.Sleep(2500);
             Assert.Equal(ticks, (int)cycle.GetValue(orders));
