@@ -29,7 +29,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// </summary>
     public bool TryAddCoverCharge(AlertRequest value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, AlertRequest> requests = this.requests;
         lock (requests)
         {
@@ -41,10 +41,10 @@ internal sealed class CoverChargeHost : ICoverChargeHost
                     this.notify(value, DBActions.add);
                 }
                 this.requests.Add(value.ToKey(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// </summary>
     public bool TryRemoveCoverCharge(AlertRequest value)
     {
-        bool flag = false;
+        bool removed = false;
         SortedList<string, AlertRequest> requests = this.requests;
         lock (requests)
         {
@@ -61,10 +61,10 @@ internal sealed class CoverChargeHost : ICoverChargeHost
             {
                 this.requests.Remove(value.ToKey());
                 this.notify(value, DBActions.remove);
-                flag = true;
+                removed = true;
             }
         }
-        return flag;
+        return removed;
     }
 
     public AlertRequest FindCoverCharge(string gid)
@@ -245,13 +245,13 @@ internal sealed class CoverChargeHost : ICoverChargeHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
             }
             message = this.session.GetCoverChargeText();
@@ -302,9 +302,9 @@ internal sealed class CoverChargeHost : ICoverChargeHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     AlertRequest value = new AlertRequest();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddCoverCharge(value);
                 }
             }

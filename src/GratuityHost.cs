@@ -29,7 +29,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// </summary>
     public bool TryAddGratuity(ValueEntry value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, ValueEntry> entries = this.entries;
         lock (entries)
         {
@@ -41,10 +41,10 @@ internal sealed class GratuityHost : IGratuityHost
                     this.notify(value, DBActions.add);
                 }
                 this.entries.Add(value.ToKey(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// </summary>
     public bool TryRemoveGratuity(ValueEntry value)
     {
-        bool flag = false;
+        bool removed = false;
         SortedList<string, ValueEntry> entries = this.entries;
         lock (entries)
         {
@@ -61,10 +61,10 @@ internal sealed class GratuityHost : IGratuityHost
             {
                 this.entries.Remove(value.ToKey());
                 this.notify(value, DBActions.remove);
-                flag = true;
+                removed = true;
             }
         }
-        return flag;
+        return removed;
     }
 
     public ValueEntry FindGratuity(string gid)
@@ -231,13 +231,13 @@ internal sealed class GratuityHost : IGratuityHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
             }
             message = this.session.GetGratuityText();
@@ -288,9 +288,9 @@ internal sealed class GratuityHost : IGratuityHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     ValueEntry value = new ValueEntry();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddGratuity(value);
                 }
             }

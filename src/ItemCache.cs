@@ -29,7 +29,7 @@ internal sealed class ItemCache : IValueHost
     /// </summary>
     public bool TryAddValue(OrderLine value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, OrderLine> lines = this.lines;
         lock (lines)
         {
@@ -41,10 +41,10 @@ internal sealed class ItemCache : IValueHost
                     this.notify(value, DBActions.add);
                 }
                 this.lines.Add(value.GetNote(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ internal sealed class ItemCache : IValueHost
     /// </summary>
     public bool TryRemoveValue(OrderLine value)
     {
-        bool flag = false;
+        bool removed = false;
         SortedList<string, OrderLine> lines = this.lines;
         lock (lines)
         {
@@ -61,10 +61,10 @@ internal sealed class ItemCache : IValueHost
             {
                 this.lines.Remove(value.GetNote());
                 this.notify(value, DBActions.remove);
-                flag = true;
+                removed = true;
             }
         }
-        return flag;
+        return removed;
     }
 
     public OrderLine FindValue(string gid)
@@ -251,15 +251,15 @@ internal sealed class ItemCache : IValueHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
-                else if (strA.Equals(StringTable.qz(-445525124)))
+                else if (command.Equals(StringTable.qz(-445525124)))
                 {
                     lock (this.lines)
                     {
@@ -315,9 +315,9 @@ internal sealed class ItemCache : IValueHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     OrderLine value = new OrderLine();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddValue(value);
                 }
             }

@@ -29,7 +29,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// </summary>
     public bool TryAddPayment(ModifierOption value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, ModifierOption> options = this.options;
         lock (options)
         {
@@ -41,10 +41,10 @@ internal sealed class PaymentHost : IPaymentHost
                     this.notify(value, DBActions.add);
                 }
                 this.options.Add(value.ToKey(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// </summary>
     public bool TryRemovePayment(ModifierOption value)
     {
-        bool flag = false;
+        bool removed = false;
         SortedList<string, ModifierOption> options = this.options;
         lock (options)
         {
@@ -61,10 +61,10 @@ internal sealed class PaymentHost : IPaymentHost
             {
                 this.options.Remove(value.ToKey());
                 this.notify(value, DBActions.remove);
-                flag = true;
+                removed = true;
             }
         }
-        return flag;
+        return removed;
     }
 
     public ModifierOption FindPayment(string gid)
@@ -231,13 +231,13 @@ internal sealed class PaymentHost : IPaymentHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
             }
             message = this.session.GetPaymentText();
@@ -288,9 +288,9 @@ internal sealed class PaymentHost : IPaymentHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     ModifierOption value = new ModifierOption();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddPayment(value);
                 }
             }

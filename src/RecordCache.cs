@@ -32,7 +32,7 @@ internal sealed class RecordCache : ITaxHost
     /// </summary>
     public bool TryAddTax(SaleOrder value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, SaleOrder> orders = this.orders;
         lock (orders)
         {
@@ -46,10 +46,10 @@ internal sealed class RecordCache : ITaxHost
                     this.notify(value, DBActions.add);
                 }
                 this.orders.Add(value.Key(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -239,13 +239,13 @@ internal sealed class RecordCache : ITaxHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
             }
             message = this.session.GetTaxText();
@@ -297,9 +297,9 @@ internal sealed class RecordCache : ITaxHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     SaleOrder value = new SaleOrder();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     // Loaded orders are added without broadcasting unless Deserialize leaves them
                     // Dirty.
                     this.TryAddTax(value);

@@ -30,7 +30,7 @@ internal sealed class ReportHost : IReportHost
     /// </summary>
     public bool TryAddReport(Sale value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, Sale> sales = this.sales;
         lock (sales)
         {
@@ -42,10 +42,10 @@ internal sealed class ReportHost : IReportHost
                     this.notify(value, DBActions.add);
                 }
                 this.sales.Add(value.GetTicketNumber(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     public Sale FindReport(string gid)
@@ -232,15 +232,15 @@ internal sealed class ReportHost : IReportHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
-                else if (strA.Equals(StringTable.qz(-445525124)))
+                else if (command.Equals(StringTable.qz(-445525124)))
                 {
                     lock (this.sales)
                     {
@@ -296,9 +296,9 @@ internal sealed class ReportHost : IReportHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     Sale value = new Sale();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddReport(value);
                 }
             }

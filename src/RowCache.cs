@@ -29,7 +29,7 @@ internal sealed class RowCache : IReceiptHost
     /// </summary>
     public bool TryAddReceipt(CartItem value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, CartItem> items = this.items;
         lock (items)
         {
@@ -41,10 +41,10 @@ internal sealed class RowCache : IReceiptHost
                     this.notify(value, DBActions.add);
                 }
                 this.items.Add(value.GetNote(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ internal sealed class RowCache : IReceiptHost
     /// </summary>
     public bool TryRemoveReceipt(CartItem value)
     {
-        bool flag = false;
+        bool removed = false;
         SortedList<string, CartItem> items = this.items;
         lock (items)
         {
@@ -60,10 +60,10 @@ internal sealed class RowCache : IReceiptHost
             {
                 this.items.Remove(value.GetNote());
                 this.notify(value, DBActions.remove);
-                flag = true;
+                removed = true;
             }
         }
-        return flag;
+        return removed;
     }
 
     public CartItem FindReceipt(string gid)
@@ -247,15 +247,15 @@ internal sealed class RowCache : IReceiptHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
-                else if (strA.Equals(StringTable.qz(-445525124)))
+                else if (command.Equals(StringTable.qz(-445525124)))
                 {
                     lock (this.items)
                     {
@@ -310,9 +310,9 @@ internal sealed class RowCache : IReceiptHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     CartItem value = new CartItem();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddReceipt(value);
                 }
             }
