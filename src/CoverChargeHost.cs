@@ -132,7 +132,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// <summary>
     /// Stops the timer and saves. It does not empty the list.
     /// </summary>
-    public void ClearCoverCharges()
+    public void CloseCoverCharge()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);

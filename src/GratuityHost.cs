@@ -118,7 +118,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// <summary>
     /// Stops the timer and saves. It does not empty the list.
     /// </summary>
-    public void ClearGratuities()
+    public void CloseGratuity()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);

@@ -16,7 +16,7 @@ interface IGratuityHost
     /// </summary>
     void ConnectGratuity(string name, SettingsBroadcaster broadcaster);
     void SetGratuityEnabled(bool enabled);
-    void ClearGratuities();
+    void CloseGratuity();
 }
 
 /// <summary>
@@ -36,7 +36,7 @@ interface ICoverChargeHost
     void RemoveCoverChargeHandler(CoverChargeHandler handler);
     void ConnectCoverCharge(string name, SettingsBroadcaster broadcaster);
     void SetCoverChargeEnabled(bool enabled);
-    void ClearCoverCharges();
+    void CloseCoverCharge();
 }
 
 /// <summary>
@@ -61,7 +61,7 @@ interface IPaymentHost
     void RemovePaymentHandler(PaymentHandler handler);
     void ConnectPayment(string name, SettingsBroadcaster broadcaster);
     void SetPaymentEnabled(bool enabled);
-    void ClearPayments();
+    void ClosePayment();
 }
 
 /// <summary>
@@ -104,7 +104,7 @@ interface IValueSettings
     void SetValueEnabled(bool enabled);
     PricingRule GetSettings();
     string GetFirstText();
-    void Clear();
+    void CloseValue();
 }
 
 /// <summary>
@@ -122,9 +122,9 @@ interface IReportHost
     void RemoveReportHandler(ReportHandler handler);
     void ConnectReport(string name, SettingsBroadcaster broadcaster);
     /// <summary>
-    /// Clears every report.
+    /// Stops the store and saves it; the reports stay. Clear empties it.
     /// </summary>
-    void ClearReports();
+    void CloseReport();
     void SetReportEnabled(bool enabled);
     void Clear();
     System.Collections.Generic.List<Sale> Snapshot();
@@ -159,7 +159,7 @@ interface IValueHost
     /// Named ConnectValueHost to keep it apart from IValueSettings.ConnectValue.
     /// </summary>
     void ConnectValueHost(string name, SettingsBroadcaster broadcaster);
-    void ClearValues();
+    void CloseValueHost();
     void SetValueHostEnabled(bool enabled);
     void Clear();
 }
@@ -175,7 +175,7 @@ interface IReceiptHost
     void AddReceiptHandler(ReceiptHandler handler);
     void RemoveReceiptHandler(ReceiptHandler handler);
     void ConnectReceipt(string name, SettingsBroadcaster broadcaster);
-    void ClearReceipts();
+    void CloseReceipt();
     void SetReceiptEnabled(bool enabled);
     void Clear();
 }

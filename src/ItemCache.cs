@@ -132,7 +132,7 @@ internal sealed class ItemCache : IValueHost
     /// <summary>
     /// Stops the timer and saves. It does not empty the list.
     /// </summary>
-    public void ClearValues()
+    public void CloseValueHost()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);

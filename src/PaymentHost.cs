@@ -118,7 +118,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// <summary>
     /// Stops the timer and saves. It does not empty the list.
     /// </summary>
-    public void ClearPayments()
+    public void ClosePayment()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);

@@ -363,23 +363,23 @@ internal sealed class PosData
     /// </summary>
     public static void LoadAllStores()
     {
-        CustomerStore.ClearValues();
+        CustomerStore.CloseValueHost();
         OnStep();
-        ItemStore.ClearReceipts();
+        ItemStore.CloseReceipt();
         OnStep();
-        TaxStore.ClearReports();
+        TaxStore.CloseReport();
         OnStep();
         PaymentStore.Close();
         OnStep();
         OrderStore.StopCacheThread();
         OnStep();
-        TableStore.ClearCoverCharges();
+        TableStore.CloseCoverCharge();
         OnStep();
-        ProductStore.ClearPayments();
+        ProductStore.ClosePayment();
         OnStep();
-        GratuityStore.ClearGratuities();
+        GratuityStore.CloseGratuity();
         OnStep();
-        ReceiptStore.Clear();
+        ReceiptStore.CloseValue();
         OnStep();
     }
 

@@ -113,7 +113,7 @@ internal sealed class ReportHost : IReportHost
     /// <summary>
     /// Stops the timer and saves. It does not empty the list.
     /// </summary>
-    public void ClearReports()
+    public void CloseReport()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);

@@ -131,7 +131,7 @@ internal sealed class RowCache : IReceiptHost
     /// <summary>
     /// Stops the timer and saves. Items stay in memory.
     /// </summary>
-    public void ClearReceipts()
+    public void CloseReceipt()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);

@@ -90,7 +90,7 @@ internal sealed class ValueSettingsStore : IValueSettings
     /// <summary>
     /// Stops the timer and saves. The rule and texts stay in memory.
     /// </summary>
-    public void Clear()
+    public void CloseValue()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);

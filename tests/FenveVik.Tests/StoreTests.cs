@@ -35,9 +35,9 @@ namespace FenveVik.Tests
             Assert.True(options.TryAddPayment(option));
             Assert.True(products.TryAddCoverCharge(Record<AlertRequest>("code=P9~name=Pie~categorykey=1,2~routekey=2,1")));
             Assert.True(routes.TryAddGratuity(Record<ValueEntry>("quantity=2~itemid=1~itemname=Kitchen~itemtext=K1")));
-            options.ClearPayments();
-            products.ClearCoverCharges();
-            routes.ClearGratuities();
+            options.ClosePayment();
+            products.CloseCoverCharge();
+            routes.CloseGratuity();
 
             PaymentHost options2 = new PaymentHost();
             CoverChargeHost products2 = new CoverChargeHost();
@@ -54,9 +54,9 @@ namespace FenveVik.Tests
             Assert.Equal(new string[] { "Pie", "1,2", "2,1" }, new string[] { product.GetName(), product.GetCategoryKey(), product.GetRouteKey() });
             ValueEntry route = routes2.FindGratuity("2,1");
             Assert.Equal(new string[] { "Kitchen", "K1" }, new string[] { route.GetText(), route.GetValue() });
-            options2.ClearPayments();
-            products2.ClearCoverCharges();
-            routes2.ClearGratuities();
+            options2.ClosePayment();
+            products2.CloseCoverCharge();
+            routes2.CloseGratuity();
             link.Stop();
         }
 
@@ -79,7 +79,7 @@ namespace FenveVik.Tests
             sale.SetTicketNumber(printer.GetNextName());
             sale.SetTotalAmount(12.5m);
             Assert.True(reports.TryAddReport(sale));
-            reports.ClearReports();
+            reports.CloseReport();
 
             TextSettingsStore printer2 = new TextSettingsStore();
             printer2.SetPrimaryText(dir);
@@ -89,7 +89,7 @@ namespace FenveVik.Tests
             reports2.ConnectReport(dir, link);
             reports2.SetReportEnabled(true);
             Assert.Equal(12.5m, reports2.FindReport("C1").GetTotalAmount());
-            reports2.ClearReports();
+            reports2.CloseReport();
             link.Stop();
         }
 
@@ -109,7 +109,7 @@ namespace FenveVik.Tests
             settings.GetSettings().Amount(7.5m);
             settings.GetSettings().TaxMode(TaxModes.taxInclusive);
             settings.SetFirstText("VAT");
-            settings.Clear();
+            settings.CloseValue();
 
             ValueSettingsStore settings2 = new ValueSettingsStore();
             settings2.ConnectValue(dir, link);
@@ -117,7 +117,7 @@ namespace FenveVik.Tests
             Assert.Equal(7.5m, settings2.GetSettings().Amount());
             Assert.Equal(TaxModes.taxInclusive, settings2.GetSettings().TaxMode());
             Assert.Equal("VAT", settings2.GetFirstText());
-            settings2.Clear();
+            settings2.CloseValue();
             link.Stop();
         }
 
@@ -222,7 +222,7 @@ namespace FenveVik.Tests
             Wait(() => held.GetPrice() == 2.5m ? held : null);
             Assert.Same(held, options.FindPayment("3,1"));
             peer.Shutdown();
-            options.ClearPayments();
+            options.ClosePayment();
             link.Stop();
         }
 
