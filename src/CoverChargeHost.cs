@@ -142,7 +142,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetCoverChargeEnabled(bool reset)
+    public void LoadCoverCharge(bool reset)
     {
         if (!reset)
         {

@@ -81,7 +81,7 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 		this.timer.Change( -1,-1);
 		this.WriteCache();
 	}		
-	public void SetReceiptPrinterEnabled(bool softsave) {
+	public void LoadReceiptPrinter(bool softsave) {
 		if(!softsave) {
 			if (this.db.SendReceiptPrinterText(string.Concat(new object[] { StringTable.Get(-445527359), this.db.GetSourceName(), StringTable.Get(-445527317), this.db.GetSessionId() }), true)) {
 				FileReceiver.ReceiveFile(this.filePath, this.db.GetSessionId());

@@ -128,7 +128,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetGratuityEnabled(bool reset)
+    public void LoadGratuity(bool reset)
     {
         if (!reset)
         {

@@ -15,7 +15,7 @@ interface IGratuityHost
     /// Links the named entry to a broadcaster so changes reach other terminals.
     /// </summary>
     void ConnectGratuity(string name, SettingsBroadcaster broadcaster);
-    void SetGratuityEnabled(bool enabled);
+    void LoadGratuity(bool reset);
     void CloseGratuity();
 }
 
@@ -35,7 +35,7 @@ interface ICoverChargeHost
     void AddCoverChargeHandler(CoverChargeHandler handler);
     void RemoveCoverChargeHandler(CoverChargeHandler handler);
     void ConnectCoverCharge(string name, SettingsBroadcaster broadcaster);
-    void SetCoverChargeEnabled(bool enabled);
+    void LoadCoverCharge(bool reset);
     void CloseCoverCharge();
 }
 
@@ -60,7 +60,7 @@ interface IPaymentHost
     void AddPaymentHandler(PaymentHandler handler);
     void RemovePaymentHandler(PaymentHandler handler);
     void ConnectPayment(string name, SettingsBroadcaster broadcaster);
-    void SetPaymentEnabled(bool enabled);
+    void LoadPayment(bool reset);
     void ClosePayment();
 }
 
@@ -101,7 +101,7 @@ interface IValueSettings
     /// Takes the same arguments as the other Connect methods.
     /// </summary>
     void ConnectValue(string name, SettingsBroadcaster broadcaster);
-    void SetValueEnabled(bool enabled);
+    void LoadValue(bool reset);
     PricingRule GetSettings();
     string GetFirstText();
     void CloseValue();
@@ -125,7 +125,7 @@ interface IReportHost
     /// Stops the store and saves it; the reports stay. Clear empties it.
     /// </summary>
     void CloseReport();
-    void SetReportEnabled(bool enabled);
+    void LoadReport(bool reset);
     void Clear();
     System.Collections.Generic.List<Sale> Snapshot();
 }
@@ -140,7 +140,7 @@ interface ITaxHost
     void AddTaxHandler(TaxHandler handler);
     void RemoveTaxHandler(TaxHandler handler);
     void ConnectTax(string name, SettingsBroadcaster broadcaster);
-    void SetTaxEnabled(bool enabled);
+    void LoadTax(bool reset);
     void Close();
     System.Collections.Generic.List<SaleOrder> Snapshot();
 }
@@ -160,7 +160,7 @@ interface IValueHost
     /// </summary>
     void ConnectValueHost(string name, SettingsBroadcaster broadcaster);
     void CloseValueHost();
-    void SetValueHostEnabled(bool enabled);
+    void LoadValueHost(bool reset);
     void Clear();
 }
 
@@ -176,7 +176,7 @@ interface IReceiptHost
     void RemoveReceiptHandler(ReceiptHandler handler);
     void ConnectReceipt(string name, SettingsBroadcaster broadcaster);
     void CloseReceipt();
-    void SetReceiptEnabled(bool enabled);
+    void LoadReceipt(bool reset);
     void Clear();
 }
 
@@ -191,7 +191,7 @@ interface IReceiptPrinterHost
     void AddReceiptPrinterHandler(ReceiptPrinterHandler handler);
     void RemoveReceiptPrinterHandler(ReceiptPrinterHandler handler);
     void ConnectReceiptPrinter(string name, SettingsBroadcaster broadcaster);
-    void SetReceiptPrinterEnabled(bool enabled);
+    void LoadReceiptPrinter(bool reset);
     void StopCacheThread();
     System.Collections.Generic.List<GridCell> Snapshot();
 }

@@ -142,7 +142,7 @@ internal sealed class ItemCache : IValueHost
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetValueHostEnabled(bool reset)
+    public void LoadValueHost(bool reset)
     {
         if (!reset)
         {

@@ -128,7 +128,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetPaymentEnabled(bool reset)
+    public void LoadPayment(bool reset)
     {
         if (!reset)
         {

@@ -384,29 +384,29 @@ internal sealed class PosData
     }
 
     /// <summary>
-    /// The stores are enabled only when the listener holds no messages at startup. The same flag
-    /// goes to all nine stores.
+    /// Each store loads its file, first asking a peer for it unless the listener holds no messages
+    /// at startup. The same flag goes to all nine stores.
     /// </summary>
     public static void ApplyDeviceState()
     {
-        bool enabled = listener.IsEmpty();
-        ReceiptStore.SetValueEnabled(enabled);
+        bool reset = listener.IsEmpty();
+        ReceiptStore.LoadValue(reset);
         OnStep();
-        GratuityStore.SetGratuityEnabled(enabled);
+        GratuityStore.LoadGratuity(reset);
         OnStep();
-        ProductStore.SetPaymentEnabled(enabled);
+        ProductStore.LoadPayment(reset);
         OnStep();
-        TableStore.SetCoverChargeEnabled(enabled);
+        TableStore.LoadCoverCharge(reset);
         OnStep();
-        OrderStore.SetReceiptPrinterEnabled(enabled);
+        OrderStore.LoadReceiptPrinter(reset);
         OnStep();
-        PaymentStore.SetTaxEnabled(enabled);
+        PaymentStore.LoadTax(reset);
         OnStep();
-        TaxStore.SetReportEnabled(enabled);
+        TaxStore.LoadReport(reset);
         OnStep();
-        ItemStore.SetReceiptEnabled(enabled);
+        ItemStore.LoadReceipt(reset);
         OnStep();
-        CustomerStore.SetValueHostEnabled(enabled);
+        CustomerStore.LoadValueHost(reset);
         OnStep();
     }
 

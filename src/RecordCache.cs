@@ -126,7 +126,7 @@ internal sealed class RecordCache : ITaxHost
     /// loading. With reset true, only the local file is read. If no file exists either way, the
     /// defaults are built.
     /// </summary>
-    public void SetTaxEnabled(bool reset)
+    public void LoadTax(bool reset)
     {
         if (!reset)
         {

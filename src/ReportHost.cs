@@ -123,7 +123,7 @@ internal sealed class ReportHost : IReportHost
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetReportEnabled(bool reset)
+    public void LoadReport(bool reset)
     {
         if (!reset)
         {

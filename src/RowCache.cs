@@ -141,7 +141,7 @@ internal sealed class RowCache : IReceiptHost
     /// <summary>
     /// With reset false, receives a peer's file before loading.
     /// </summary>
-    public void SetReceiptEnabled(bool reset)
+    public void LoadReceipt(bool reset)
     {
         if (!reset)
         {

@@ -100,7 +100,7 @@ internal sealed class ValueSettingsStore : IValueSettings
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetValueEnabled(bool reset)
+    public void LoadValue(bool reset)
     {
         if (!reset)
         {

@@ -45,9 +45,9 @@ namespace FenveVik.Tests
             options2.ConnectPayment(dir, link);
             products2.ConnectCoverCharge(dir, link);
             routes2.ConnectGratuity(dir, link);
-            options2.SetPaymentEnabled(true);
-            products2.SetCoverChargeEnabled(true);
-            routes2.SetGratuityEnabled(true);
+            options2.LoadPayment(true);
+            products2.LoadCoverCharge(true);
+            routes2.LoadGratuity(true);
             ModifierOption back = options2.FindPayment("2,5");
             Assert.Equal(new object[] { "Fries", "Sides", 3.5m }, new object[] { back.GetName(), back.Group, back.GetPrice() });
             AlertRequest product = products2.FindCoverCharge("P9");
@@ -74,7 +74,7 @@ namespace FenveVik.Tests
             printer.SetSecondaryText("C");
             ReportHost reports = new ReportHost();
             reports.ConnectReport(dir, link);
-            reports.SetReportEnabled(true);
+            reports.LoadReport(true);
             Sale sale = new Sale();
             sale.SetTicketNumber(printer.GetNextName());
             sale.SetTotalAmount(12.5m);
@@ -87,7 +87,7 @@ namespace FenveVik.Tests
             Assert.Equal("C2", printer2.GetNextName());
             ReportHost reports2 = new ReportHost();
             reports2.ConnectReport(dir, link);
-            reports2.SetReportEnabled(true);
+            reports2.LoadReport(true);
             Assert.Equal(12.5m, reports2.FindReport("C1").GetTotalAmount());
             reports2.CloseReport();
             link.Stop();
@@ -104,7 +104,7 @@ namespace FenveVik.Tests
             SettingsBroadcaster link = Link(10320);
             ValueSettingsStore settings = new ValueSettingsStore();
             settings.ConnectValue(dir, link);
-            settings.SetValueEnabled(true);
+            settings.LoadValue(true);
             Assert.Equal(new string[] { "", "", "", "" }, new string[] { settings.GetSettings().Name(), settings.GetFirstText(), settings.GetSecondText(), settings.GetThirdText() });
             settings.GetSettings().Amount(7.5m);
             settings.GetSettings().TaxMode(TaxModes.taxInclusive);
@@ -113,7 +113,7 @@ namespace FenveVik.Tests
 
             ValueSettingsStore settings2 = new ValueSettingsStore();
             settings2.ConnectValue(dir, link);
-            settings2.SetValueEnabled(true);
+            settings2.LoadValue(true);
             Assert.Equal(7.5m, settings2.GetSettings().Amount());
             Assert.Equal(TaxModes.taxInclusive, settings2.GetSettings().TaxMode());
             Assert.Equal("VAT", settings2.GetFirstText());
@@ -182,7 +182,7 @@ namespace FenveVik.Tests
             SettingsBroadcaster link = Link(10360);
             RecordCache orders = new RecordCache();
             orders.ConnectTax(dir, link);
-            orders.SetTaxEnabled(true);
+            orders.LoadTax(true);
             string file = Till.Get<string>(orders, "file");
             Directory.CreateDirectory(file);
             FieldInfo cycle = typeof(RecordCache).GetField("cycle", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -209,7 +209,7 @@ namespace FenveVik.Tests
             SettingsBroadcaster link = Link(10340);
             PaymentHost options = new PaymentHost();
             options.ConnectPayment(Folder("peer"), link);
-            options.SetPaymentEnabled(true);
+            options.LoadPayment(true);
             MessageSender peer = new MessageSender();
             peer.Initialize("127.0.0.1", 10340);
             ModifierOption sent = new ModifierOption(3, 1, "Cola", "", 2m);
