@@ -3,8 +3,8 @@ using FenveVik.Utils;
 
 /// <summary>
 /// Static access point for the settings stores and the multicast link. The startup order is
-/// LoadPrinterConfig, OpenDevice, StartTransaction, SaveAllStores and ApplyDeviceState. Shutdown
-/// runs LoadAllStores, EndTransaction, CloseDevice and SaveSession.
+/// LoadPrinterConfig, OpenDevice, StartBroadcaster, ConnectAllStores and LoadAllStores. Shutdown
+/// runs CloseAllStores, StopBroadcaster, CloseDevice and SaveSession.
 /// </summary>
 internal sealed class PosData
 {
@@ -223,8 +223,8 @@ internal sealed class PosData
     }
 
     /// <summary>
-    /// Raises OnStep twice. The startup total is 2 here, 9 in SaveAllStores and 9 in
-    /// ApplyDeviceState, which makes 20 and matches the splash progress bar Maximum. Keep these
+    /// Raises OnStep twice. The startup total is 2 here, 9 in ConnectAllStores and 9 in
+    /// LoadAllStores, which makes 20 and matches the splash progress bar Maximum. Keep these
     /// counts in step when adding or removing calls.
     /// </summary>
     public static void LoadPrinterConfig()
@@ -241,7 +241,7 @@ internal sealed class PosData
     }
 
     /// <summary>
-    /// Raises OnStep twice. Together with the 9 in LoadAllStores, that makes the 11 used as the
+    /// Raises OnStep twice. Together with the 9 in CloseAllStores, that makes the 11 used as the
     /// shutdown progress bar Maximum.
     /// </summary>
     public static void SaveSession()
@@ -291,7 +291,7 @@ internal sealed class PosData
     /// This must run after OpenDevice, because the broadcaster is built on the listener that
     /// OpenDevice creates.
     /// </summary>
-    public static void StartTransaction()
+    public static void StartBroadcaster()
     {
         int offset = GetCurrentSession().GetStationCode()[0] - 65 + 1;
         int sendPort = 10233 + offset;
@@ -303,9 +303,9 @@ internal sealed class PosData
     }
 
     /// <summary>
-    /// Valid only after StartTransaction has created the broadcaster.
+    /// Valid only after StartBroadcaster has created the broadcaster.
     /// </summary>
-    public static void EndTransaction()
+    public static void StopBroadcaster()
     {
         broadcaster.Stop();
     }
@@ -320,7 +320,7 @@ internal sealed class PosData
 
     /// <summary>
     /// Clears received messages and then prunes subscribers on the same broadcaster.
-    /// StartTransaction must already have run.
+    /// StartBroadcaster must already have run.
     /// </summary>
     public static void FinishTransaction()
     {
@@ -332,10 +332,10 @@ internal sealed class PosData
     #region Stores
 
     /// <summary>
-    /// Every store is connected with the current broadcaster, so StartTransaction must have run
+    /// Every store is connected with the current broadcaster, so StartBroadcaster must have run
     /// first. Each store raises exactly one OnStep.
     /// </summary>
-    public static void SaveAllStores()
+    public static void ConnectAllStores()
     {
         string path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\POS\\";
         ReceiptStore.ConnectValue(path, broadcaster);
@@ -359,9 +359,9 @@ internal sealed class PosData
     }
 
     /// <summary>
-    /// Releases the stores in the reverse order of SaveAllStores, with one OnStep each.
+    /// Releases the stores in the reverse order of ConnectAllStores, with one OnStep each.
     /// </summary>
-    public static void LoadAllStores()
+    public static void CloseAllStores()
     {
         CustomerStore.CloseValueHost();
         OnStep();
@@ -387,7 +387,7 @@ internal sealed class PosData
     /// Each store loads its file, first asking a peer for it unless the listener holds no messages
     /// at startup. The same flag goes to all nine stores.
     /// </summary>
-    public static void ApplyDeviceState()
+    public static void LoadAllStores()
     {
         bool reset = listener.IsEmpty();
         ReceiptStore.LoadValue(reset);

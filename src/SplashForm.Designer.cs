@@ -96,18 +96,18 @@ sealed partial class SplashForm : Form
         labelStatus.Text = "Starting Up";
         PosData.LoadPrinterConfig();
         PosData.OpenDevice();
-        PosData.StartTransaction();
-        PosData.SaveAllStores();
+        PosData.StartBroadcaster();
+        PosData.ConnectAllStores();
         labelStatus.Text = "Connecting";
-        PosData.ApplyDeviceState();
+        PosData.LoadAllStores();
     }
 
     private void ProcessStepShutdown()
     {
         progressBarStartup.Maximum = 11;
         labelStatus.Text = "Shutting Down";
-        PosData.LoadAllStores();
-        PosData.EndTransaction();
+        PosData.CloseAllStores();
+        PosData.StopBroadcaster();
         PosData.CloseDevice();
         PosData.SaveSession();
     }

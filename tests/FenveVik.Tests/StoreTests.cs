@@ -313,7 +313,7 @@ namespace FenveVik.Tests
         }
 
         /// <summary>
-        /// A broadcaster as StartTransaction makes one, with its message server on the given port.
+        /// A broadcaster as StartBroadcaster makes one, with its message server on the given port.
         /// Its multicast listener is not started, so it has no peers.
         /// </summary>
         private static SettingsBroadcaster Link(int port)
