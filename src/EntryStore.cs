@@ -12,7 +12,7 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 	private string filePath;
 	private SettingsBroadcaster db;
 	private Timer timer;
-	private int cnt=0;
+	private int cycle=0;
 	private volatile bool stopped;
 	
 	private ReceiptPrinterHandler cacheObserver;
@@ -73,7 +73,7 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 		this.db=db;
 		TimerCallback timerDelegate = new TimerCallback(cacheRefresh);
 		this.timer = new Timer(timerDelegate,null,1000,-1);
-		cnt=0;
+		cycle=0;
 		stopped=false;
 	}
 	public void StopCacheThread() {
@@ -166,10 +166,10 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 			this.ReadCache();
 			this.ProcessRequests();
 // Refresh file every minute
-			this.cnt++;
-			if (this.cnt >=60) {
+			this.cycle++;
+			if (this.cycle >=60) {
 				this.WriteCache();
-				this.cnt=0;
+				this.cycle=0;
 			}
 		}catch{}
 		if(!this.stopped) {
