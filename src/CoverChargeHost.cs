@@ -29,7 +29,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// </summary>
     public bool TryAddCoverCharge(AlertRequest value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, AlertRequest> requests = this.requests;
         lock (requests)
         {
@@ -41,10 +41,10 @@ internal sealed class CoverChargeHost : ICoverChargeHost
                     this.notify(value, DBActions.add);
                 }
                 this.requests.Add(value.ToKey(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// </summary>
     public bool TryRemoveCoverCharge(AlertRequest value)
     {
-        bool flag = false;
+        bool removed = false;
         SortedList<string, AlertRequest> requests = this.requests;
         lock (requests)
         {
@@ -61,10 +61,10 @@ internal sealed class CoverChargeHost : ICoverChargeHost
             {
                 this.requests.Remove(value.ToKey());
                 this.notify(value, DBActions.remove);
-                flag = true;
+                removed = true;
             }
         }
-        return flag;
+        return removed;
     }
 
     public AlertRequest FindCoverCharge(string gid)
@@ -80,7 +80,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
         return null;
     }
 
-    public List<AlertRequest> gets()
+    public List<AlertRequest> Snapshot()
     {
         List<AlertRequest> list;
         SortedList<string, AlertRequest> requests = this.requests;
@@ -123,7 +123,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
         this.directory = directory;
         this.file = this.directory + "covercharge.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -132,7 +132,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// <summary>
     /// Stops the timer and saves. It does not empty the list.
     /// </summary>
-    public void ClearCoverCharges()
+    public void CloseCoverCharge()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);
@@ -142,7 +142,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetCoverChargeEnabled(bool reset)
+    public void LoadCoverCharge(bool reset)
     {
         if (!reset)
         {
@@ -152,7 +152,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void notify(AlertRequest value, DBActions action)
@@ -166,9 +166,9 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// Broadcasts each request edited locally since the last tick as an update, then clears its Dirty
     /// flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<AlertRequest> list = this.gets();
+        List<AlertRequest> list = this.Snapshot();
         foreach (AlertRequest request in list)
         {
             if (request.Dirty)
@@ -245,13 +245,13 @@ internal sealed class CoverChargeHost : ICoverChargeHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
             }
             message = this.session.GetCoverChargeText();
@@ -262,11 +262,11 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -289,7 +289,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     /// One line per record. Duplicate keys are skipped. If there is no file, the list starts
     /// empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -302,9 +302,9 @@ internal sealed class CoverChargeHost : ICoverChargeHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     AlertRequest value = new AlertRequest();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddCoverCharge(value);
                 }
             }
@@ -334,7 +334,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<AlertRequest> list = this.gets();
+                List<AlertRequest> list = this.Snapshot();
                 foreach (AlertRequest request in list)
                 {
                     writer.WriteLine(request.Serialize());

@@ -29,7 +29,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// </summary>
     public bool TryAddGratuity(ValueEntry value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, ValueEntry> entries = this.entries;
         lock (entries)
         {
@@ -41,10 +41,10 @@ internal sealed class GratuityHost : IGratuityHost
                     this.notify(value, DBActions.add);
                 }
                 this.entries.Add(value.ToKey(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// </summary>
     public bool TryRemoveGratuity(ValueEntry value)
     {
-        bool flag = false;
+        bool removed = false;
         SortedList<string, ValueEntry> entries = this.entries;
         lock (entries)
         {
@@ -61,10 +61,10 @@ internal sealed class GratuityHost : IGratuityHost
             {
                 this.entries.Remove(value.ToKey());
                 this.notify(value, DBActions.remove);
-                flag = true;
+                removed = true;
             }
         }
-        return flag;
+        return removed;
     }
 
     public ValueEntry FindGratuity(string gid)
@@ -80,7 +80,7 @@ internal sealed class GratuityHost : IGratuityHost
         return null;
     }
 
-    public List<ValueEntry> gets()
+    public List<ValueEntry> Snapshot()
     {
         List<ValueEntry> list;
         SortedList<string, ValueEntry> entries = this.entries;
@@ -109,7 +109,7 @@ internal sealed class GratuityHost : IGratuityHost
         this.directory = directory;
         this.file = this.directory + "gratuity.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -118,7 +118,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// <summary>
     /// Stops the timer and saves. It does not empty the list.
     /// </summary>
-    public void ClearGratuities()
+    public void CloseGratuity()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);
@@ -128,7 +128,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetGratuityEnabled(bool reset)
+    public void LoadGratuity(bool reset)
     {
         if (!reset)
         {
@@ -138,7 +138,7 @@ internal sealed class GratuityHost : IGratuityHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void notify(ValueEntry value, DBActions action)
@@ -152,9 +152,9 @@ internal sealed class GratuityHost : IGratuityHost
     /// Broadcasts each entry edited locally since the last tick as an update, then clears its Dirty
     /// flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<ValueEntry> list = this.gets();
+        List<ValueEntry> list = this.Snapshot();
         foreach (ValueEntry entry in list)
         {
             if (entry.Dirty)
@@ -231,13 +231,13 @@ internal sealed class GratuityHost : IGratuityHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
             }
             message = this.session.GetGratuityText();
@@ -248,11 +248,11 @@ internal sealed class GratuityHost : IGratuityHost
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -275,7 +275,7 @@ internal sealed class GratuityHost : IGratuityHost
     /// One line per record. Duplicate keys are skipped. If there is no file, the list starts
     /// empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -288,9 +288,9 @@ internal sealed class GratuityHost : IGratuityHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     ValueEntry value = new ValueEntry();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddGratuity(value);
                 }
             }
@@ -320,7 +320,7 @@ internal sealed class GratuityHost : IGratuityHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<ValueEntry> list = this.gets();
+                List<ValueEntry> list = this.Snapshot();
                 foreach (ValueEntry entry in list)
                 {
                     writer.WriteLine(entry.Serialize());

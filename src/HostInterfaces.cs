@@ -15,8 +15,8 @@ interface IGratuityHost
     /// Links the named entry to a broadcaster so changes reach other terminals.
     /// </summary>
     void ConnectGratuity(string name, SettingsBroadcaster broadcaster);
-    void SetGratuityEnabled(bool enabled);
-    void ClearGratuities();
+    void LoadGratuity(bool reset);
+    void CloseGratuity();
 }
 
 /// <summary>
@@ -35,8 +35,8 @@ interface ICoverChargeHost
     void AddCoverChargeHandler(CoverChargeHandler handler);
     void RemoveCoverChargeHandler(CoverChargeHandler handler);
     void ConnectCoverCharge(string name, SettingsBroadcaster broadcaster);
-    void SetCoverChargeEnabled(bool enabled);
-    void ClearCoverCharges();
+    void LoadCoverCharge(bool reset);
+    void CloseCoverCharge();
 }
 
 /// <summary>
@@ -60,8 +60,8 @@ interface IPaymentHost
     void AddPaymentHandler(PaymentHandler handler);
     void RemovePaymentHandler(PaymentHandler handler);
     void ConnectPayment(string name, SettingsBroadcaster broadcaster);
-    void SetPaymentEnabled(bool enabled);
-    void ClearPayments();
+    void LoadPayment(bool reset);
+    void ClosePayment();
 }
 
 /// <summary>
@@ -101,10 +101,10 @@ interface IValueSettings
     /// Takes the same arguments as the other Connect methods.
     /// </summary>
     void ConnectValue(string name, SettingsBroadcaster broadcaster);
-    void SetValueEnabled(bool enabled);
+    void LoadValue(bool reset);
     PricingRule GetSettings();
     string GetFirstText();
-    void Clear();
+    void CloseValue();
 }
 
 /// <summary>
@@ -122,12 +122,12 @@ interface IReportHost
     void RemoveReportHandler(ReportHandler handler);
     void ConnectReport(string name, SettingsBroadcaster broadcaster);
     /// <summary>
-    /// Clears every report.
+    /// Stops the store and saves it; the reports stay. Clear empties it.
     /// </summary>
-    void ClearReports();
-    void SetReportEnabled(bool enabled);
+    void CloseReport();
+    void LoadReport(bool reset);
     void Clear();
-    System.Collections.Generic.List<Sale> gets();
+    System.Collections.Generic.List<Sale> Snapshot();
 }
 
 /// <summary>
@@ -140,9 +140,9 @@ interface ITaxHost
     void AddTaxHandler(TaxHandler handler);
     void RemoveTaxHandler(TaxHandler handler);
     void ConnectTax(string name, SettingsBroadcaster broadcaster);
-    void SetTaxEnabled(bool enabled);
+    void LoadTax(bool reset);
     void Close();
-    System.Collections.Generic.List<SaleOrder> gets();
+    System.Collections.Generic.List<SaleOrder> Snapshot();
 }
 
 /// <summary>
@@ -159,8 +159,8 @@ interface IValueHost
     /// Named ConnectValueHost to keep it apart from IValueSettings.ConnectValue.
     /// </summary>
     void ConnectValueHost(string name, SettingsBroadcaster broadcaster);
-    void ClearValues();
-    void SetValueHostEnabled(bool enabled);
+    void CloseValueHost();
+    void LoadValueHost(bool reset);
     void Clear();
 }
 
@@ -175,8 +175,8 @@ interface IReceiptHost
     void AddReceiptHandler(ReceiptHandler handler);
     void RemoveReceiptHandler(ReceiptHandler handler);
     void ConnectReceipt(string name, SettingsBroadcaster broadcaster);
-    void ClearReceipts();
-    void SetReceiptEnabled(bool enabled);
+    void CloseReceipt();
+    void LoadReceipt(bool reset);
     void Clear();
 }
 
@@ -191,7 +191,7 @@ interface IReceiptPrinterHost
     void AddReceiptPrinterHandler(ReceiptPrinterHandler handler);
     void RemoveReceiptPrinterHandler(ReceiptPrinterHandler handler);
     void ConnectReceiptPrinter(string name, SettingsBroadcaster broadcaster);
-    void SetReceiptPrinterEnabled(bool enabled);
+    void LoadReceiptPrinter(bool reset);
     void StopCacheThread();
     System.Collections.Generic.List<GridCell> Snapshot();
 }

@@ -29,7 +29,7 @@ internal sealed class ItemCache : IValueHost
     /// </summary>
     public bool TryAddValue(OrderLine value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, OrderLine> lines = this.lines;
         lock (lines)
         {
@@ -41,10 +41,10 @@ internal sealed class ItemCache : IValueHost
                     this.notify(value, DBActions.add);
                 }
                 this.lines.Add(value.GetNote(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ internal sealed class ItemCache : IValueHost
     /// </summary>
     public bool TryRemoveValue(OrderLine value)
     {
-        bool flag = false;
+        bool removed = false;
         SortedList<string, OrderLine> lines = this.lines;
         lock (lines)
         {
@@ -61,10 +61,10 @@ internal sealed class ItemCache : IValueHost
             {
                 this.lines.Remove(value.GetNote());
                 this.notify(value, DBActions.remove);
-                flag = true;
+                removed = true;
             }
         }
-        return flag;
+        return removed;
     }
 
     public OrderLine FindValue(string gid)
@@ -80,7 +80,7 @@ internal sealed class ItemCache : IValueHost
         return null;
     }
 
-    public List<OrderLine> gets()
+    public List<OrderLine> Snapshot()
     {
         List<OrderLine> list;
         SortedList<string, OrderLine> lines = this.lines;
@@ -123,7 +123,7 @@ internal sealed class ItemCache : IValueHost
         this.directory = directory;
         this.file = this.directory + StringTable.qz(-445524981);
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -132,7 +132,7 @@ internal sealed class ItemCache : IValueHost
     /// <summary>
     /// Stops the timer and saves. It does not empty the list.
     /// </summary>
-    public void ClearValues()
+    public void CloseValueHost()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);
@@ -142,7 +142,7 @@ internal sealed class ItemCache : IValueHost
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetValueHostEnabled(bool reset)
+    public void LoadValueHost(bool reset)
     {
         if (!reset)
         {
@@ -152,7 +152,7 @@ internal sealed class ItemCache : IValueHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void sendClear()
@@ -171,9 +171,9 @@ internal sealed class ItemCache : IValueHost
     /// Broadcasts each line edited locally since the last tick as an update, then clears its Dirty
     /// flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<OrderLine> list = this.gets();
+        List<OrderLine> list = this.Snapshot();
         foreach (OrderLine line in list)
         {
             if (line.Dirty)
@@ -251,15 +251,15 @@ internal sealed class ItemCache : IValueHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
-                else if (strA.Equals(StringTable.qz(-445525124)))
+                else if (command.Equals(StringTable.qz(-445525124)))
                 {
                     lock (this.lines)
                     {
@@ -275,11 +275,11 @@ internal sealed class ItemCache : IValueHost
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -302,7 +302,7 @@ internal sealed class ItemCache : IValueHost
     /// One line per record. Duplicate notes are skipped. If there is no file, the list starts
     /// empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -315,9 +315,9 @@ internal sealed class ItemCache : IValueHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     OrderLine value = new OrderLine();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddValue(value);
                 }
             }
@@ -347,7 +347,7 @@ internal sealed class ItemCache : IValueHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<OrderLine> list = this.gets();
+                List<OrderLine> list = this.Snapshot();
                 foreach (OrderLine line in list)
                 {
                     writer.WriteLine(line.Serialize());

@@ -29,7 +29,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// </summary>
     public bool TryAddPayment(ModifierOption value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, ModifierOption> options = this.options;
         lock (options)
         {
@@ -41,10 +41,10 @@ internal sealed class PaymentHost : IPaymentHost
                     this.notify(value, DBActions.add);
                 }
                 this.options.Add(value.ToKey(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// </summary>
     public bool TryRemovePayment(ModifierOption value)
     {
-        bool flag = false;
+        bool removed = false;
         SortedList<string, ModifierOption> options = this.options;
         lock (options)
         {
@@ -61,10 +61,10 @@ internal sealed class PaymentHost : IPaymentHost
             {
                 this.options.Remove(value.ToKey());
                 this.notify(value, DBActions.remove);
-                flag = true;
+                removed = true;
             }
         }
-        return flag;
+        return removed;
     }
 
     public ModifierOption FindPayment(string gid)
@@ -80,7 +80,7 @@ internal sealed class PaymentHost : IPaymentHost
         return null;
     }
 
-    public List<ModifierOption> gets()
+    public List<ModifierOption> Snapshot()
     {
         List<ModifierOption> list;
         SortedList<string, ModifierOption> options = this.options;
@@ -109,7 +109,7 @@ internal sealed class PaymentHost : IPaymentHost
         this.directory = directory;
         this.file = this.directory + "payment.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -118,7 +118,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// <summary>
     /// Stops the timer and saves. It does not empty the list.
     /// </summary>
-    public void ClearPayments()
+    public void ClosePayment()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);
@@ -128,7 +128,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetPaymentEnabled(bool reset)
+    public void LoadPayment(bool reset)
     {
         if (!reset)
         {
@@ -138,7 +138,7 @@ internal sealed class PaymentHost : IPaymentHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void notify(ModifierOption value, DBActions action)
@@ -152,9 +152,9 @@ internal sealed class PaymentHost : IPaymentHost
     /// Broadcasts each option edited locally since the last tick as an update, then clears its Dirty
     /// flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<ModifierOption> list = this.gets();
+        List<ModifierOption> list = this.Snapshot();
         foreach (ModifierOption option in list)
         {
             if (option.Dirty)
@@ -231,13 +231,13 @@ internal sealed class PaymentHost : IPaymentHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
             }
             message = this.session.GetPaymentText();
@@ -248,11 +248,11 @@ internal sealed class PaymentHost : IPaymentHost
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -275,7 +275,7 @@ internal sealed class PaymentHost : IPaymentHost
     /// One line per record. Duplicate keys are skipped. If there is no file, the list starts
     /// empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -288,9 +288,9 @@ internal sealed class PaymentHost : IPaymentHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     ModifierOption value = new ModifierOption();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddPayment(value);
                 }
             }
@@ -320,7 +320,7 @@ internal sealed class PaymentHost : IPaymentHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<ModifierOption> list = this.gets();
+                List<ModifierOption> list = this.Snapshot();
                 foreach (ModifierOption option in list)
                 {
                     writer.WriteLine(option.Serialize());

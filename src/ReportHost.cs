@@ -30,7 +30,7 @@ internal sealed class ReportHost : IReportHost
     /// </summary>
     public bool TryAddReport(Sale value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, Sale> sales = this.sales;
         lock (sales)
         {
@@ -42,10 +42,10 @@ internal sealed class ReportHost : IReportHost
                     this.notify(value, DBActions.add);
                 }
                 this.sales.Add(value.GetTicketNumber(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     public Sale FindReport(string gid)
@@ -61,7 +61,7 @@ internal sealed class ReportHost : IReportHost
         return null;
     }
 
-    public List<Sale> gets()
+    public List<Sale> Snapshot()
     {
         List<Sale> list;
         SortedList<string, Sale> sales = this.sales;
@@ -104,7 +104,7 @@ internal sealed class ReportHost : IReportHost
         this.directory = directory;
         this.file = this.directory + "report.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -113,7 +113,7 @@ internal sealed class ReportHost : IReportHost
     /// <summary>
     /// Stops the timer and saves. It does not empty the list.
     /// </summary>
-    public void ClearReports()
+    public void CloseReport()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);
@@ -123,7 +123,7 @@ internal sealed class ReportHost : IReportHost
     /// <summary>
     /// With reset false, fetches the file from a peer before loading it.
     /// </summary>
-    public void SetReportEnabled(bool reset)
+    public void LoadReport(bool reset)
     {
         if (!reset)
         {
@@ -133,7 +133,7 @@ internal sealed class ReportHost : IReportHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void sendClear()
@@ -152,9 +152,9 @@ internal sealed class ReportHost : IReportHost
     /// Broadcasts each sale edited locally since the last tick as an update, then clears its Dirty
     /// flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<Sale> list = this.gets();
+        List<Sale> list = this.Snapshot();
         foreach (Sale sale in list)
         {
             if (sale.Dirty)
@@ -232,15 +232,15 @@ internal sealed class ReportHost : IReportHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
-                else if (strA.Equals(StringTable.qz(-445525124)))
+                else if (command.Equals(StringTable.qz(-445525124)))
                 {
                     lock (this.sales)
                     {
@@ -256,11 +256,11 @@ internal sealed class ReportHost : IReportHost
     /// One-second tick. Errors are swallowed and the timer is re-armed until the store is
     /// stopped. A save happens every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -283,7 +283,7 @@ internal sealed class ReportHost : IReportHost
     /// One line per record. Duplicate keys are skipped. If there is no file, the list starts
     /// empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -296,9 +296,9 @@ internal sealed class ReportHost : IReportHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     Sale value = new Sale();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddReport(value);
                 }
             }
@@ -328,7 +328,7 @@ internal sealed class ReportHost : IReportHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<Sale> list = this.gets();
+                List<Sale> list = this.Snapshot();
                 foreach (Sale sale in list)
                 {
                     writer.WriteLine(sale.Serialize());

@@ -29,7 +29,7 @@ internal sealed class RowCache : IReceiptHost
     /// </summary>
     public bool TryAddReceipt(CartItem value)
     {
-        bool flag = false;
+        bool added = false;
         SortedList<string, CartItem> items = this.items;
         lock (items)
         {
@@ -41,10 +41,10 @@ internal sealed class RowCache : IReceiptHost
                     this.notify(value, DBActions.add);
                 }
                 this.items.Add(value.GetNote(), value);
-                flag = true;
+                added = true;
             }
         }
-        return flag;
+        return added;
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ internal sealed class RowCache : IReceiptHost
     /// </summary>
     public bool TryRemoveReceipt(CartItem value)
     {
-        bool flag = false;
+        bool removed = false;
         SortedList<string, CartItem> items = this.items;
         lock (items)
         {
@@ -60,10 +60,10 @@ internal sealed class RowCache : IReceiptHost
             {
                 this.items.Remove(value.GetNote());
                 this.notify(value, DBActions.remove);
-                flag = true;
+                removed = true;
             }
         }
-        return flag;
+        return removed;
     }
 
     public CartItem FindReceipt(string gid)
@@ -79,7 +79,7 @@ internal sealed class RowCache : IReceiptHost
         return null;
     }
 
-    public List<CartItem> gets()
+    public List<CartItem> Snapshot()
     {
         List<CartItem> list;
         SortedList<string, CartItem> items = this.items;
@@ -122,7 +122,7 @@ internal sealed class RowCache : IReceiptHost
         this.directory = directory;
         this.file = this.directory + StringTable.qz(-445524970);
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.cache);
+        TimerCallback callback = new TimerCallback(this.tick);
         this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
         this.cycle = 0;
         this.stopped = false;
@@ -131,7 +131,7 @@ internal sealed class RowCache : IReceiptHost
     /// <summary>
     /// Stops the timer and saves. Items stay in memory.
     /// </summary>
-    public void ClearReceipts()
+    public void CloseReceipt()
     {
         this.stopped = true;
         this.timer.Change(-1, -1);
@@ -141,7 +141,7 @@ internal sealed class RowCache : IReceiptHost
     /// <summary>
     /// With reset false, receives a peer's file before loading.
     /// </summary>
-    public void SetReceiptEnabled(bool reset)
+    public void LoadReceipt(bool reset)
     {
         if (!reset)
         {
@@ -151,7 +151,7 @@ internal sealed class RowCache : IReceiptHost
                 FileReceiver.ReceiveFile(this.file, this.session.GetSessionId());
             }
         }
-        this.flush();
+        this.load();
     }
 
     private void sendClear()
@@ -169,9 +169,9 @@ internal sealed class RowCache : IReceiptHost
     /// <summary>
     /// Sends every Dirty item as an update and clears the flag.
     /// </summary>
-    private void receive()
+    private void sendEdits()
     {
-        List<CartItem> list = this.gets();
+        List<CartItem> list = this.Snapshot();
         foreach (CartItem item in list)
         {
             if (item.Dirty)
@@ -247,15 +247,15 @@ internal sealed class RowCache : IReceiptHost
             int index = list.IndexOfKey(StringTable.qz(-445527304));
             if (index > -1)
             {
-                string strA = list.GetByIndex(index) as string;
-                if (strA.Equals(StringTable.qz(-445527306)))
+                string command = list.GetByIndex(index) as string;
+                if (command.Equals(StringTable.qz(-445527306)))
                 {
                     this.save();
-                    string str3 = list[StringTable.qz(-445527417)] as string;
-                    int num3 = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
-                    FileSender.SendFile(this.file, str3, num3);
+                    string host = list[StringTable.qz(-445527417)] as string;
+                    int port = Convert.ToInt32(list[StringTable.qz(-445527401)] as string);
+                    FileSender.SendFile(this.file, host, port);
                 }
-                else if (strA.Equals(StringTable.qz(-445525124)))
+                else if (command.Equals(StringTable.qz(-445525124)))
                 {
                     lock (this.items)
                     {
@@ -271,11 +271,11 @@ internal sealed class RowCache : IReceiptHost
     /// Ticks every second. Exceptions are swallowed and the timer is re-armed until the cache is
     /// stopped. Saves every 60 ticks, and on the next tick after one that failed.
     /// </summary>
-    private void cache(object o)
+    private void tick(object state)
     {
         try
         {
-            this.receive();
+            this.sendEdits();
             this.apply();
             this.decodeMessages();
             this.cycle++;
@@ -297,7 +297,7 @@ internal sealed class RowCache : IReceiptHost
     /// <summary>
     /// Reads one item per line. Duplicates are skipped. No file means the list starts empty.
     /// </summary>
-    private void flush()
+    private void load()
     {
         if (!Directory.Exists(this.directory))
         {
@@ -310,9 +310,9 @@ internal sealed class RowCache : IReceiptHost
             {
                 while (!reader.EndOfStream)
                 {
-                    string json = reader.ReadLine();
+                    string line = reader.ReadLine();
                     CartItem value = new CartItem();
-                    value.Deserialize(json);
+                    value.Deserialize(line);
                     this.TryAddReceipt(value);
                 }
             }
@@ -342,7 +342,7 @@ internal sealed class RowCache : IReceiptHost
             StreamWriter writer = File.CreateText(this.file);
             try
             {
-                List<CartItem> list = this.gets();
+                List<CartItem> list = this.Snapshot();
                 foreach (CartItem item in list)
                 {
                     writer.WriteLine(item.Serialize());

@@ -35,9 +35,9 @@ namespace FenveVik.Tests
             Assert.True(options.TryAddPayment(option));
             Assert.True(products.TryAddCoverCharge(Record<AlertRequest>("code=P9~name=Pie~categorykey=1,2~routekey=2,1")));
             Assert.True(routes.TryAddGratuity(Record<ValueEntry>("quantity=2~itemid=1~itemname=Kitchen~itemtext=K1")));
-            options.ClearPayments();
-            products.ClearCoverCharges();
-            routes.ClearGratuities();
+            options.ClosePayment();
+            products.CloseCoverCharge();
+            routes.CloseGratuity();
 
             PaymentHost options2 = new PaymentHost();
             CoverChargeHost products2 = new CoverChargeHost();
@@ -45,18 +45,18 @@ namespace FenveVik.Tests
             options2.ConnectPayment(dir, link);
             products2.ConnectCoverCharge(dir, link);
             routes2.ConnectGratuity(dir, link);
-            options2.SetPaymentEnabled(true);
-            products2.SetCoverChargeEnabled(true);
-            routes2.SetGratuityEnabled(true);
+            options2.LoadPayment(true);
+            products2.LoadCoverCharge(true);
+            routes2.LoadGratuity(true);
             ModifierOption back = options2.FindPayment("2,5");
             Assert.Equal(new object[] { "Fries", "Sides", 3.5m }, new object[] { back.GetName(), back.Group, back.GetPrice() });
             AlertRequest product = products2.FindCoverCharge("P9");
             Assert.Equal(new string[] { "Pie", "1,2", "2,1" }, new string[] { product.GetName(), product.GetCategoryKey(), product.GetRouteKey() });
             ValueEntry route = routes2.FindGratuity("2,1");
             Assert.Equal(new string[] { "Kitchen", "K1" }, new string[] { route.GetText(), route.GetValue() });
-            options2.ClearPayments();
-            products2.ClearCoverCharges();
-            routes2.ClearGratuities();
+            options2.ClosePayment();
+            products2.CloseCoverCharge();
+            routes2.CloseGratuity();
             link.Stop();
         }
 
@@ -74,12 +74,12 @@ namespace FenveVik.Tests
             printer.SetSecondaryText("C");
             ReportHost reports = new ReportHost();
             reports.ConnectReport(dir, link);
-            reports.SetReportEnabled(true);
+            reports.LoadReport(true);
             Sale sale = new Sale();
             sale.SetTicketNumber(printer.GetNextName());
             sale.SetTotalAmount(12.5m);
             Assert.True(reports.TryAddReport(sale));
-            reports.ClearReports();
+            reports.CloseReport();
 
             TextSettingsStore printer2 = new TextSettingsStore();
             printer2.SetPrimaryText(dir);
@@ -87,9 +87,9 @@ namespace FenveVik.Tests
             Assert.Equal("C2", printer2.GetNextName());
             ReportHost reports2 = new ReportHost();
             reports2.ConnectReport(dir, link);
-            reports2.SetReportEnabled(true);
+            reports2.LoadReport(true);
             Assert.Equal(12.5m, reports2.FindReport("C1").GetTotalAmount());
-            reports2.ClearReports();
+            reports2.CloseReport();
             link.Stop();
         }
 
@@ -104,20 +104,20 @@ namespace FenveVik.Tests
             SettingsBroadcaster link = Link(10320);
             ValueSettingsStore settings = new ValueSettingsStore();
             settings.ConnectValue(dir, link);
-            settings.SetValueEnabled(true);
+            settings.LoadValue(true);
             Assert.Equal(new string[] { "", "", "", "" }, new string[] { settings.GetSettings().Name(), settings.GetFirstText(), settings.GetSecondText(), settings.GetThirdText() });
             settings.GetSettings().Amount(7.5m);
             settings.GetSettings().TaxMode(TaxModes.taxInclusive);
             settings.SetFirstText("VAT");
-            settings.Clear();
+            settings.CloseValue();
 
             ValueSettingsStore settings2 = new ValueSettingsStore();
             settings2.ConnectValue(dir, link);
-            settings2.SetValueEnabled(true);
+            settings2.LoadValue(true);
             Assert.Equal(7.5m, settings2.GetSettings().Amount());
             Assert.Equal(TaxModes.taxInclusive, settings2.GetSettings().TaxMode());
             Assert.Equal("VAT", settings2.GetFirstText());
-            settings2.Clear();
+            settings2.CloseValue();
             link.Stop();
         }
 
@@ -182,7 +182,7 @@ namespace FenveVik.Tests
             SettingsBroadcaster link = Link(10360);
             RecordCache orders = new RecordCache();
             orders.ConnectTax(dir, link);
-            orders.SetTaxEnabled(true);
+            orders.LoadTax(true);
             string file = Till.Get<string>(orders, "file");
             Directory.CreateDirectory(file);
             FieldInfo cycle = typeof(RecordCache).GetField("cycle", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -192,7 +192,7 @@ namespace FenveVik.Tests
             Wait(() => File.Exists(file) ? file : null);
 
             orders.Close();
-            Till.Call(orders, "cache", new object[] { null });
+            Till.Call(orders, "tick", new object[] { null });
             int ticks = (int)cycle.GetValue(orders);
             Thread.Sleep(2500);
             Assert.Equal(ticks, (int)cycle.GetValue(orders));
@@ -209,7 +209,7 @@ namespace FenveVik.Tests
             SettingsBroadcaster link = Link(10340);
             PaymentHost options = new PaymentHost();
             options.ConnectPayment(Folder("peer"), link);
-            options.SetPaymentEnabled(true);
+            options.LoadPayment(true);
             MessageSender peer = new MessageSender();
             peer.Initialize("127.0.0.1", 10340);
             ModifierOption sent = new ModifierOption(3, 1, "Cola", "", 2m);
@@ -222,7 +222,7 @@ namespace FenveVik.Tests
             Wait(() => held.GetPrice() == 2.5m ? held : null);
             Assert.Same(held, options.FindPayment("3,1"));
             peer.Shutdown();
-            options.ClearPayments();
+            options.ClosePayment();
             link.Stop();
         }
 
@@ -313,7 +313,7 @@ namespace FenveVik.Tests
         }
 
         /// <summary>
-        /// A broadcaster as StartTransaction makes one, with its message server on the given port.
+        /// A broadcaster as StartBroadcaster makes one, with its message server on the given port.
         /// Its multicast listener is not started, so it has no peers.
         /// </summary>
         private static SettingsBroadcaster Link(int port)
