@@ -19,13 +19,13 @@ sealed class SettingsBroadcaster
     /// <summary>
     /// Created only by Start, so the Get* methods and Stop need Start to have run first.
     /// </summary>
-    private MessageServer _client;
+    private MessageServer _server;
     private Timer client_UpdateTimer;
     /// <summary>
     /// Every access under a lock on this list goes through the lock, but the Apply* and Send*Text
     /// loops and Stop iterate it unlocked while the timer may add to it.
     /// </summary>
-    private readonly List<MessageSender> _listeners =
+    private readonly List<MessageSender> _senders =
         new List<MessageSender>();
 
     /// <summary>
@@ -65,17 +65,17 @@ sealed class SettingsBroadcaster
     }
 
     /// <summary>
-    /// Finds a client in the listeners list from the specified data.
+    /// Finds a client in the senders list from the specified data.
     /// (Sometimes, there are cases where a client needs to be retrieved via the
     /// IP address and port number).
     /// </summary>
     /// <param name="msg">The multicast message object containing the client IP and port args.</param>
     /// <returns></returns>
-    private MessageSender GetMulticastListener(MulticastMessage msg)
+    private MessageSender GetMessageSender(MulticastMessage msg)
     {
-        lock (this._listeners)
+        lock (this._senders)
         {
-            foreach (MessageSender mclt in this._listeners)
+            foreach (MessageSender mclt in this._senders)
             {
                 // A sender matches only when both host and port match, so two clients on one
                 // address with different ports get separate senders.
@@ -93,17 +93,17 @@ sealed class SettingsBroadcaster
     }
 
     /// <summary>
-    /// Retrieves a listener thread via the multicast message data.
+    /// Retrieves a message sender via the multicast message data.
     /// </summary>
     /// <returns>Null if the multicast host is not listening.</returns>
-    private MessageSender GetMulticastListener()
+    private MessageSender GetMessageSender()
     {
         // Only the latest message is looked at, so "the server" here means whichever host was
         // heard from last.
         MulticastMessage msg = _host.GetLatestMessage();
         if (msg != null)
         {
-            return GetMulticastListener(msg);
+            return GetMessageSender(msg);
         }
 
         // Host is currently not listening...
@@ -142,16 +142,16 @@ sealed class SettingsBroadcaster
                 {
                     // A sender is created only for a host and port not already listed, which keeps
                     // the list free of duplicates.
-                    if (GetMulticastListener(msg) == null)
+                    if (GetMessageSender(msg) == null)
                     {
                         // No client, create client (try re-connect).
                         MessageSender mclt =
                             new MessageSender();
 
                         mclt.Initialize(msg.IpAddress, msg.IpPort);
-                        lock (this._listeners)
+                        lock (this._senders)
                         {
-                            _listeners.Add(mclt);
+                            _senders.Add(mclt);
                         }
                     }
                 }
@@ -177,11 +177,11 @@ sealed class SettingsBroadcaster
         _ipPort = ipPort;
         _sessionId = sessionId;
 
-        // create a new client.
-        _client = new MessageServer();
+        // create the server.
+        _server = new MessageServer();
         // The receiving side is started before the timer so incoming data is queued from the first
         // tick on.
-        _client.Start(_ipPort);
+        _server.Start(_ipPort);
 
         // start a timer that manages the clients listening processes.
         // (ie. When the _host registers a new client, the thread will be
@@ -199,14 +199,14 @@ sealed class SettingsBroadcaster
         // Stops further ticks, though a tick already running may still add a sender after the
         // shutdown loop.
         this.client_UpdateTimer.Change(Timeout.Infinite, Timeout.Infinite);
-        foreach (MessageSender clt in _listeners)
+        foreach (MessageSender clt in _senders)
         {
-            // abort the listener thread.
+            // abort the sender.
             clt.Shutdown();
         }
 
         // Finally abort this client's listening process.
-        this._client.Stop();
+        this._server.Stop();
     }
 
     /// <summary>
@@ -220,11 +220,11 @@ sealed class SettingsBroadcaster
         List<MessageSender> mclts =
             new List<MessageSender>();
 
-        lock (this._listeners)
+        lock (this._senders)
         {
             // loop through clients view the listeners list to verify if a client
             // has gone offline (the thread must be terminated!).
-            foreach (MessageSender mclt in _listeners)
+            foreach (MessageSender mclt in _senders)
             {
                 // A sender is stale when the host no longer holds a message for its host and port.
                 if (_host.FindMessage(mclt.Host(),
@@ -241,7 +241,7 @@ sealed class SettingsBroadcaster
                 mclt.Shutdown();
 
                 // remove this listener.
-                _listeners.Remove(mclt);
+                _senders.Remove(mclt);
             }
         }
     }
@@ -252,7 +252,7 @@ sealed class SettingsBroadcaster
     /// <param name="data">The settings object.</param>
     public void ApplySettings(PricingRule data)
     {
-        foreach (MessageSender mclt in _listeners)
+        foreach (MessageSender mclt in _senders)
         {
             mclt.EnqueuePricingRule(data);
         }
@@ -264,7 +264,7 @@ sealed class SettingsBroadcaster
     /// <returns>The settings object if available, null otherwise.</returns>
     public PricingRule GetSettings()
     {
-        return _client.DequeuePricingRule();
+        return _server.DequeuePricingRule();
     }
 
     /// <summary>
@@ -281,7 +281,7 @@ sealed class SettingsBroadcaster
         if (serverOnly)
         {
             // With serverOnly, false means no message has been received yet, so nothing is sent.
-            MessageSender mclt = GetMulticastListener();
+            MessageSender mclt = GetMessageSender();
             if (mclt != null)
             {
                 // Server is still active...
@@ -295,7 +295,7 @@ sealed class SettingsBroadcaster
         else
         {
             // With no listeners this sends nothing and still returns true.
-            foreach (MessageSender mclt in _listeners)
+            foreach (MessageSender mclt in _senders)
             {
                 mclt.EnqueueText(data);
             }
@@ -309,7 +309,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetSettingsText()
     {
-        String text = _client.DequeuePricingRuleText();
+        String text = _server.DequeuePricingRuleText();
         if (text != null)
         {
             // Received text is trimmed to start at "IP"; the same applies to every Get*Text
@@ -326,7 +326,7 @@ sealed class SettingsBroadcaster
     /// <param name="data">The gratuity object.</param>
     public void ApplyGratuity(ValueEntry data)
     {
-        foreach (MessageSender mclt in _listeners)
+        foreach (MessageSender mclt in _senders)
         {
             mclt.EnqueueValueEntry(data);
         }
@@ -338,7 +338,7 @@ sealed class SettingsBroadcaster
     /// <returns>The gratuity object if available, null otherwise.</returns>
     public ValueEntry GetGratuity()
     {
-        return _client.DequeueValueEntry();
+        return _server.DequeueValueEntry();
     }
 
     /// <summary>
@@ -354,7 +354,7 @@ sealed class SettingsBroadcaster
         // either broadcast to everyone or just the server
         if (serverOnly)
         {
-            MessageSender mclt = GetMulticastListener();
+            MessageSender mclt = GetMessageSender();
             if (mclt != null)
             {
                 // Server is still active...
@@ -367,7 +367,7 @@ sealed class SettingsBroadcaster
         }
         else
         {
-            foreach (MessageSender mclt in _listeners)
+            foreach (MessageSender mclt in _senders)
             {
                 mclt.EnqueueText(data);
             }
@@ -381,7 +381,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetGratuityText()
     {
-        String text = _client.DequeueValueEntryText();
+        String text = _server.DequeueValueEntryText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -396,7 +396,7 @@ sealed class SettingsBroadcaster
     /// <param name="data">The payment object.</param>
     public void ApplyPayment(ModifierOption data)
     {
-        foreach (MessageSender mclt in _listeners)
+        foreach (MessageSender mclt in _senders)
         {
             mclt.EnqueueModifierOption(data);
         }
@@ -408,7 +408,7 @@ sealed class SettingsBroadcaster
     /// <returns>The payment object if available, null otherwise.</returns>
     public ModifierOption GetPayment()
     {
-        return _client.DequeueModifierOption();
+        return _server.DequeueModifierOption();
     }
 
     /// <summary>
@@ -424,7 +424,7 @@ sealed class SettingsBroadcaster
         // either broadcast to everyone or just the server
         if (serverOnly)
         {
-            MessageSender mclt = GetMulticastListener();
+            MessageSender mclt = GetMessageSender();
             if (mclt != null)
             {
                 // Server is still active...
@@ -437,7 +437,7 @@ sealed class SettingsBroadcaster
         }
         else
         {
-            foreach (MessageSender mclt in _listeners)
+            foreach (MessageSender mclt in _senders)
             {
                 mclt.EnqueueText(data);
             }
@@ -451,7 +451,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetPaymentText()
     {
-        String text = _client.DequeueModifierOptionText();
+        String text = _server.DequeueModifierOptionText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -466,7 +466,7 @@ sealed class SettingsBroadcaster
     /// <param name="data">The cover charge object.</param>
     public void ApplyCoverCharge(AlertRequest data)
     {
-        foreach (MessageSender mclt in _listeners)
+        foreach (MessageSender mclt in _senders)
         {
             mclt.EnqueueAlertRequest(data);
         }
@@ -478,7 +478,7 @@ sealed class SettingsBroadcaster
     /// <returns>The cover charge object if available, null otherwise.</returns>
     public AlertRequest GetCoverCharge()
     {
-        return _client.DequeueAlertRequest();
+        return _server.DequeueAlertRequest();
     }
 
     /// <summary>
@@ -494,7 +494,7 @@ sealed class SettingsBroadcaster
         // either broadcast to everyone or just the server
         if (serverOnly)
         {
-            MessageSender mclt = GetMulticastListener();
+            MessageSender mclt = GetMessageSender();
             if (mclt != null)
             {
                 // Server is still active...
@@ -507,7 +507,7 @@ sealed class SettingsBroadcaster
         }
         else
         {
-            foreach (MessageSender mclt in _listeners)
+            foreach (MessageSender mclt in _senders)
             {
                 mclt.EnqueueText(data);
             }
@@ -521,7 +521,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetCoverChargeText()
     {
-        String text = _client.DequeueAlertRequestText();
+        String text = _server.DequeueAlertRequestText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -536,7 +536,7 @@ sealed class SettingsBroadcaster
     /// <param name="data">The receipt printer object.</param>
     public void ApplyReceiptPrinter(GridCell data)
     {
-        foreach (MessageSender mclt in _listeners)
+        foreach (MessageSender mclt in _senders)
         {
             mclt.EnqueueGridCell(data);
         }
@@ -548,7 +548,7 @@ sealed class SettingsBroadcaster
     /// <returns>The receipt printer object if available, null otherwise.</returns>
     public GridCell GetReceiptPrinter()
     {
-        return _client.DequeueGridCell();
+        return _server.DequeueGridCell();
     }
 
     /// <summary>
@@ -564,7 +564,7 @@ sealed class SettingsBroadcaster
         // either broadcast to everyone or just the server
         if (serverOnly)
         {
-            MessageSender mclt = GetMulticastListener();
+            MessageSender mclt = GetMessageSender();
             if (mclt != null)
             {
                 // Server is still active...
@@ -577,7 +577,7 @@ sealed class SettingsBroadcaster
         }
         else
         {
-            foreach (MessageSender mclt in _listeners)
+            foreach (MessageSender mclt in _senders)
             {
                 mclt.EnqueueText(data);
             }
@@ -591,7 +591,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetReceiptPrinterText()
     {
-        String text = _client.DequeueGridCellText();
+        String text = _server.DequeueGridCellText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -606,7 +606,7 @@ sealed class SettingsBroadcaster
     /// <param name="data">The tax object.</param>
     public void ApplyTax(SaleOrder data)
     {
-        foreach (MessageSender mclt in _listeners)
+        foreach (MessageSender mclt in _senders)
         {
             mclt.EnqueueSaleOrder(data);
         }
@@ -618,7 +618,7 @@ sealed class SettingsBroadcaster
     /// <returns>The tax object if available, null otherwise.</returns>
     public SaleOrder GetTax()
     {
-        return _client.DequeueSaleOrder();
+        return _server.DequeueSaleOrder();
     }
 
     /// <summary>
@@ -634,7 +634,7 @@ sealed class SettingsBroadcaster
         // either broadcast to everyone or just the server
         if (serverOnly)
         {
-            MessageSender mclt = GetMulticastListener();
+            MessageSender mclt = GetMessageSender();
             if (mclt != null)
             {
                 // Server is still active...
@@ -647,7 +647,7 @@ sealed class SettingsBroadcaster
         }
         else
         {
-            foreach (MessageSender mclt in _listeners)
+            foreach (MessageSender mclt in _senders)
             {
                 mclt.EnqueueText(data);
             }
@@ -661,7 +661,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetTaxText()
     {
-        String text = _client.DequeueSaleOrderText();
+        String text = _server.DequeueSaleOrderText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -676,7 +676,7 @@ sealed class SettingsBroadcaster
     /// <param name="data">The report object.</param>
     public void ApplyReport(Sale data)
     {
-        foreach (MessageSender mclt in _listeners)
+        foreach (MessageSender mclt in _senders)
         {
             mclt.EnqueueSale(data);
         }
@@ -688,7 +688,7 @@ sealed class SettingsBroadcaster
     /// <returns>The report object if available, null otherwise.</returns>
     public Sale GetReport()
     {
-        return _client.DequeueSale();
+        return _server.DequeueSale();
     }
 
     /// <summary>
@@ -703,7 +703,7 @@ sealed class SettingsBroadcaster
         // either broadcast to everyone or just the server
         if (serverOnly)
         {
-            MessageSender mclt = GetMulticastListener();
+            MessageSender mclt = GetMessageSender();
             if (mclt != null)
             {
                 // Server is still active...
@@ -716,7 +716,7 @@ sealed class SettingsBroadcaster
         }
         else
         {
-            foreach (MessageSender mclt in _listeners)
+            foreach (MessageSender mclt in _senders)
             {
                 mclt.EnqueueText(data);
             }
@@ -730,7 +730,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetReportText()
     {
-        String text = _client.DequeueSaleText();
+        String text = _server.DequeueSaleText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -745,7 +745,7 @@ sealed class SettingsBroadcaster
     /// <param name="data">The receipt object.</param>
     public void ApplyReceipt(CartItem data)
     {
-        foreach (MessageSender mclt in _listeners)
+        foreach (MessageSender mclt in _senders)
         {
             mclt.EnqueueCartItem(data);
         }
@@ -757,7 +757,7 @@ sealed class SettingsBroadcaster
     /// <returns>The receipt object if available, null otherwise.</returns>
     public CartItem GetReceipt()
     {
-        return _client.DequeueCartItem();
+        return _server.DequeueCartItem();
     }
 
     /// <summary>
@@ -772,7 +772,7 @@ sealed class SettingsBroadcaster
         // either broadcast to everyone or just the server
         if (serverOnly)
         {
-            MessageSender mclt = GetMulticastListener();
+            MessageSender mclt = GetMessageSender();
             if (mclt != null)
             {
                 // Server is still active...
@@ -785,7 +785,7 @@ sealed class SettingsBroadcaster
         }
         else
         {
-            foreach (MessageSender mclt in _listeners)
+            foreach (MessageSender mclt in _senders)
             {
                 mclt.EnqueueText(data);
             }
@@ -799,7 +799,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetReceiptText()
     {
-        String text = _client.DequeueCartItemText();
+        String text = _server.DequeueCartItemText();
         if (text != null)
         {
             return GetIpFromString(text);
@@ -814,7 +814,7 @@ sealed class SettingsBroadcaster
     /// <param name="data">The value object.</param>
     public void ApplyValue(OrderLine data)
     {
-        foreach (MessageSender mclt in _listeners)
+        foreach (MessageSender mclt in _senders)
         {
             mclt.EnqueueOrderLine(data);
         }
@@ -826,7 +826,7 @@ sealed class SettingsBroadcaster
     /// <returns>The value object if available, null otherwise.</returns>
     public OrderLine GetValue()
     {
-        return _client.DequeueOrderLine();
+        return _server.DequeueOrderLine();
     }
 
     /// <summary>
@@ -841,7 +841,7 @@ sealed class SettingsBroadcaster
         // either broadcast to everyone or just the server
         if (serverOnly)
         {
-            MessageSender mclt = GetMulticastListener();
+            MessageSender mclt = GetMessageSender();
             if (mclt != null)
             {
                 // Server is still active...
@@ -854,7 +854,7 @@ sealed class SettingsBroadcaster
         }
         else
         {
-            foreach (MessageSender mclt in _listeners)
+            foreach (MessageSender mclt in _senders)
             {
                 mclt.EnqueueText(data);
             }
@@ -868,7 +868,7 @@ sealed class SettingsBroadcaster
     /// <returns>The received text, null if there is none.</returns>
     public String GetValueText()
     {
-        String text = _client.DequeueOrderLineText();
+        String text = _server.DequeueOrderLineText();
         if (text != null)
         {
             return GetIpFromString(text);

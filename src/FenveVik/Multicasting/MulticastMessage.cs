@@ -26,7 +26,7 @@ namespace FenveVik.Multicasting
         /// </summary>
         public string IpAddress
         {
-            // May be null if never set; GetMulticastListener calls Equals on the sender's Host
+            // May be null if never set; GetMessageSender calls Equals on the sender's Host
             // with this value.
             get { return this._ipAddress; }
             set { this._ipAddress = value; }
