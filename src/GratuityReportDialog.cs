@@ -7,8 +7,8 @@ internal sealed class GratuityReportDialog : Form
 {
 	private System.ComponentModel.IContainer components;
 	private TimedLabel promptCaption;
-	private System.Windows.Forms.Button buttonYes;
-	private System.Windows.Forms.Button buttonNo;
+	private System.Windows.Forms.Button buttonCancel;
+	private System.Windows.Forms.Button buttonSave;
 	private System.Windows.Forms.ToolTip toolTip;
 	private System.Windows.Forms.RadioButton openingWaiterOnlyCheckBox;
 	private System.Windows.Forms.RadioButton sharedAmongWaitersCheckBox;
@@ -67,8 +67,8 @@ internal sealed class GratuityReportDialog : Form
 	{
 		this.components = new System.ComponentModel.Container();
 		System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(GratuityReportDialog));
-		this.buttonYes = new System.Windows.Forms.Button();
-		this.buttonNo = new System.Windows.Forms.Button();
+		this.buttonCancel = new System.Windows.Forms.Button();
+		this.buttonSave = new System.Windows.Forms.Button();
 		this.toolTip = new System.Windows.Forms.ToolTip(this.components);
 		this.promptCaption = new TimedLabel();
 		this.openingWaiterOnlyCheckBox = new System.Windows.Forms.RadioButton();
@@ -76,27 +76,27 @@ internal sealed class GratuityReportDialog : Form
 		this.sharedAmongWaitersAndStaffCheckBox = new System.Windows.Forms.RadioButton();
 		this.SuspendLayout();
 
-		this.buttonYes.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-		this.buttonYes.ForeColor = System.Drawing.Color.Red;
-		this.buttonYes.Location = new System.Drawing.Point(75, 180);
-		this.buttonYes.Name = "buttonYes";
-		this.buttonYes.Size = new System.Drawing.Size(80, 30);
-		this.buttonYes.TabIndex = 4;
-		this.buttonYes.TabStop = false;
-		this.buttonYes.Text = "Cancel";
-		this.buttonYes.UseVisualStyleBackColor = true;
-		this.buttonYes.Click += new System.EventHandler(this.buttonCancel_Click);
+		this.buttonCancel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+		this.buttonCancel.ForeColor = System.Drawing.Color.Red;
+		this.buttonCancel.Location = new System.Drawing.Point(75, 180);
+		this.buttonCancel.Name = "buttonCancel";
+		this.buttonCancel.Size = new System.Drawing.Size(80, 30);
+		this.buttonCancel.TabIndex = 4;
+		this.buttonCancel.TabStop = false;
+		this.buttonCancel.Text = "Cancel";
+		this.buttonCancel.UseVisualStyleBackColor = true;
+		this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
 
-		this.buttonNo.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-		this.buttonNo.ForeColor = System.Drawing.Color.Navy;
-		this.buttonNo.Location = new System.Drawing.Point(165, 180);
-		this.buttonNo.Name = "buttonNo";
-		this.buttonNo.Size = new System.Drawing.Size(80, 30);
-		this.buttonNo.TabIndex = 5;
-		this.buttonNo.TabStop = false;
-		this.buttonNo.Text = "Save";
-		this.buttonNo.UseVisualStyleBackColor = true;
-		this.buttonNo.Click += new System.EventHandler(this.buttonReportOption);
+		this.buttonSave.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+		this.buttonSave.ForeColor = System.Drawing.Color.Navy;
+		this.buttonSave.Location = new System.Drawing.Point(165, 180);
+		this.buttonSave.Name = "buttonSave";
+		this.buttonSave.Size = new System.Drawing.Size(80, 30);
+		this.buttonSave.TabIndex = 5;
+		this.buttonSave.TabStop = false;
+		this.buttonSave.Text = "Save";
+		this.buttonSave.UseVisualStyleBackColor = true;
+		this.buttonSave.Click += new System.EventHandler(this.buttonReportOption);
 
 		this.toolTip.AutoPopDelay = 10000;
 		this.toolTip.InitialDelay = 500;
@@ -150,8 +150,8 @@ internal sealed class GratuityReportDialog : Form
 		this.Controls.Add(this.sharedAmongWaitersAndStaffCheckBox);
 		this.Controls.Add(this.sharedAmongWaitersCheckBox);
 		this.Controls.Add(this.openingWaiterOnlyCheckBox);
-		this.Controls.Add(this.buttonNo);
-		this.Controls.Add(this.buttonYes);
+		this.Controls.Add(this.buttonSave);
+		this.Controls.Add(this.buttonCancel);
 		this.Controls.Add(this.promptCaption);
 		this.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 		this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
