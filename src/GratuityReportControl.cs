@@ -95,7 +95,7 @@ internal sealed class GratuityReportControl : UserControl
                 decimal tips = 0m;
                 foreach (Sale sale in section.Items)
                 {
-                    tips += sale.GetDiscountAmount();
+                    tips += sale.GetTip();
                 }
                 shares.Add(new KeyValuePair<string, decimal>(section.Name, tips));
             }
@@ -105,7 +105,7 @@ internal sealed class GratuityReportControl : UserControl
         decimal total = 0m;
         foreach (Sale sale in sales)
         {
-            total += sale.GetDiscountAmount();
+            total += sale.GetTip();
         }
 
         List<string> people = new List<string>();

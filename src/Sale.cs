@@ -8,8 +8,8 @@ using FenveVik.Data.Domain;
 using FenveVik.Utils;
 
 /// <summary>
-/// A completed sale whose amounts are stored as given; nothing here recomputes the total from
-/// subtotal, discount, charges, tax or tip.
+/// A completed sale whose amounts are stored as given; nothing here recomputes one amount from the
+/// others.
 /// </summary>
 sealed class Sale : RecordBase
 {
@@ -127,67 +127,67 @@ sealed class Sale : RecordBase
 		itemCount = value;
 	}
 
-	public decimal GetSubtotal()
+	public decimal GetCoverCharge()
 	{
 		return subtotal;
 	}
 
-	public void SetSubtotal(decimal value)
+	public void SetCoverCharge(decimal value)
 	{
 		Dirty = true;
 		subtotal = value;
 	}
 
-	public decimal GetDiscountAmount()
+	public decimal GetTip()
 	{
 		return discountAmount;
 	}
 
-	public void SetDiscountAmount(decimal value)
+	public void SetTip(decimal value)
 	{
 		Dirty = true;
 		discountAmount = value;
 	}
 
-	public decimal GetServiceCharge()
+	public decimal GetTotalDue()
 	{
 		return serviceCharge;
 	}
 
-	public void SetServiceCharge(decimal value)
+	public void SetTotalDue(decimal value)
 	{
 		Dirty = true;
 		serviceCharge = value;
 	}
 
-	public decimal GetTaxAmount()
+	public decimal GetCashPaid()
 	{
 		return taxAmount;
 	}
 
-	public void SetTaxAmount(decimal value)
+	public void SetCashPaid(decimal value)
 	{
 		Dirty = true;
 		taxAmount = value;
 	}
 
-	public decimal GetTipAmount()
+	public decimal GetOtherPaid()
 	{
 		return tipAmount;
 	}
 
-	public void SetTipAmount(decimal value)
+	public void SetOtherPaid(decimal value)
 	{
 		Dirty = true;
 		tipAmount = value;
 	}
 
-	public decimal GetTotalAmount()
+	public decimal GetChangeDue()
 	{
 		return totalAmount;
 	}
 
-	public void SetTotalAmount(decimal value)
+	public void SetChangeDue(decimal value)
 	{
 		Dirty = true;
 		totalAmount = value;
@@ -281,12 +281,12 @@ sealed class Sale : RecordBase
 		}
 		paymentReference = sale.GetPaymentReference();
 		itemCount = sale.GetItemCount();
-		subtotal = sale.GetSubtotal();
-		discountAmount = sale.GetDiscountAmount();
-		serviceCharge = sale.GetServiceCharge();
-		taxAmount = sale.GetTaxAmount();
-		tipAmount = sale.GetTipAmount();
-		totalAmount = sale.GetTotalAmount();
+		subtotal = sale.GetCoverCharge();
+		discountAmount = sale.GetTip();
+		serviceCharge = sale.GetTotalDue();
+		taxAmount = sale.GetCashPaid();
+		tipAmount = sale.GetOtherPaid();
+		totalAmount = sale.GetChangeDue();
 		paymentMethod = sale.GetPaymentMethod();
 		refunded = sale.GetRefunded();
 		settled = sale.GetSettled();

@@ -413,12 +413,12 @@ internal sealed class SaleOrder : RecordBase
 		}
 		sale.SetPaymentReference(_PromoCode);
 		sale.SetItemCount(_CoverUnits);
-		sale.SetSubtotal(_ItemsTaxable);
-		sale.SetDiscountAmount(_ItemsTaxesIncluded);
-		sale.SetServiceCharge(_ItemsTaxesAdded);
-		sale.SetTaxAmount(_RentalFees);
-		sale.SetTipAmount(_SurCharge);
-		sale.SetTotalAmount(_Tips);
+		sale.SetCoverCharge(_ItemsTaxable);
+		sale.SetTip(_ItemsTaxesIncluded);
+		sale.SetTotalDue(_ItemsTaxesAdded);
+		sale.SetCashPaid(_RentalFees);
+		sale.SetOtherPaid(_SurCharge);
+		sale.SetChangeDue(_Tips);
 		sale.SetPaymentMethod(_PaymentType);
 		sale.SetRefunded(_ProformaInvoice);
 		sale.SetSettled(_EventConfirmed);

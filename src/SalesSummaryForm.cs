@@ -35,17 +35,16 @@ internal sealed class SalesSummaryForm : Form
     }
 
     /// <summary>
-    /// Sums of the sales, read as SaleOrder.BuildReceipt stores a check: the cover charges (the
-    /// sale's Subtotal), the tips (its Discount) and the amounts due (its ServiceCharge).
+    /// Sums of the sales: the cover charges, the tips and the amounts due.
     /// </summary>
     internal static Totals SumSales(List<Sale> sales)
     {
         Totals totals = new Totals();
         foreach (Sale sale in sales)
         {
-            totals.CoverCharges += sale.GetSubtotal();
-            totals.Tips += sale.GetDiscountAmount();
-            totals.AmountsDue += sale.GetServiceCharge();
+            totals.CoverCharges += sale.GetCoverCharge();
+            totals.Tips += sale.GetTip();
+            totals.AmountsDue += sale.GetTotalDue();
         }
         return totals;
     }
@@ -65,7 +64,7 @@ internal sealed class SalesSummaryForm : Form
                 if (sale.GetPaymentMethod() == method)
                 {
                     batch.Items.Add(sale);
-                    batch.Total += sale.GetServiceCharge();
+                    batch.Total += sale.GetTotalDue();
                 }
             }
             batches.Add(batch);

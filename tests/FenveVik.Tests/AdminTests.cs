@@ -128,8 +128,8 @@ namespace FenveVik.Tests
                     Till.Click(form, "functionButton1");
                     Pay(form, "0", "5", null);
                     Sale sale = PosData.TaxStore.Snapshot()[0];
-                    Assert.Equal(2.50m, sale.GetSubtotal());
-                    Assert.Equal(2.50m, sale.GetServiceCharge());
+                    Assert.Equal(2.50m, sale.GetCoverCharge());
+                    Assert.Equal(2.50m, sale.GetTotalDue());
                 }
                 finally
                 {
@@ -351,8 +351,8 @@ namespace FenveVik.Tests
             Sale sale = new Sale();
             sale.SetTicketNumber("S" + (++tickets).ToString("D4"));
             sale.SetMemo(waiter);
-            sale.SetDiscountAmount(tips);
-            sale.SetServiceCharge(due);
+            sale.SetTip(tips);
+            sale.SetTotalDue(due);
             sale.SetPaymentMethod(method);
             return sale;
         }

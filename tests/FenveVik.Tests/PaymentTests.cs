@@ -83,10 +83,10 @@ namespace FenveVik.Tests
             SaleOrder previous = Till.Get<SaleOrder>(form, "PreviousCheck");
             Assert.Equal(items, previous.Additions());
             Sale sale = PosData.TaxStore.FindReport(previous.TicketNumber());
-            Assert.Equal(2m, sale.GetDiscountAmount());
-            Assert.Equal(15.5m, sale.GetServiceCharge());
-            Assert.Equal(20m, sale.GetTaxAmount());
-            Assert.Equal(4.5m, sale.GetTotalAmount());
+            Assert.Equal(2m, sale.GetTip());
+            Assert.Equal(15.5m, sale.GetTotalDue());
+            Assert.Equal(20m, sale.GetCashPaid());
+            Assert.Equal(4.5m, sale.GetChangeDue());
             OrderLine line = PosData.CustomerStore.FindValue(items[2]);
             Assert.Equal("Soup", line.GetProductName());
             Assert.Equal("Food", line.GetCategory());

@@ -77,7 +77,7 @@ namespace FenveVik.Tests
             reports.LoadReport(true);
             Sale sale = new Sale();
             sale.SetTicketNumber(printer.GetNextName());
-            sale.SetTotalAmount(12.5m);
+            sale.SetChangeDue(12.5m);
             Assert.True(reports.TryAddReport(sale));
             reports.CloseReport();
 
@@ -88,7 +88,7 @@ namespace FenveVik.Tests
             ReportHost reports2 = new ReportHost();
             reports2.ConnectReport(dir, link);
             reports2.LoadReport(true);
-            Assert.Equal(12.5m, reports2.FindReport("C1").GetTotalAmount());
+            Assert.Equal(12.5m, reports2.FindReport("C1").GetChangeDue());
             reports2.CloseReport();
             link.Stop();
         }
