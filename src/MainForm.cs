@@ -923,12 +923,12 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// Components are disposed only when called from Dispose(), and not from the finalizer. Both
     /// operands of the non-short-circuit &amp; are evaluated, which is harmless here.
     /// </summary>
-    protected override void Dispose(bool e)
+    protected override void Dispose(bool disposing)
     {
-        if (e & this.components != null)
+        if (disposing & this.components != null)
         {
             this.components.Dispose();
         }
-        base.Dispose(e);
+        base.Dispose(disposing);
     }
 }
