@@ -411,11 +411,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
     public void RunCommand27()
     {
-        ShowKeypad();
+        ShowExitButton();
     }
     public void RunCommand28()
     {
-        HideKeypad();
+        HideExitButton();
     }
     #endregion
 
@@ -453,7 +453,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void BeginCheckout()
     {
         ResetPanels();
-        Keypad.Enabled = false;
+        ExitButton.Enabled = false;
         ConfirmButton.Enabled = false;
         CancelButton.Enabled = false;
         VoidButton.Enabled = false;
@@ -532,7 +532,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         // without it.
         SetScreenState(ScreenState.Ready);
         PopPanelState();
-        Keypad.Enabled = true;
+        ExitButton.Enabled = true;
         ConfirmButton.Enabled = true;
         CancelButton.Enabled = true;
         VoidButton.Enabled = true;

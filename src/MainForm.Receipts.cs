@@ -850,7 +850,7 @@
 			this.CurrentCheck.Comment(PosData.PrinterStore.GetDefaultName());
 			this.RefreshReceiptHeader();
 
-			this.Keypad.Enabled = false;
+			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
 			this.CancelButton.Enabled = false;
 			this.VoidButton.Enabled = false;
@@ -894,7 +894,7 @@
 
 					}
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.CancelButton.Enabled = true;
 					this.VoidButton.Enabled = true;
@@ -918,7 +918,7 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.CancelButton.Enabled = true;
 					this.VoidButton.Enabled = true;
@@ -936,9 +936,9 @@
 
 			this.ResetPanels();
 
-			// The keypad and buttons stay disabled while a step owns input. Every handler
+			// The exit button and the others stay disabled while a step owns input. Every handler
 			// re-enables them after popping the panel state.
-			this.Keypad.Enabled = false;
+			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
 			this.CancelButton.Enabled = false;
 			this.VoidButton.Enabled = false;
@@ -980,7 +980,7 @@
 
 						this.PopPanelState();
 
-						this.Keypad.Enabled = true;
+						this.ExitButton.Enabled = true;
 						this.ConfirmButton.Enabled = true;
 						this.CancelButton.Enabled = true;
 						this.VoidButton.Enabled = true;
@@ -1007,7 +1007,7 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.CancelButton.Enabled = true;
 					this.VoidButton.Enabled = true;
@@ -1026,7 +1026,7 @@
 
 			this.ResetPanels();
 
-			this.Keypad.Enabled = false;
+			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
 			this.CancelButton.Enabled = false;
 			this.VoidButton.Enabled = false;
@@ -1052,7 +1052,7 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.CancelButton.Enabled = true;
 					this.VoidButton.Enabled = true;
@@ -1073,7 +1073,7 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.CancelButton.Enabled = true;
 					this.VoidButton.Enabled = true;
@@ -1090,7 +1090,7 @@
 
 			this.ResetPanels();
 
-			this.Keypad.Enabled = false;
+			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
 			this.CancelButton.Enabled = false;
 			this.VoidButton.Enabled = false;
@@ -1116,7 +1116,7 @@
 					this.RefreshTotals();
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.CancelButton.Enabled = true;
 					this.VoidButton.Enabled = true;
@@ -1134,7 +1134,7 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.CancelButton.Enabled = true;
 					this.VoidButton.Enabled = true;
@@ -1155,7 +1155,7 @@
 
 				this.ResetPanels();
 
-				this.Keypad.Enabled = false;
+				this.ExitButton.Enabled = false;
 				this.ConfirmButton.Enabled = false;
 				this.CancelButton.Enabled = false;
 				this.VoidButton.Enabled = false;
@@ -1266,7 +1266,7 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.CancelButton.Enabled = true;
 					this.VoidButton.Enabled = true;
@@ -1287,7 +1287,7 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.CancelButton.Enabled = true;
 					this.VoidButton.Enabled = true;

@@ -57,7 +57,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private MouseIgnoringListBox ItemList;
     private Label clockLabel;
     private System.Windows.Forms.Timer refreshTimer;
-    private TimedButton Keypad;
+    private TimedButton ExitButton;
 
     private SaleOrder CurrentCheck;
     private int FirstItemIndex;
@@ -89,9 +89,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// </summary>
     private Delegate step;
     /// <summary>
-    /// Whether the Keypad was enabled before the step borrowed it.
+    /// Whether the ExitButton was enabled before the step borrowed it.
     /// </summary>
-    private bool keypadEnabled;
+    private bool exitButtonEnabled;
     private Button[] slotButtons;
     private Button[] tableButtons;
 
@@ -139,34 +139,34 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// A keypad step: the Keypad confirms what was typed and confirmToggle cancels, as in the
+    /// A keypad step: the ExitButton confirms what was typed and confirmToggle cancels, as in the
     /// select modes. The caller has already locked the keys and pushed the panel state.
     /// </summary>
     private void BeginStep(Delegate step)
     {
         this.step = step;
         this.entry = string.Empty;
-        this.keypadEnabled = this.Keypad.Enabled;
+        this.exitButtonEnabled = this.ExitButton.Enabled;
         this.confirmToggle.Click += new System.EventHandler(this.OnStepCancelled);
         this.confirmToggle.SetMouseEnterEventHandler(true);
-        this.Keypad.Click -= new System.EventHandler(this.OnExitClicked);
-        this.Keypad.Click += new System.EventHandler(this.OnStepConfirmed);
-        this.Keypad.SetMouseEnterEventHandler(true);
-        this.Keypad.Enabled = true;
+        this.ExitButton.Click -= new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Click += new System.EventHandler(this.OnStepConfirmed);
+        this.ExitButton.SetMouseEnterEventHandler(true);
+        this.ExitButton.Enabled = true;
     }
 
     /// <summary>
-    /// Runs before the callback, because the callback may start the next step. The Keypad goes
+    /// Runs before the callback, because the callback may start the next step. The ExitButton goes
     /// back to Exit as it was before the step, and what was typed is taken out of the entry.
     /// </summary>
     private string EndStep()
     {
         string typed = this.entry;
         this.entry = string.Empty;
-        this.Keypad.Enabled = this.keypadEnabled;
-        this.Keypad.SetMouseEnterEventHandler(false);
-        this.Keypad.Click -= new System.EventHandler(this.OnStepConfirmed);
-        this.Keypad.Click += new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Enabled = this.exitButtonEnabled;
+        this.ExitButton.SetMouseEnterEventHandler(false);
+        this.ExitButton.Click -= new System.EventHandler(this.OnStepConfirmed);
+        this.ExitButton.Click += new System.EventHandler(this.OnExitClicked);
         this.confirmToggle.SetMouseEnterEventHandler(false);
         this.confirmToggle.Click -= new System.EventHandler(this.OnStepCancelled);
         return typed;
@@ -250,7 +250,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             return;
         }
         this.ResetPanels();
-        this.Keypad.Enabled = false;
+        this.ExitButton.Enabled = false;
         this.ConfirmButton.Enabled = false;
         this.CancelButton.Enabled = false;
         this.VoidButton.Enabled = false;
@@ -306,7 +306,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     {
         this.ResetEntry();
         this.PopPanelState();
-        this.Keypad.Enabled = true;
+        this.ExitButton.Enabled = true;
         this.ConfirmButton.Enabled = true;
         this.CancelButton.Enabled = true;
         this.VoidButton.Enabled = true;
@@ -483,14 +483,14 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.sidePanel.Visible = false;
     }
 
-    private void ShowKeypad()
+    private void ShowExitButton()
     {
-        this.Keypad.Visible = true;
+        this.ExitButton.Visible = true;
     }
 
-    private void HideKeypad()
+    private void HideExitButton()
     {
-        this.Keypad.Visible = false;
+        this.ExitButton.Visible = false;
     }
 
     private void StartRefresh()

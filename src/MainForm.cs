@@ -195,21 +195,21 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// Puts the screen into pick mode. The keypad and the confirm, cancel and void buttons are
+    /// Puts the screen into pick mode. The exit, confirm, cancel and void buttons are
     /// disabled first, and then the panel state is pushed. RestoreControls pops it again, so every
     /// call here must be matched by exactly one cancel.
     /// </summary>
     private void ShowBusyState()
     {
         this.ResetPanels();
-        this.Keypad.Enabled = false;
+        this.ExitButton.Enabled = false;
         this.ConfirmButton.Enabled = false;
         this.CancelButton.Enabled = false;
         this.VoidButton.Enabled = false;
         this.PushPanelState();
         this.SetStatusText(StringTable.Get(-445523880), true, ContentAlignment.MiddleCenter, string.Empty, false, ContentAlignment.MiddleLeft);
-        // Binding the handler also re-attaches the slot clicks and turns the keypad back on as the
-        // cancel key. This is how the keypad is enabled again right after the line above disabled
+        // Binding the handler also re-attaches the slot clicks and turns the exit button back on as
+        // the cancel key. This is how it is enabled again right after the line above disabled
         // it.
         this.BindSlotHandler();
     }
@@ -226,7 +226,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void RestoreControls()
     {
         this.PopPanelState();
-        this.Keypad.Enabled = true;
+        this.ExitButton.Enabled = true;
         this.ConfirmButton.Enabled = true;
         this.CancelButton.Enabled = true;
         this.VoidButton.Enabled = true;
@@ -244,7 +244,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// While pick mode is active, the keypad acts as the cancel key instead of exit. Each call must
+    /// While pick mode is active, the exit button acts as the cancel key instead. Each call must
     /// be balanced by one DetachSlotHandlers. A second attach without a detach would subscribe
     /// every click handler twice, so each tap would fire twice.
     /// </summary>
@@ -281,22 +281,22 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.nextPageButton.Click += new System.EventHandler(this.OnNextPageClicked);
         // Removing a delegate that is not subscribed does nothing, so this line works even if exit
         // was never attached.
-        this.Keypad.Click -= new System.EventHandler(this.OnExitClicked);
-        this.Keypad.Click += new System.EventHandler(this.OnCancelClicked);
-        this.Keypad.SetMouseEnterEventHandler(true);
-        this.Keypad.Enabled = true;
+        this.ExitButton.Click -= new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Click += new System.EventHandler(this.OnCancelClicked);
+        this.ExitButton.SetMouseEnterEventHandler(true);
+        this.ExitButton.Enabled = true;
     }
 
     /// <summary>
-    /// Undoes AttachSlotHandlers and hands the keypad back to the exit action. Exit is added here
+    /// Undoes AttachSlotHandlers and hands the exit button back to the exit action. Exit is added here
     /// without a check, so calling this twice would subscribe exit twice.
     /// </summary>
     private void DetachSlotHandlers()
     {
-        this.Keypad.Enabled = false;
-        this.Keypad.SetMouseEnterEventHandler(false);
-        this.Keypad.Click -= new System.EventHandler(this.OnCancelClicked);
-        this.Keypad.Click += new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Enabled = false;
+        this.ExitButton.SetMouseEnterEventHandler(false);
+        this.ExitButton.Click -= new System.EventHandler(this.OnCancelClicked);
+        this.ExitButton.Click += new System.EventHandler(this.OnExitClicked);
         this.nextPageButton.Click -= new System.EventHandler(this.OnNextPageClicked);
         this.previousPageButton.Click -= new System.EventHandler(this.OnPreviousPageClicked);
         this.slotButton1.Click -= new System.EventHandler(this.OnSlotClicked);
@@ -444,7 +444,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// Selection mode. The keypad confirms the list and confirmToggle cancels it. This must be
+    /// Selection mode. The exit button confirms the list and confirmToggle cancels it. This must be
     /// balanced by one DetachSelectHandlers, for the same reason as AttachSlotHandlers.
     /// </summary>
     private void AttachSelectHandlers()
@@ -480,18 +480,18 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.nextPageButton.Click += new System.EventHandler(this.OnSelectNextClicked);
         this.confirmToggle.Click += new System.EventHandler(this.OnSelectCancelled);
         this.confirmToggle.SetMouseEnterEventHandler(true);
-        this.Keypad.Click -= new System.EventHandler(this.OnExitClicked);
-        this.Keypad.Click += new System.EventHandler(this.OnSelectConfirmed);
-        this.Keypad.SetMouseEnterEventHandler(true);
-        this.Keypad.Enabled = true;
+        this.ExitButton.Click -= new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Click += new System.EventHandler(this.OnSelectConfirmed);
+        this.ExitButton.SetMouseEnterEventHandler(true);
+        this.ExitButton.Enabled = true;
     }
 
     private void DetachSelectHandlers()
     {
-        this.Keypad.Enabled = false;
-        this.Keypad.SetMouseEnterEventHandler(false);
-        this.Keypad.Click -= new System.EventHandler(this.OnSelectConfirmed);
-        this.Keypad.Click += new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Enabled = false;
+        this.ExitButton.SetMouseEnterEventHandler(false);
+        this.ExitButton.Click -= new System.EventHandler(this.OnSelectConfirmed);
+        this.ExitButton.Click += new System.EventHandler(this.OnExitClicked);
         this.confirmToggle.SetMouseEnterEventHandler(false);
         this.confirmToggle.Click -= new System.EventHandler(this.OnSelectCancelled);
         this.nextPageButton.Click -= new System.EventHandler(this.OnSelectNextClicked);
@@ -695,7 +695,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// Group mode allows one option per group. The keypad confirms and confirmToggle cancels. This
+    /// Group mode allows one option per group. The exit button confirms and confirmToggle cancels. This
     /// must be balanced by one DetachMultiSelectHandlers.
     /// </summary>
     private void AttachMultiSelectHandlers()
@@ -731,18 +731,18 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.nextPageButton.Click += new System.EventHandler(this.OnMultiNextClicked);
         this.confirmToggle.Click += new System.EventHandler(this.OnMultiCancelled);
         this.confirmToggle.SetMouseEnterEventHandler(true);
-        this.Keypad.Click -= new System.EventHandler(this.OnExitClicked);
-        this.Keypad.Click += new System.EventHandler(this.OnMultiConfirmed);
-        this.Keypad.SetMouseEnterEventHandler(true);
-        this.Keypad.Enabled = true;
+        this.ExitButton.Click -= new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Click += new System.EventHandler(this.OnMultiConfirmed);
+        this.ExitButton.SetMouseEnterEventHandler(true);
+        this.ExitButton.Enabled = true;
     }
 
     private void DetachMultiSelectHandlers()
     {
-        this.Keypad.Enabled = false;
-        this.Keypad.SetMouseEnterEventHandler(false);
-        this.Keypad.Click -= new System.EventHandler(this.OnMultiConfirmed);
-        this.Keypad.Click += new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Enabled = false;
+        this.ExitButton.SetMouseEnterEventHandler(false);
+        this.ExitButton.Click -= new System.EventHandler(this.OnMultiConfirmed);
+        this.ExitButton.Click += new System.EventHandler(this.OnExitClicked);
         this.confirmToggle.SetMouseEnterEventHandler(false);
         this.confirmToggle.Click -= new System.EventHandler(this.OnMultiCancelled);
         this.nextPageButton.Click -= new System.EventHandler(this.OnMultiNextClicked);

@@ -39,15 +39,15 @@ namespace FenveVik.Tests
                     Till.Click(form, "CancelButton");
                     Till.Type(form, "1234");
                     Delegate wrong = Till.Get<Delegate>(form, "step");
-                    Till.Click(form, "Keypad");
+                    Till.Click(form, "ExitButton");
                     Assert.Equal(0, menus);
                     Assert.StartsWith(StringTable.Get(-445523504), Till.Get<TimedLabel>(form, "titleLabel").Text);
-                    Assert.False(Till.Get<TimedButton>(form, "Keypad").Enabled);
+                    Assert.False(Till.Get<TimedButton>(form, "ExitButton").Enabled);
                     Pump(3.5);
-                    // A new code step is running, so the Keypad confirms again.
+                    // A new code step is running, so the ExitButton confirms again.
                     Assert.NotSame(wrong, Till.Get<Delegate>(form, "step"));
                     Till.Type(form, "4321");
-                    Till.Click(form, "Keypad");
+                    Till.Click(form, "ExitButton");
                     Assert.Equal(1, menus);
 
                     // With no code the menu opens at once.

@@ -54,7 +54,7 @@ namespace FenveVik.Tests
             Till.Click(form, "nextPageButton");
             Assert.Equal("1", Till.Get<Label>(form, "sidePageLabel").Text);
 
-            Till.Click(form, "Keypad");
+            Till.Click(form, "ExitButton");
             Assert.True(Till.Get<Button>(form, "ConfirmButton").Enabled);
             Assert.Empty(Till.Get<System.Collections.Stack>(form, "undoStack"));
         }
@@ -98,7 +98,7 @@ namespace FenveVik.Tests
             Till.Click(form, "VoidButton");
             Assert.False(Till.Get<Button>(form, "ConfirmButton").Enabled);
             Till.Type(form, "5");
-            Till.Click(form, "Keypad");
+            Till.Click(form, "ExitButton");
             Assert.Equal(string.Empty, Till.Get<string>(form, "entry"));
         }
 
@@ -164,7 +164,7 @@ namespace FenveVik.Tests
             Assert.Equal(Color.Black, Till.Get<Button>(form, "slotButton1").ForeColor);
             Till.Click(form, "slotButton2");
             Till.Click(form, "slotButton1");
-            Till.Click(form, "Keypad");
+            Till.Click(form, "ExitButton");
 
             Assert.Equal(new string[] { "1,3", "1,1" }, item.GetModifiers());
             Assert.Equal(1.5m, Till.Due(form));
@@ -184,7 +184,7 @@ namespace FenveVik.Tests
             sent.SetNeedsCooking(false);
             Till.Click(form, "SelectButton");
             Till.Type(form, "98");
-            Till.Click(form, "Keypad");
+            Till.Click(form, "ExitButton");
             for (int i = 0; i < 40; i++)
             {
                 Thread.Sleep(100);
@@ -193,7 +193,7 @@ namespace FenveVik.Tests
             Assert.Contains(sent.GetNote(), Till.Get<SaleOrder>(form, "CurrentCheck").Additions());
 
             Till.Type(form, "99");
-            Till.Click(form, "Keypad");
+            Till.Click(form, "ExitButton");
             Assert.Empty(Till.Get<SaleOrder>(form, "CurrentCheck").Additions());
             Assert.Equal(0m, Till.Due(form));
             Assert.Empty(Till.Get<System.Collections.Stack>(form, "undoStack"));

@@ -19,7 +19,7 @@ namespace FenveVik.Tests
             Assert.NotEqual(string.Empty, Till.Get<Label>(form, "clockLabel").Text);
 
             Till.OnDialog<MessageDialog>(dialog => Till.Click(dialog, "OKBtn"));
-            Till.Click(form, "Keypad");
+            Till.Click(form, "ExitButton");
             Assert.True(form.IsDisposed);
 
             DateTime stopped = DateTime.Now.AddSeconds(-1);

@@ -120,7 +120,7 @@ namespace FenveVik.Tests
             {
                 Click(form, slot);
             }
-            Click(form, "Keypad");
+            Click(form, "ExitButton");
             return Get<MouseIgnoringListBox>(form, "ItemList").SelectedItem as CartItem;
         }
 
@@ -130,12 +130,12 @@ namespace FenveVik.Tests
         }
 
         /// <summary>
-        /// Types a number and confirms the keypad step with the Keypad.
+        /// Types a number and confirms the keypad step with the ExitButton.
         /// </summary>
         public static void Step(MainForm form, string typed)
         {
             Type(form, typed);
-            Click(form, "Keypad");
+            Click(form, "ExitButton");
         }
 
         public static T Get<T>(object target, string name)
