@@ -310,13 +310,13 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     public void RunCommand03()
     {
         SelectButton.Visible = true;
-        CancelButton.Visible = true;
+        AdminButton.Visible = true;
         VoidButton.Visible = true;
     }
     public void RunCommand04()
     {
         SelectButton.Visible = false;
-        CancelButton.Visible = false;
+        AdminButton.Visible = false;
         VoidButton.Visible = false;
     }
     public void RunCommand05()
@@ -329,11 +329,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
     public void RunCommand07()
     {
-       CancelButton.Visible = true;
+       AdminButton.Visible = true;
     }
     public void RunCommand08()
     {
-       CancelButton.Visible = false;
+       AdminButton.Visible = false;
     }
     public void RunCommand09()
     {
@@ -455,7 +455,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         ResetPanels();
         ExitButton.Enabled = false;
         ConfirmButton.Enabled = false;
-        CancelButton.Enabled = false;
+        AdminButton.Enabled = false;
         VoidButton.Enabled = false;
         PushPanelState();
         // A code is asked for only when the currency value is not empty. Otherwise the menu opens
@@ -534,7 +534,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         PopPanelState();
         ExitButton.Enabled = true;
         ConfirmButton.Enabled = true;
-        CancelButton.Enabled = true;
+        AdminButton.Enabled = true;
         VoidButton.Enabled = true;
         RefreshPanels();
     }

@@ -852,7 +852,7 @@
 
 			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
-			this.CancelButton.Enabled = false;
+			this.AdminButton.Enabled = false;
 			this.VoidButton.Enabled = false;
 
 		}
@@ -896,7 +896,7 @@
 
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -920,7 +920,7 @@
 
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -940,7 +940,7 @@
 			// re-enables them after popping the panel state.
 			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
-			this.CancelButton.Enabled = false;
+			this.AdminButton.Enabled = false;
 			this.VoidButton.Enabled = false;
 
 			this.PushPanelState();
@@ -982,7 +982,7 @@
 
 						this.ExitButton.Enabled = true;
 						this.ConfirmButton.Enabled = true;
-						this.CancelButton.Enabled = true;
+						this.AdminButton.Enabled = true;
 						this.VoidButton.Enabled = true;
 						this.RefreshPanels();
 
@@ -1009,7 +1009,7 @@
 
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1028,7 +1028,7 @@
 
 			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
-			this.CancelButton.Enabled = false;
+			this.AdminButton.Enabled = false;
 			this.VoidButton.Enabled = false;
 
 			this.PushPanelState();
@@ -1054,7 +1054,7 @@
 
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1075,7 +1075,7 @@
 
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1092,7 +1092,7 @@
 
 			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
-			this.CancelButton.Enabled = false;
+			this.AdminButton.Enabled = false;
 			this.VoidButton.Enabled = false;
 
 			this.PushPanelState();
@@ -1118,7 +1118,7 @@
 
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1136,7 +1136,7 @@
 
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1157,7 +1157,7 @@
 
 				this.ExitButton.Enabled = false;
 				this.ConfirmButton.Enabled = false;
-				this.CancelButton.Enabled = false;
+				this.AdminButton.Enabled = false;
 				this.VoidButton.Enabled = false;
 
 				this.PushPanelState();
@@ -1268,7 +1268,7 @@
 
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1289,7 +1289,7 @@
 
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 

@@ -11,10 +11,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 {
     private System.ComponentModel.Container components;
     private Button ConfirmButton;
-    /// <summary>
-    /// Hides Form.CancelButton, which is only an IButtonControl.
-    /// </summary>
-    private new Button CancelButton;
+    private Button AdminButton;
     private Button VoidButton;
     private Panel sidePanel;
     private Panel totalsPanel;
@@ -252,7 +249,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.ResetPanels();
         this.ExitButton.Enabled = false;
         this.ConfirmButton.Enabled = false;
-        this.CancelButton.Enabled = false;
+        this.AdminButton.Enabled = false;
         this.VoidButton.Enabled = false;
         this.PushPanelState();
         if (product != null)
@@ -308,7 +305,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.PopPanelState();
         this.ExitButton.Enabled = true;
         this.ConfirmButton.Enabled = true;
-        this.CancelButton.Enabled = true;
+        this.AdminButton.Enabled = true;
         this.VoidButton.Enabled = true;
         this.RefreshPanels();
         this.RefreshTotals();

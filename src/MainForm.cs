@@ -195,7 +195,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// Puts the screen into pick mode. The exit, confirm, cancel and void buttons are
+    /// Puts the screen into pick mode. The exit, confirm, admin and void buttons are
     /// disabled first, and then the panel state is pushed. RestoreControls pops it again, so every
     /// call here must be matched by exactly one cancel.
     /// </summary>
@@ -204,7 +204,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.ResetPanels();
         this.ExitButton.Enabled = false;
         this.ConfirmButton.Enabled = false;
-        this.CancelButton.Enabled = false;
+        this.AdminButton.Enabled = false;
         this.VoidButton.Enabled = false;
         this.PushPanelState();
         this.SetStatusText(StringTable.Get(-445523880), true, ContentAlignment.MiddleCenter, string.Empty, false, ContentAlignment.MiddleLeft);
@@ -228,7 +228,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.PopPanelState();
         this.ExitButton.Enabled = true;
         this.ConfirmButton.Enabled = true;
-        this.CancelButton.Enabled = true;
+        this.AdminButton.Enabled = true;
         this.VoidButton.Enabled = true;
         this.RefreshPanels();
         this.ResetEntry();

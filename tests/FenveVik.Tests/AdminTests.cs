@@ -11,7 +11,7 @@ using Xunit;
 namespace FenveVik.Tests
 {
     /// <summary>
-    /// The admin menu, opened with the check screen's CancelButton: its code, and the screens it
+    /// The admin menu, opened with the check screen's AdminButton: its code, and the screens it
     /// opens on stored sales. The stores are shared by the whole run, so each test clears or sets
     /// what it reads, and puts back the settings it changes.
     /// </summary>
@@ -30,13 +30,13 @@ namespace FenveVik.Tests
                     PosData.SetCurrency("4321");
                     Till.OnDialog<ChoiceDialog>(menu => { menus++; Till.Click(menu, "btnCancel"); });
                     // Cancel at the code step returns to the check.
-                    Till.Click(form, "CancelButton");
+                    Till.Click(form, "AdminButton");
                     Till.Click(form, "confirmToggle");
                     Assert.Equal(0, menus);
                     Assert.Empty(Till.Get<System.Collections.Stack>(form, "undoStack"));
 
                     // A wrong code shows the countdown, then the code is asked again.
-                    Till.Click(form, "CancelButton");
+                    Till.Click(form, "AdminButton");
                     Till.Type(form, "1234");
                     Delegate wrong = Till.Get<Delegate>(form, "step");
                     Till.Click(form, "ExitButton");
@@ -53,7 +53,7 @@ namespace FenveVik.Tests
                     // With no code the menu opens at once.
                     PosData.SetCurrency(string.Empty);
                     Till.OnDialog<ChoiceDialog>(menu => { menus++; Till.Click(menu, "btnCancel"); });
-                    Till.Click(form, "CancelButton");
+                    Till.Click(form, "AdminButton");
                     Assert.Equal(2, menus);
                 }
                 finally
@@ -62,7 +62,7 @@ namespace FenveVik.Tests
                 }
                 Assert.Equal(check, Lines(Till.Get<MouseIgnoringListBox>(form, "ItemList").Items));
                 Assert.Empty(Till.Get<System.Collections.Stack>(form, "undoStack"));
-                Assert.True(Till.Get<Button>(form, "CancelButton").Enabled && Till.Get<Button>(form, "ConfirmButton").Enabled);
+                Assert.True(Till.Get<Button>(form, "AdminButton").Enabled && Till.Get<Button>(form, "ConfirmButton").Enabled);
             }
         }
 
@@ -284,7 +284,7 @@ namespace FenveVik.Tests
             });
             try
             {
-                Till.Click(form, "CancelButton");
+                Till.Click(form, "AdminButton");
             }
             finally
             {
