@@ -277,9 +277,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         OpenLookup();
     }
 
-    private void OnCheckoutClicked(object sender, EventArgs e)
+    private void OnAdminClicked(object sender, EventArgs e)
     {
-        RunCheckout();
+        OpenAdminMenu();
     }
 
     private void OnRecallClicked(object sender, EventArgs e)
@@ -438,7 +438,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                 return;
 
             case ResultKind.Cancelled:
-                FinishCheckout();
+                EndAdminMenu();
                 return;
         }
     }
@@ -447,10 +447,10 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
        RequestCode(new ReprintStep(HandleResult));
     }
     /// <summary>
-    /// Panels and keys are disabled, and the status is saved, before any prompt. FinishCheckout
+    /// Panels and keys are disabled, and the status is saved, before any prompt. EndAdminMenu
     /// undoes this on every exit path.
     /// </summary>
-    private void BeginCheckout()
+    private void BeginAdminMenu()
     {
         ResetPanels();
         ExitButton.Enabled = false;
@@ -524,11 +524,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             }
             menu.Dispose();
         }
-        FinishCheckout();
+        EndAdminMenu();
     }
-    private void FinishCheckout()
+    private void EndAdminMenu()
     {
-        // PopPanelState relies on the push made in BeginCheckout, so FinishCheckout must not run
+        // PopPanelState relies on the push made in BeginAdminMenu, so EndAdminMenu must not run
         // without it.
         SetScreenState(ScreenState.Ready);
         PopPanelState();
@@ -538,9 +538,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         VoidButton.Enabled = true;
         RefreshPanels();
     }
-    private void RunCheckout()
+    private void OpenAdminMenu()
     {
-        BeginCheckout();
+        BeginAdminMenu();
     }
     private void SumItemTotals(ReadOnlyCollection<string> keys, out decimal total, out decimal tax)
     {

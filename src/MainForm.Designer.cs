@@ -1,6 +1,6 @@
 internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenCommands, IPrinterCommands {
     /// <summary>
-    /// Sits at y=583 beside clockLabel, below the checkout row at y=540.
+    /// Sits at y=583 beside clockLabel, below the button row at y=540.
     /// </summary>
     private System.Windows.Forms.Label footerLabel;
     private System.Windows.Forms.Panel displayPanel;
@@ -192,7 +192,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         AdminButton.TabStop = false;
         AdminButton.Text = StringTable.qz(-445523931);
         AdminButton.UseVisualStyleBackColor = true;
-        AdminButton.Click += new System.EventHandler(OnCheckoutClicked);
+        AdminButton.Click += new System.EventHandler(OnAdminClicked);
         VoidButton.Font = new System.Drawing.Font(StringTable.qz(-445523977), 14.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
         VoidButton.ForeColor = System.Drawing.Color.Navy;
         VoidButton.Location = new System.Drawing.Point(410, 540);
