@@ -282,9 +282,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         OpenAdminMenu();
     }
 
-    private void OnRecallClicked(object sender, EventArgs e)
+    private void OnPickModeClicked(object sender, EventArgs e)
     {
-        OpenRecall(PosData.GetTaxLabel());
+        OpenPickMode(PosData.GetTaxLabel());
     }
 
     private void OnExitClicked(object sender, EventArgs e)

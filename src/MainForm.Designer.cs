@@ -202,7 +202,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         VoidButton.TabStop = false;
         VoidButton.Text = StringTable.qz(-445523007);
         VoidButton.UseVisualStyleBackColor = true;
-        VoidButton.Click += new System.EventHandler(OnRecallClicked);
+        VoidButton.Click += new System.EventHandler(OnPickModeClicked);
         footerLabel.AutoSize = true;
         footerLabel.Font = new System.Drawing.Font(StringTable.qz(-445523977), 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
         footerLabel.Location = new System.Drawing.Point(5, 583);

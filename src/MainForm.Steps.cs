@@ -231,7 +231,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     #endregion
-    #region Lookup, recall and the function keys
+    #region Lookup, pick mode and the function keys
 
     /// <summary>
     /// A typed product code starts a new item of that product; with nothing typed, the selected
@@ -314,7 +314,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// <summary>
     /// Pick mode opens when no code is set or the typed entry matches it.
     /// </summary>
-    private void OpenRecall(string code)
+    private void OpenPickMode(string code)
     {
         if (code.Equals(string.Empty) | code.Equals(this.entry))
         {
