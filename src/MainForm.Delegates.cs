@@ -52,7 +52,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 	private delegate void AmountStep(CoverChargeAction action, decimal amount);
 	private delegate void PaymentHandler(Payment payment, AlertRequest request);
 	private delegate void AdjustmentAmountHandler(Adjustment adjustment, decimal amount);
-	private delegate void ApplyItemHandler(Refund refund, ModifierOption option);
+	private delegate void ApplyItemHandler(PickResult result, ModifierOption option);
 	private delegate void InvoiceItemsHandler(MultiSelectionResult result, AlertRequest request, ReadOnlyCollection<ModifierOption> options);
 	private delegate void ItemsHandler(SelectionList list, ReadOnlyCollection<ModifierOption> options);
 	private delegate void SeatNumberHandler(QuantityAction action, int quantity);

@@ -607,7 +607,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// through the same keypad step.
     /// </summary>
     private enum ResultKind { Confirm, Cancel, Accepted = Confirm, Cancelled = Cancel }
-    private enum Refund { Selected, Cancelled }
+    private enum PickResult { Selected, Cancelled }
     private enum SelectionList { Confirmed, Cancelled }
     private enum MultiSelectionResult { Confirmed, Cancelled }
     private enum ScreenState { Ready, Ordering }

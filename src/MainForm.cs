@@ -130,11 +130,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// Callback for pick mode, bound through BindSlotHandler. A Selected result may open the
     /// edit/delete choice; a Cancelled result leaves pick mode and restores the locked controls.
     /// </summary>
-    private void RunSlotAction(Refund type, ModifierOption option)
+    private void RunSlotAction(PickResult type, ModifierOption option)
     {
         switch (type)
         {
-            case Refund.Selected:
+            case PickResult.Selected:
                 // OnSlotClicked bumps TapCount just before this call. A button created in that same
                 // click was set to -1, so it arrives here as 0 and skips the choice dialog. An
                 // existing item that started at 0 arrives as 1 and gets the dialog.
@@ -186,7 +186,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                 return;
             // Cancel is the only way out of pick mode. It undoes the lock that ShowBusyState set
             // up.
-            case Refund.Cancelled:
+            case PickResult.Cancelled:
                 this.RestoreControls();
                 return;
             default:
@@ -397,7 +397,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             // BindSlotHandler.
             this.DetachSlotHandlers();
             option.TapCount++;
-            this.commandHandler.Invoke(Refund.Selected, option);
+            this.commandHandler.Invoke(PickResult.Selected, option);
         }
     }
 
@@ -440,7 +440,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void OnCancelClicked(object sender, EventArgs e)
     {
         this.DetachSlotHandlers();
-        this.commandHandler.Invoke(Refund.Cancelled, null);
+        this.commandHandler.Invoke(PickResult.Cancelled, null);
     }
 
     /// <summary>
