@@ -444,7 +444,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
     private void PromptForResult()
     {
-       RequestCode(new ReprintStep(HandleResult));
+       RequestCode(new CodeStep(HandleResult));
     }
     /// <summary>
     /// Panels and keys are disabled, and the status is saved, before any prompt. EndAdminMenu
@@ -462,7 +462,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         // straight away.
         if (!PosData.GetCurrency().Equals(string.Empty))
         {
-            RequestCode(new ReprintStep(HandleResult));
+            RequestCode(new CodeStep(HandleResult));
             return;
         }
         ShowActionMenu();

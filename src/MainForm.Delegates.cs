@@ -58,7 +58,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 	private delegate void SeatNumberHandler(QuantityAction action, int quantity);
 	private delegate void ChangeStep(PaymentSelector selector, PaymentMethods method);
 	private delegate void ReceiptHandler(ReceiptSender sender, SaleOrder order);
-	private delegate void ReprintStep(ResultKind kind, string text);
+	private delegate void CodeStep(ResultKind kind, string text);
 	private delegate void TransactionHandler(TransactionSelector selector, GridCell cell);
 	private delegate void ActionHandler();
 }

@@ -1356,7 +1356,7 @@
 		private void BeginReprintSelection()
 		{
 
-			this.BeginStep(new MainForm.ReprintStep(this.HandleSelection));
+			this.BeginStep(new MainForm.CodeStep(this.HandleSelection));
 
 		}
 		#endregion
@@ -1415,7 +1415,7 @@
 					this.ResetPanels();
 
 					this.PushPanelState();
-					this.BeginStep(new MainForm.ReprintStep(this.HandleSelection));
+					this.BeginStep(new MainForm.CodeStep(this.HandleSelection));
 
 				}
 

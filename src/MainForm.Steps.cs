@@ -196,7 +196,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         }
         else
         {
-            ((ReprintStep)this.step)(ResultKind.Confirm, typed);
+            ((CodeStep)this.step)(ResultKind.Confirm, typed);
         }
     }
 
@@ -221,11 +221,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         }
         else
         {
-            ((ReprintStep)this.step)(ResultKind.Cancel, string.Empty);
+            ((CodeStep)this.step)(ResultKind.Cancel, string.Empty);
         }
     }
 
-    private void RequestCode(ReprintStep step)
+    private void RequestCode(CodeStep step)
     {
         this.BeginStep(step);
     }
