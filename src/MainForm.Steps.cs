@@ -71,9 +71,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private ActionHandler onDone;
     private Stack undoStack;
     private ApplyItemHandler commandHandler;
-    private ItemsHandler selectionHandler;
+    private SelectionHandler selectionHandler;
     private List<ModifierOption> selectedEntries;
-    private InvoiceItemsHandler multiSelectionHandler;
+    private MultiSelectionHandler multiSelectionHandler;
     private List<ModifierOption> multiSelectedEntries;
     private AlertRequest folder;
 
@@ -254,11 +254,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.PushPanelState();
         if (product != null)
         {
-            this.SetMultiSelectHandler(new InvoiceItemsHandler(this.AddCheckItem), product);
+            this.SetMultiSelectHandler(new MultiSelectionHandler(this.AddCheckItem), product);
         }
         else
         {
-            this.LoadSelectionFromKeys(new ItemsHandler(this.ChangeCheckItem), item.GetModifiers());
+            this.LoadSelectionFromKeys(new SelectionHandler(this.ChangeCheckItem), item.GetModifiers());
         }
     }
 
@@ -284,9 +284,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.EndLookup();
     }
 
-    private void ChangeCheckItem(SelectionList list, ReadOnlyCollection<ModifierOption> options)
+    private void ChangeCheckItem(SelectionResult result, ReadOnlyCollection<ModifierOption> options)
     {
-        if (list == SelectionList.Confirmed)
+        if (result == SelectionResult.Confirmed)
         {
             List<string> keys = new List<string>();
             foreach (ModifierOption option in options)
@@ -608,7 +608,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// </summary>
     private enum ResultKind { Confirm, Cancel, Accepted = Confirm, Cancelled = Cancel }
     private enum PickResult { Selected, Cancelled }
-    private enum SelectionList { Confirmed, Cancelled }
+    private enum SelectionResult { Confirmed, Cancelled }
     private enum MultiSelectionResult { Confirmed, Cancelled }
     private enum ScreenState { Ready, Ordering }
     /// <summary>

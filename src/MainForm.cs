@@ -573,7 +573,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// Rebuilds the selection from stored keys. Keys that the product store cannot resolve are
     /// skipped without notice. An empty key list starts an empty selection.
     /// </summary>
-    private void LoadSelectionFromKeys(ItemsHandler handler, ReadOnlyCollection<string> keys)
+    private void LoadSelectionFromKeys(SelectionHandler handler, ReadOnlyCollection<string> keys)
     {
         this.selectionHandler = handler;
         this.selectedEntries = new List<ModifierOption>();
@@ -682,7 +682,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void OnSelectConfirmed(object sender, EventArgs e)
     {
         this.DetachSelectHandlers();
-        this.selectionHandler.Invoke(SelectionList.Confirmed, this.selectedEntries.AsReadOnly());
+        this.selectionHandler.Invoke(SelectionResult.Confirmed, this.selectedEntries.AsReadOnly());
     }
 
     /// <summary>
@@ -691,7 +691,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void OnSelectCancelled(object sender, EventArgs e)
     {
         this.DetachSelectHandlers();
-        this.selectionHandler.Invoke(SelectionList.Cancelled, this.selectedEntries.AsReadOnly());
+        this.selectionHandler.Invoke(SelectionResult.Cancelled, this.selectedEntries.AsReadOnly());
     }
 
     /// <summary>
@@ -815,7 +815,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// Each call starts with an empty choice list. The folder is kept so that it can be returned
     /// with the result.
     /// </summary>
-    private void SetMultiSelectHandler(InvoiceItemsHandler handler, AlertRequest request)
+    private void SetMultiSelectHandler(MultiSelectionHandler handler, AlertRequest request)
     {
         this.multiSelectionHandler = handler;
         this.folder = request;
