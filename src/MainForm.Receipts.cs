@@ -1320,11 +1320,11 @@
 
 				case MainForm.ResultKind.Confirm:
 
-					// A matching entry removes the item held in act. A mismatch shows the
+					// A matching entry removes the item held in pendingRemovalKey. A mismatch shows the
 					// countdown message and then asks again through BeginReprintSelection.
 					if (value.Equals(PosData.GetLanguage()) == true) {
 
-						this.CurrentCheck.RemoveAddition(this.act);
+						this.CurrentCheck.RemoveAddition(this.pendingRemovalKey);
 
 						this.RefreshCheck();
 						this.SetScreenState(MainForm.ScreenState.Ordering);
@@ -1400,7 +1400,7 @@
 				CartItem item = this.ItemList.Items[this.ItemList.SelectedIndex] as CartItem;
 
 				// With no password configured, or for a flagged item, the item is removed at once.
-				// Otherwise its key is kept in act until the password step confirms.
+				// Otherwise its key is kept in pendingRemovalKey until the password step confirms.
 				if (PosData.GetLanguage().Equals(string.Empty) | item.GetNeedsCooking()) {
 
 					this.CurrentCheck.RemoveAddition(item.GetNote());
@@ -1410,7 +1410,7 @@
 				}
 				else {
 
-					this.act = item.GetNote();
+					this.pendingRemovalKey = item.GetNote();
 
 					this.ResetPanels();
 

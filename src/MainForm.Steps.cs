@@ -66,7 +66,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private int daysRemaining;
     private bool dueWarningPending;
     private string countdownMessage;
-    private string act;
+    private string pendingRemovalKey;
     private System.Windows.Forms.Timer countdownTimer;
     private ActionHandler onDone;
     private Stack undoStack;
