@@ -95,7 +95,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         StartCountdown(message, seconds, done);
     }
 
-    private void ShowItemPrice()
+    private void ShowCheckTitle()
     {
         if (CurrentCheck != null)
         {

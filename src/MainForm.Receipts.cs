@@ -802,7 +802,7 @@
 			this.RefreshCheck();
 
 			this.SetScreenState(MainForm.ScreenState.Ordering);
-			this.ShowItemPrice();
+			this.ShowCheckTitle();
 
 		}
 
