@@ -512,7 +512,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                         gratuityChooser.Dispose();
                         break;
                     case ChoiceResult.Setup:
-                        SetupForm setup = new SetupForm(new SetupForm.CompleteCallback(AssignOrderNumber));
+                        SetupForm setup = new SetupForm(new SetupForm.CompleteCallback(RebuildReceiptHeader));
                         setup.ShowDialog();
                         setup.Dispose();
                         break;
@@ -773,7 +773,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
 
-    private void AssignOrderNumber()
+    private void RebuildReceiptHeader()
     {
         // A null comment and the one reserved value are both replaced by the printer store's
         // default before the header is built.
