@@ -164,7 +164,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         HideItemList();
     }
 
-    private void FocusScanInput(object sender, EventArgs e)
+    private void OnFormLoad(object sender, EventArgs e)
     {
         ActiveControl = confirmToggle;
     }

@@ -1017,7 +1017,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         this.Name = StringTable.qz(-445521660);
         StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
         this.Text = StringTable.qz(-445521643);
-        Load += new System.EventHandler(FocusScanInput);
+        Load += new System.EventHandler(OnFormLoad);
         Shown += new System.EventHandler(OnFormShown);
         sidePanel.ResumeLayout(false);
         sidePanel.PerformLayout();
