@@ -803,7 +803,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         time = DateTime.Now.ToLongTimeString();
         // The date goes flush left and the time flush right on a 42-column line. If the two
         // together fill it, a single space parts them.
-        padding = Math.Max(1, 42 - date.Length - time.Length);
+        padding = Math.Max(1, ReceiptWriter.LineWidth - date.Length - time.Length);
 
         ItemList.Items.Add(date + new string(' ', padding) + time);
         FirstItemIndex++;
@@ -1104,7 +1104,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         DateTime now = DateTime.Now;
         date = now.ToLongDateString();
         time = DateTime.Now.ToLongTimeString();
-        padding = Math.Max(1, 42 - date.Length - time.Length);
+        padding = Math.Max(1, ReceiptWriter.LineWidth - date.Length - time.Length);
 
         writer.AddLine(date + new string(' ', padding) + time, false);
         writer.AddLine(StringTable.Get(-445520512) + PosData.GetReceiptHeader(), false);
