@@ -719,8 +719,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         switch (PosData.GetCoverChargeSubject())
         {
             case CoverChargeSubjects.patrons:
-                CoverChargeTriggers trigger = PosData.GetCoverChargeTrigger();
-                switch (trigger)
+                switch (PosData.GetCoverChargeTrigger())
                 {
                     case CoverChargeTriggers.greater:
                         return GetCoverChargeWhenAbove();
