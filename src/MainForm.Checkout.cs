@@ -95,7 +95,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         StartCountdown(message, seconds, done);
     }
 
-    private void ShowItemPrice()
+    private void ShowCheckTitle()
     {
         if (CurrentCheck != null)
         {
@@ -164,7 +164,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         HideItemList();
     }
 
-    private void FocusScanInput(object sender, EventArgs e)
+    private void OnFormLoad(object sender, EventArgs e)
     {
         ActiveControl = confirmToggle;
     }
@@ -277,14 +277,14 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         OpenLookup();
     }
 
-    private void OnCheckoutClicked(object sender, EventArgs e)
+    private void OnAdminClicked(object sender, EventArgs e)
     {
-        RunCheckout();
+        OpenAdminMenu();
     }
 
-    private void OnRecallClicked(object sender, EventArgs e)
+    private void OnPickModeClicked(object sender, EventArgs e)
     {
-        OpenRecall(PosData.GetTaxLabel());
+        OpenPickMode(PosData.GetTaxLabel());
     }
 
     private void OnExitClicked(object sender, EventArgs e)
@@ -310,13 +310,13 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     public void RunCommand03()
     {
         SelectButton.Visible = true;
-        CancelButton.Visible = true;
+        AdminButton.Visible = true;
         VoidButton.Visible = true;
     }
     public void RunCommand04()
     {
         SelectButton.Visible = false;
-        CancelButton.Visible = false;
+        AdminButton.Visible = false;
         VoidButton.Visible = false;
     }
     public void RunCommand05()
@@ -329,11 +329,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
     public void RunCommand07()
     {
-       CancelButton.Visible = true;
+       AdminButton.Visible = true;
     }
     public void RunCommand08()
     {
-       CancelButton.Visible = false;
+       AdminButton.Visible = false;
     }
     public void RunCommand09()
     {
@@ -411,11 +411,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
     public void RunCommand27()
     {
-        ShowKeypad();
+        ShowExitButton();
     }
     public void RunCommand28()
     {
-        HideKeypad();
+        HideExitButton();
     }
     #endregion
 
@@ -438,31 +438,31 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                 return;
 
             case ResultKind.Cancelled:
-                FinishCheckout();
+                EndAdminMenu();
                 return;
         }
     }
     private void PromptForResult()
     {
-       RequestCode(new ReprintStep(HandleResult));
+       RequestCode(new CodeStep(HandleResult));
     }
     /// <summary>
-    /// Panels and keys are disabled, and the status is saved, before any prompt. FinishCheckout
+    /// Panels and keys are disabled, and the status is saved, before any prompt. EndAdminMenu
     /// undoes this on every exit path.
     /// </summary>
-    private void BeginCheckout()
+    private void BeginAdminMenu()
     {
         ResetPanels();
-        Keypad.Enabled = false;
+        ExitButton.Enabled = false;
         ConfirmButton.Enabled = false;
-        CancelButton.Enabled = false;
+        AdminButton.Enabled = false;
         VoidButton.Enabled = false;
         PushPanelState();
         // A code is asked for only when the currency value is not empty. Otherwise the menu opens
         // straight away.
         if (!PosData.GetCurrency().Equals(string.Empty))
         {
-            RequestCode(new ReprintStep(HandleResult));
+            RequestCode(new CodeStep(HandleResult));
             return;
         }
         ShowActionMenu();
@@ -512,7 +512,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                         gratuityChooser.Dispose();
                         break;
                     case ChoiceResult.Setup:
-                        SetupForm setup = new SetupForm(new SetupForm.CompleteCallback(AssignOrderNumber));
+                        SetupForm setup = new SetupForm(new SetupForm.CompleteCallback(RebuildReceiptHeader));
                         setup.ShowDialog();
                         setup.Dispose();
                         break;
@@ -524,23 +524,23 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             }
             menu.Dispose();
         }
-        FinishCheckout();
+        EndAdminMenu();
     }
-    private void FinishCheckout()
+    private void EndAdminMenu()
     {
-        // PopPanelState relies on the push made in BeginCheckout, so FinishCheckout must not run
+        // PopPanelState relies on the push made in BeginAdminMenu, so EndAdminMenu must not run
         // without it.
         SetScreenState(ScreenState.Ready);
         PopPanelState();
-        Keypad.Enabled = true;
+        ExitButton.Enabled = true;
         ConfirmButton.Enabled = true;
-        CancelButton.Enabled = true;
+        AdminButton.Enabled = true;
         VoidButton.Enabled = true;
         RefreshPanels();
     }
-    private void RunCheckout()
+    private void OpenAdminMenu()
     {
-        BeginCheckout();
+        BeginAdminMenu();
     }
     private void SumItemTotals(ReadOnlyCollection<string> keys, out decimal total, out decimal tax)
     {
@@ -719,8 +719,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         switch (PosData.GetCoverChargeSubject())
         {
             case CoverChargeSubjects.patrons:
-                CoverChargeTriggers trigger = PosData.GetCoverChargeTrigger();
-                switch (trigger)
+                switch (PosData.GetCoverChargeTrigger())
                 {
                     case CoverChargeTriggers.greater:
                         return GetCoverChargeWhenAbove();
@@ -773,7 +772,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
 
-    private void AssignOrderNumber()
+    private void RebuildReceiptHeader()
     {
         // A null comment and the one reserved value are both replaced by the printer store's
         // default before the header is built.
@@ -803,7 +802,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         time = DateTime.Now.ToLongTimeString();
         // The date goes flush left and the time flush right on a 42-column line. If the two
         // together fill it, a single space parts them.
-        padding = Math.Max(1, 42 - date.Length - time.Length);
+        padding = Math.Max(1, ReceiptWriter.LineWidth - date.Length - time.Length);
 
         ItemList.Items.Add(date + new string(' ', padding) + time);
         FirstItemIndex++;
@@ -1104,7 +1103,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         DateTime now = DateTime.Now;
         date = now.ToLongDateString();
         time = DateTime.Now.ToLongTimeString();
-        padding = Math.Max(1, 42 - date.Length - time.Length);
+        padding = Math.Max(1, ReceiptWriter.LineWidth - date.Length - time.Length);
 
         writer.AddLine(date + new string(' ', padding) + time, false);
         writer.AddLine(StringTable.Get(-445520512) + PosData.GetReceiptHeader(), false);

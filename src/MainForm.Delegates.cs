@@ -52,13 +52,13 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 	private delegate void AmountStep(CoverChargeAction action, decimal amount);
 	private delegate void PaymentHandler(Payment payment, AlertRequest request);
 	private delegate void AdjustmentAmountHandler(Adjustment adjustment, decimal amount);
-	private delegate void ApplyItemHandler(Refund refund, ModifierOption option);
-	private delegate void InvoiceItemsHandler(MultiSelectionResult result, AlertRequest request, ReadOnlyCollection<ModifierOption> options);
-	private delegate void ItemsHandler(SelectionList list, ReadOnlyCollection<ModifierOption> options);
+	private delegate void ApplyItemHandler(PickResult result, ModifierOption option);
+	private delegate void MultiSelectionHandler(MultiSelectionResult result, AlertRequest request, ReadOnlyCollection<ModifierOption> options);
+	private delegate void SelectionHandler(SelectionResult result, ReadOnlyCollection<ModifierOption> options);
 	private delegate void SeatNumberHandler(QuantityAction action, int quantity);
 	private delegate void ChangeStep(PaymentSelector selector, PaymentMethods method);
 	private delegate void ReceiptHandler(ReceiptSender sender, SaleOrder order);
-	private delegate void ReprintStep(ResultKind kind, string text);
+	private delegate void CodeStep(ResultKind kind, string text);
 	private delegate void TransactionHandler(TransactionSelector selector, GridCell cell);
 	private delegate void ActionHandler();
 }

@@ -1,6 +1,6 @@
 internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenCommands, IPrinterCommands {
     /// <summary>
-    /// Sits at y=583 beside clockLabel, below the checkout row at y=540.
+    /// Sits at y=583 beside clockLabel, below the button row at y=540.
     /// </summary>
     private System.Windows.Forms.Label footerLabel;
     private System.Windows.Forms.Panel displayPanel;
@@ -73,7 +73,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         components = new System.ComponentModel.Container();
         System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
         ConfirmButton = new System.Windows.Forms.Button();
-        CancelButton = new System.Windows.Forms.Button();
+        AdminButton = new System.Windows.Forms.Button();
         VoidButton = new System.Windows.Forms.Button();
         footerLabel = new System.Windows.Forms.Label();
         sidePanel = new System.Windows.Forms.Panel();
@@ -162,7 +162,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         clockLabel = new System.Windows.Forms.Label();
         refreshTimer = new System.Windows.Forms.Timer(components);
         auxButton1 = new System.Windows.Forms.Button();
-        Keypad = new TimedButton();
+        ExitButton = new TimedButton();
         auxButton2 = new System.Windows.Forms.Button();
         sidePanel.SuspendLayout();
         totalsPanel.SuspendLayout();
@@ -183,16 +183,16 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         ConfirmButton.Text = StringTable.qz(-445523962);
         ConfirmButton.UseVisualStyleBackColor = true;
         ConfirmButton.Click += new System.EventHandler(OnLookupClicked);
-        CancelButton.Font = new System.Drawing.Font(StringTable.qz(-445523977), 14.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
-        CancelButton.ForeColor = System.Drawing.Color.Navy;
-        CancelButton.Location = new System.Drawing.Point(310, 540);
-        CancelButton.Name = StringTable.qz(-445523947);
-        CancelButton.Size = new System.Drawing.Size(95, 30);
-        CancelButton.TabIndex = 10;
-        CancelButton.TabStop = false;
-        CancelButton.Text = StringTable.qz(-445523931);
-        CancelButton.UseVisualStyleBackColor = true;
-        CancelButton.Click += new System.EventHandler(OnCheckoutClicked);
+        AdminButton.Font = new System.Drawing.Font(StringTable.qz(-445523977), 14.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
+        AdminButton.ForeColor = System.Drawing.Color.Navy;
+        AdminButton.Location = new System.Drawing.Point(310, 540);
+        AdminButton.Name = StringTable.qz(-445523947);
+        AdminButton.Size = new System.Drawing.Size(95, 30);
+        AdminButton.TabIndex = 10;
+        AdminButton.TabStop = false;
+        AdminButton.Text = StringTable.qz(-445523931);
+        AdminButton.UseVisualStyleBackColor = true;
+        AdminButton.Click += new System.EventHandler(OnAdminClicked);
         VoidButton.Font = new System.Drawing.Font(StringTable.qz(-445523977), 14.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
         VoidButton.ForeColor = System.Drawing.Color.Navy;
         VoidButton.Location = new System.Drawing.Point(410, 540);
@@ -202,7 +202,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         VoidButton.TabStop = false;
         VoidButton.Text = StringTable.qz(-445523007);
         VoidButton.UseVisualStyleBackColor = true;
-        VoidButton.Click += new System.EventHandler(OnRecallClicked);
+        VoidButton.Click += new System.EventHandler(OnPickModeClicked);
         footerLabel.AutoSize = true;
         footerLabel.Font = new System.Drawing.Font(StringTable.qz(-445523977), 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
         footerLabel.Location = new System.Drawing.Point(5, 583);
@@ -966,18 +966,18 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         auxButton1.UseVisualStyleBackColor = true;
         auxButton1.Visible = false;
         auxButton1.Click += new System.EventHandler(OnAuxButton1Clicked);
-        Keypad.SetBlinking(false);
-        Keypad.SetBlinkColor(System.Drawing.Color.Red);
-        Keypad.Font = new System.Drawing.Font(StringTable.qz(-445523977), 14.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
-        Keypad.ForeColor = System.Drawing.Color.Red;
-        Keypad.Location = new System.Drawing.Point(5, 540);
-        Keypad.Name = StringTable.qz(-445521560);
-        Keypad.Size = new System.Drawing.Size(90, 30);
-        Keypad.TabIndex = 7;
-        Keypad.TabStop = false;
-        Keypad.Text = StringTable.qz(-445524194);
-        Keypad.UseVisualStyleBackColor = true;
-        Keypad.Click += new System.EventHandler(OnExitClicked);
+        ExitButton.SetBlinking(false);
+        ExitButton.SetBlinkColor(System.Drawing.Color.Red);
+        ExitButton.Font = new System.Drawing.Font(StringTable.qz(-445523977), 14.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
+        ExitButton.ForeColor = System.Drawing.Color.Red;
+        ExitButton.Location = new System.Drawing.Point(5, 540);
+        ExitButton.Name = StringTable.qz(-445521560);
+        ExitButton.Size = new System.Drawing.Size(90, 30);
+        ExitButton.TabIndex = 7;
+        ExitButton.TabStop = false;
+        ExitButton.Text = StringTable.qz(-445524194);
+        ExitButton.UseVisualStyleBackColor = true;
+        ExitButton.Click += new System.EventHandler(OnExitClicked);
         auxButton2.FlatAppearance.MouseDownBackColor = System.Drawing.Color.LightSteelBlue;
         auxButton2.FlatAppearance.MouseOverBackColor = System.Drawing.Color.LightSteelBlue;
         auxButton2.Font = new System.Drawing.Font(StringTable.qz(-445523977), 14.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
@@ -999,9 +999,9 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         this.Controls.Add(auxButton1);
         this.Controls.Add(clockLabel);
         this.Controls.Add(footerLabel);
-        this.Controls.Add(Keypad);
+        this.Controls.Add(ExitButton);
         this.Controls.Add(VoidButton);
-        this.Controls.Add(CancelButton);
+        this.Controls.Add(AdminButton);
         this.Controls.Add(ConfirmButton);
         this.Controls.Add(sidePanel);
         this.Controls.Add(totalsPanel);
@@ -1017,7 +1017,7 @@ internal sealed partial class MainForm : System.Windows.Forms.Form, IScreenComma
         this.Name = StringTable.qz(-445521660);
         StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
         this.Text = StringTable.qz(-445521643);
-        Load += new System.EventHandler(FocusScanInput);
+        Load += new System.EventHandler(OnFormLoad);
         Shown += new System.EventHandler(OnFormShown);
         sidePanel.ResumeLayout(false);
         sidePanel.PerformLayout();

@@ -802,7 +802,7 @@
 			this.RefreshCheck();
 
 			this.SetScreenState(MainForm.ScreenState.Ordering);
-			this.ShowItemPrice();
+			this.ShowCheckTitle();
 
 		}
 
@@ -850,9 +850,9 @@
 			this.CurrentCheck.Comment(PosData.PrinterStore.GetDefaultName());
 			this.RefreshReceiptHeader();
 
-			this.Keypad.Enabled = false;
+			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
-			this.CancelButton.Enabled = false;
+			this.AdminButton.Enabled = false;
 			this.VoidButton.Enabled = false;
 
 		}
@@ -894,9 +894,9 @@
 
 					}
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -918,9 +918,9 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -936,11 +936,11 @@
 
 			this.ResetPanels();
 
-			// The keypad and buttons stay disabled while a step owns input. Every handler
+			// The exit button and the others stay disabled while a step owns input. Every handler
 			// re-enables them after popping the panel state.
-			this.Keypad.Enabled = false;
+			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
-			this.CancelButton.Enabled = false;
+			this.AdminButton.Enabled = false;
 			this.VoidButton.Enabled = false;
 
 			this.PushPanelState();
@@ -980,9 +980,9 @@
 
 						this.PopPanelState();
 
-						this.Keypad.Enabled = true;
+						this.ExitButton.Enabled = true;
 						this.ConfirmButton.Enabled = true;
-						this.CancelButton.Enabled = true;
+						this.AdminButton.Enabled = true;
 						this.VoidButton.Enabled = true;
 						this.RefreshPanels();
 
@@ -1007,9 +1007,9 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1026,9 +1026,9 @@
 
 			this.ResetPanels();
 
-			this.Keypad.Enabled = false;
+			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
-			this.CancelButton.Enabled = false;
+			this.AdminButton.Enabled = false;
 			this.VoidButton.Enabled = false;
 
 			this.PushPanelState();
@@ -1052,9 +1052,9 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1073,9 +1073,9 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1090,9 +1090,9 @@
 
 			this.ResetPanels();
 
-			this.Keypad.Enabled = false;
+			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
-			this.CancelButton.Enabled = false;
+			this.AdminButton.Enabled = false;
 			this.VoidButton.Enabled = false;
 
 			this.PushPanelState();
@@ -1116,9 +1116,9 @@
 					this.RefreshTotals();
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1134,9 +1134,9 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1155,9 +1155,9 @@
 
 				this.ResetPanels();
 
-				this.Keypad.Enabled = false;
+				this.ExitButton.Enabled = false;
 				this.ConfirmButton.Enabled = false;
-				this.CancelButton.Enabled = false;
+				this.AdminButton.Enabled = false;
 				this.VoidButton.Enabled = false;
 
 				this.PushPanelState();
@@ -1266,9 +1266,9 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1287,9 +1287,9 @@
 
 					this.PopPanelState();
 
-					this.Keypad.Enabled = true;
+					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
-					this.CancelButton.Enabled = true;
+					this.AdminButton.Enabled = true;
 					this.VoidButton.Enabled = true;
 					this.RefreshPanels();
 
@@ -1320,11 +1320,11 @@
 
 				case MainForm.ResultKind.Confirm:
 
-					// A matching entry removes the item held in act. A mismatch shows the
+					// A matching entry removes the item held in pendingRemovalKey. A mismatch shows the
 					// countdown message and then asks again through BeginReprintSelection.
 					if (value.Equals(PosData.GetLanguage()) == true) {
 
-						this.CurrentCheck.RemoveAddition(this.act);
+						this.CurrentCheck.RemoveAddition(this.pendingRemovalKey);
 
 						this.RefreshCheck();
 						this.SetScreenState(MainForm.ScreenState.Ordering);
@@ -1356,7 +1356,7 @@
 		private void BeginReprintSelection()
 		{
 
-			this.BeginStep(new MainForm.ReprintStep(this.HandleSelection));
+			this.BeginStep(new MainForm.CodeStep(this.HandleSelection));
 
 		}
 		#endregion
@@ -1400,7 +1400,7 @@
 				CartItem item = this.ItemList.Items[this.ItemList.SelectedIndex] as CartItem;
 
 				// With no password configured, or for a flagged item, the item is removed at once.
-				// Otherwise its key is kept in act until the password step confirms.
+				// Otherwise its key is kept in pendingRemovalKey until the password step confirms.
 				if (PosData.GetLanguage().Equals(string.Empty) | item.GetNeedsCooking()) {
 
 					this.CurrentCheck.RemoveAddition(item.GetNote());
@@ -1410,12 +1410,12 @@
 				}
 				else {
 
-					this.act = item.GetNote();
+					this.pendingRemovalKey = item.GetNote();
 
 					this.ResetPanels();
 
 					this.PushPanelState();
-					this.BeginStep(new MainForm.ReprintStep(this.HandleSelection));
+					this.BeginStep(new MainForm.CodeStep(this.HandleSelection));
 
 				}
 

@@ -11,10 +11,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 {
     private System.ComponentModel.Container components;
     private Button ConfirmButton;
-    /// <summary>
-    /// Hides Form.CancelButton, which is only an IButtonControl.
-    /// </summary>
-    private new Button CancelButton;
+    private Button AdminButton;
     private Button VoidButton;
     private Panel sidePanel;
     private Panel totalsPanel;
@@ -57,7 +54,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private MouseIgnoringListBox ItemList;
     private Label clockLabel;
     private System.Windows.Forms.Timer refreshTimer;
-    private TimedButton Keypad;
+    private TimedButton ExitButton;
 
     private SaleOrder CurrentCheck;
     private int FirstItemIndex;
@@ -69,14 +66,14 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private int daysRemaining;
     private bool dueWarningPending;
     private string countdownMessage;
-    private string act;
+    private string pendingRemovalKey;
     private System.Windows.Forms.Timer countdownTimer;
     private ActionHandler onDone;
     private Stack undoStack;
     private ApplyItemHandler commandHandler;
-    private ItemsHandler selectionHandler;
+    private SelectionHandler selectionHandler;
     private List<ModifierOption> selectedEntries;
-    private InvoiceItemsHandler multiSelectionHandler;
+    private MultiSelectionHandler multiSelectionHandler;
     private List<ModifierOption> multiSelectedEntries;
     private AlertRequest folder;
 
@@ -89,9 +86,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// </summary>
     private Delegate step;
     /// <summary>
-    /// Whether the Keypad was enabled before the step borrowed it.
+    /// Whether the ExitButton was enabled before the step borrowed it.
     /// </summary>
-    private bool keypadEnabled;
+    private bool exitButtonEnabled;
     private Button[] slotButtons;
     private Button[] tableButtons;
 
@@ -139,34 +136,34 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// A keypad step: the Keypad confirms what was typed and confirmToggle cancels, as in the
+    /// A keypad step: the ExitButton confirms what was typed and confirmToggle cancels, as in the
     /// select modes. The caller has already locked the keys and pushed the panel state.
     /// </summary>
     private void BeginStep(Delegate step)
     {
         this.step = step;
         this.entry = string.Empty;
-        this.keypadEnabled = this.Keypad.Enabled;
+        this.exitButtonEnabled = this.ExitButton.Enabled;
         this.confirmToggle.Click += new System.EventHandler(this.OnStepCancelled);
         this.confirmToggle.SetMouseEnterEventHandler(true);
-        this.Keypad.Click -= new System.EventHandler(this.OnExitClicked);
-        this.Keypad.Click += new System.EventHandler(this.OnStepConfirmed);
-        this.Keypad.SetMouseEnterEventHandler(true);
-        this.Keypad.Enabled = true;
+        this.ExitButton.Click -= new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Click += new System.EventHandler(this.OnStepConfirmed);
+        this.ExitButton.SetMouseEnterEventHandler(true);
+        this.ExitButton.Enabled = true;
     }
 
     /// <summary>
-    /// Runs before the callback, because the callback may start the next step. The Keypad goes
+    /// Runs before the callback, because the callback may start the next step. The ExitButton goes
     /// back to Exit as it was before the step, and what was typed is taken out of the entry.
     /// </summary>
     private string EndStep()
     {
         string typed = this.entry;
         this.entry = string.Empty;
-        this.Keypad.Enabled = this.keypadEnabled;
-        this.Keypad.SetMouseEnterEventHandler(false);
-        this.Keypad.Click -= new System.EventHandler(this.OnStepConfirmed);
-        this.Keypad.Click += new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Enabled = this.exitButtonEnabled;
+        this.ExitButton.SetMouseEnterEventHandler(false);
+        this.ExitButton.Click -= new System.EventHandler(this.OnStepConfirmed);
+        this.ExitButton.Click += new System.EventHandler(this.OnExitClicked);
         this.confirmToggle.SetMouseEnterEventHandler(false);
         this.confirmToggle.Click -= new System.EventHandler(this.OnStepCancelled);
         return typed;
@@ -199,7 +196,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         }
         else
         {
-            ((ReprintStep)this.step)(ResultKind.Confirm, typed);
+            ((CodeStep)this.step)(ResultKind.Confirm, typed);
         }
     }
 
@@ -224,17 +221,17 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         }
         else
         {
-            ((ReprintStep)this.step)(ResultKind.Cancel, string.Empty);
+            ((CodeStep)this.step)(ResultKind.Cancel, string.Empty);
         }
     }
 
-    private void RequestCode(ReprintStep step)
+    private void RequestCode(CodeStep step)
     {
         this.BeginStep(step);
     }
 
     #endregion
-    #region Lookup, recall and the function keys
+    #region Lookup, pick mode and the function keys
 
     /// <summary>
     /// A typed product code starts a new item of that product; with nothing typed, the selected
@@ -250,18 +247,18 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             return;
         }
         this.ResetPanels();
-        this.Keypad.Enabled = false;
+        this.ExitButton.Enabled = false;
         this.ConfirmButton.Enabled = false;
-        this.CancelButton.Enabled = false;
+        this.AdminButton.Enabled = false;
         this.VoidButton.Enabled = false;
         this.PushPanelState();
         if (product != null)
         {
-            this.SetMultiSelectHandler(new InvoiceItemsHandler(this.AddCheckItem), product);
+            this.SetMultiSelectHandler(new MultiSelectionHandler(this.AddCheckItem), product);
         }
         else
         {
-            this.LoadSelectionFromKeys(new ItemsHandler(this.ChangeCheckItem), item.GetModifiers());
+            this.LoadSelectionFromKeys(new SelectionHandler(this.ChangeCheckItem), item.GetModifiers());
         }
     }
 
@@ -287,9 +284,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.EndLookup();
     }
 
-    private void ChangeCheckItem(SelectionList list, ReadOnlyCollection<ModifierOption> options)
+    private void ChangeCheckItem(SelectionResult result, ReadOnlyCollection<ModifierOption> options)
     {
-        if (list == SelectionList.Confirmed)
+        if (result == SelectionResult.Confirmed)
         {
             List<string> keys = new List<string>();
             foreach (ModifierOption option in options)
@@ -306,9 +303,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     {
         this.ResetEntry();
         this.PopPanelState();
-        this.Keypad.Enabled = true;
+        this.ExitButton.Enabled = true;
         this.ConfirmButton.Enabled = true;
-        this.CancelButton.Enabled = true;
+        this.AdminButton.Enabled = true;
         this.VoidButton.Enabled = true;
         this.RefreshPanels();
         this.RefreshTotals();
@@ -317,7 +314,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// <summary>
     /// Pick mode opens when no code is set or the typed entry matches it.
     /// </summary>
-    private void OpenRecall(string code)
+    private void OpenPickMode(string code)
     {
         if (code.Equals(string.Empty) | code.Equals(this.entry))
         {
@@ -483,14 +480,14 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.sidePanel.Visible = false;
     }
 
-    private void ShowKeypad()
+    private void ShowExitButton()
     {
-        this.Keypad.Visible = true;
+        this.ExitButton.Visible = true;
     }
 
-    private void HideKeypad()
+    private void HideExitButton()
     {
-        this.Keypad.Visible = false;
+        this.ExitButton.Visible = false;
     }
 
     private void StartRefresh()
@@ -610,8 +607,8 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// through the same keypad step.
     /// </summary>
     private enum ResultKind { Confirm, Cancel, Accepted = Confirm, Cancelled = Cancel }
-    private enum Refund { Selected, Cancelled }
-    private enum SelectionList { Confirmed, Cancelled }
+    private enum PickResult { Selected, Cancelled }
+    private enum SelectionResult { Confirmed, Cancelled }
     private enum MultiSelectionResult { Confirmed, Cancelled }
     private enum ScreenState { Ready, Ordering }
     /// <summary>

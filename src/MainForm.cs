@@ -130,11 +130,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// Callback for pick mode, bound through BindSlotHandler. A Selected result may open the
     /// edit/delete choice; a Cancelled result leaves pick mode and restores the locked controls.
     /// </summary>
-    private void RunSlotAction(Refund type, ModifierOption option)
+    private void RunSlotAction(PickResult type, ModifierOption option)
     {
         switch (type)
         {
-            case Refund.Selected:
+            case PickResult.Selected:
                 // OnSlotClicked bumps TapCount just before this call. A button created in that same
                 // click was set to -1, so it arrives here as 0 and skips the choice dialog. An
                 // existing item that started at 0 arrives as 1 and gets the dialog.
@@ -186,7 +186,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
                 return;
             // Cancel is the only way out of pick mode. It undoes the lock that ShowBusyState set
             // up.
-            case Refund.Cancelled:
+            case PickResult.Cancelled:
                 this.RestoreControls();
                 return;
             default:
@@ -195,21 +195,21 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// Puts the screen into pick mode. The keypad and the confirm, cancel and void buttons are
+    /// Puts the screen into pick mode. The exit, confirm, admin and void buttons are
     /// disabled first, and then the panel state is pushed. RestoreControls pops it again, so every
     /// call here must be matched by exactly one cancel.
     /// </summary>
     private void ShowBusyState()
     {
         this.ResetPanels();
-        this.Keypad.Enabled = false;
+        this.ExitButton.Enabled = false;
         this.ConfirmButton.Enabled = false;
-        this.CancelButton.Enabled = false;
+        this.AdminButton.Enabled = false;
         this.VoidButton.Enabled = false;
         this.PushPanelState();
         this.SetStatusText(StringTable.Get(-445523880), true, ContentAlignment.MiddleCenter, string.Empty, false, ContentAlignment.MiddleLeft);
-        // Binding the handler also re-attaches the slot clicks and turns the keypad back on as the
-        // cancel key. This is how the keypad is enabled again right after the line above disabled
+        // Binding the handler also re-attaches the slot clicks and turns the exit button back on as
+        // the cancel key. This is how it is enabled again right after the line above disabled
         // it.
         this.BindSlotHandler();
     }
@@ -226,9 +226,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void RestoreControls()
     {
         this.PopPanelState();
-        this.Keypad.Enabled = true;
+        this.ExitButton.Enabled = true;
         this.ConfirmButton.Enabled = true;
-        this.CancelButton.Enabled = true;
+        this.AdminButton.Enabled = true;
         this.VoidButton.Enabled = true;
         this.RefreshPanels();
         this.ResetEntry();
@@ -244,7 +244,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// While pick mode is active, the keypad acts as the cancel key instead of exit. Each call must
+    /// While pick mode is active, the exit button acts as the cancel key instead. Each call must
     /// be balanced by one DetachSlotHandlers. A second attach without a detach would subscribe
     /// every click handler twice, so each tap would fire twice.
     /// </summary>
@@ -281,22 +281,22 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.nextPageButton.Click += new System.EventHandler(this.OnNextPageClicked);
         // Removing a delegate that is not subscribed does nothing, so this line works even if exit
         // was never attached.
-        this.Keypad.Click -= new System.EventHandler(this.OnExitClicked);
-        this.Keypad.Click += new System.EventHandler(this.OnCancelClicked);
-        this.Keypad.SetMouseEnterEventHandler(true);
-        this.Keypad.Enabled = true;
+        this.ExitButton.Click -= new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Click += new System.EventHandler(this.OnCancelClicked);
+        this.ExitButton.SetMouseEnterEventHandler(true);
+        this.ExitButton.Enabled = true;
     }
 
     /// <summary>
-    /// Undoes AttachSlotHandlers and hands the keypad back to the exit action. Exit is added here
+    /// Undoes AttachSlotHandlers and hands the exit button back to the exit action. Exit is added here
     /// without a check, so calling this twice would subscribe exit twice.
     /// </summary>
     private void DetachSlotHandlers()
     {
-        this.Keypad.Enabled = false;
-        this.Keypad.SetMouseEnterEventHandler(false);
-        this.Keypad.Click -= new System.EventHandler(this.OnCancelClicked);
-        this.Keypad.Click += new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Enabled = false;
+        this.ExitButton.SetMouseEnterEventHandler(false);
+        this.ExitButton.Click -= new System.EventHandler(this.OnCancelClicked);
+        this.ExitButton.Click += new System.EventHandler(this.OnExitClicked);
         this.nextPageButton.Click -= new System.EventHandler(this.OnNextPageClicked);
         this.previousPageButton.Click -= new System.EventHandler(this.OnPreviousPageClicked);
         this.slotButton1.Click -= new System.EventHandler(this.OnSlotClicked);
@@ -397,7 +397,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
             // BindSlotHandler.
             this.DetachSlotHandlers();
             option.TapCount++;
-            this.commandHandler.Invoke(Refund.Selected, option);
+            this.commandHandler.Invoke(PickResult.Selected, option);
         }
     }
 
@@ -440,11 +440,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void OnCancelClicked(object sender, EventArgs e)
     {
         this.DetachSlotHandlers();
-        this.commandHandler.Invoke(Refund.Cancelled, null);
+        this.commandHandler.Invoke(PickResult.Cancelled, null);
     }
 
     /// <summary>
-    /// Selection mode. The keypad confirms the list and confirmToggle cancels it. This must be
+    /// Selection mode. The exit button confirms the list and confirmToggle cancels it. This must be
     /// balanced by one DetachSelectHandlers, for the same reason as AttachSlotHandlers.
     /// </summary>
     private void AttachSelectHandlers()
@@ -480,18 +480,18 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.nextPageButton.Click += new System.EventHandler(this.OnSelectNextClicked);
         this.confirmToggle.Click += new System.EventHandler(this.OnSelectCancelled);
         this.confirmToggle.SetMouseEnterEventHandler(true);
-        this.Keypad.Click -= new System.EventHandler(this.OnExitClicked);
-        this.Keypad.Click += new System.EventHandler(this.OnSelectConfirmed);
-        this.Keypad.SetMouseEnterEventHandler(true);
-        this.Keypad.Enabled = true;
+        this.ExitButton.Click -= new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Click += new System.EventHandler(this.OnSelectConfirmed);
+        this.ExitButton.SetMouseEnterEventHandler(true);
+        this.ExitButton.Enabled = true;
     }
 
     private void DetachSelectHandlers()
     {
-        this.Keypad.Enabled = false;
-        this.Keypad.SetMouseEnterEventHandler(false);
-        this.Keypad.Click -= new System.EventHandler(this.OnSelectConfirmed);
-        this.Keypad.Click += new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Enabled = false;
+        this.ExitButton.SetMouseEnterEventHandler(false);
+        this.ExitButton.Click -= new System.EventHandler(this.OnSelectConfirmed);
+        this.ExitButton.Click += new System.EventHandler(this.OnExitClicked);
         this.confirmToggle.SetMouseEnterEventHandler(false);
         this.confirmToggle.Click -= new System.EventHandler(this.OnSelectCancelled);
         this.nextPageButton.Click -= new System.EventHandler(this.OnSelectNextClicked);
@@ -573,7 +573,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// Rebuilds the selection from stored keys. Keys that the product store cannot resolve are
     /// skipped without notice. An empty key list starts an empty selection.
     /// </summary>
-    private void LoadSelectionFromKeys(ItemsHandler handler, ReadOnlyCollection<string> keys)
+    private void LoadSelectionFromKeys(SelectionHandler handler, ReadOnlyCollection<string> keys)
     {
         this.selectionHandler = handler;
         this.selectedEntries = new List<ModifierOption>();
@@ -682,7 +682,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void OnSelectConfirmed(object sender, EventArgs e)
     {
         this.DetachSelectHandlers();
-        this.selectionHandler.Invoke(SelectionList.Confirmed, this.selectedEntries.AsReadOnly());
+        this.selectionHandler.Invoke(SelectionResult.Confirmed, this.selectedEntries.AsReadOnly());
     }
 
     /// <summary>
@@ -691,11 +691,11 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void OnSelectCancelled(object sender, EventArgs e)
     {
         this.DetachSelectHandlers();
-        this.selectionHandler.Invoke(SelectionList.Cancelled, this.selectedEntries.AsReadOnly());
+        this.selectionHandler.Invoke(SelectionResult.Cancelled, this.selectedEntries.AsReadOnly());
     }
 
     /// <summary>
-    /// Group mode allows one option per group. The keypad confirms and confirmToggle cancels. This
+    /// Group mode allows one option per group. The exit button confirms and confirmToggle cancels. This
     /// must be balanced by one DetachMultiSelectHandlers.
     /// </summary>
     private void AttachMultiSelectHandlers()
@@ -731,18 +731,18 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.nextPageButton.Click += new System.EventHandler(this.OnMultiNextClicked);
         this.confirmToggle.Click += new System.EventHandler(this.OnMultiCancelled);
         this.confirmToggle.SetMouseEnterEventHandler(true);
-        this.Keypad.Click -= new System.EventHandler(this.OnExitClicked);
-        this.Keypad.Click += new System.EventHandler(this.OnMultiConfirmed);
-        this.Keypad.SetMouseEnterEventHandler(true);
-        this.Keypad.Enabled = true;
+        this.ExitButton.Click -= new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Click += new System.EventHandler(this.OnMultiConfirmed);
+        this.ExitButton.SetMouseEnterEventHandler(true);
+        this.ExitButton.Enabled = true;
     }
 
     private void DetachMultiSelectHandlers()
     {
-        this.Keypad.Enabled = false;
-        this.Keypad.SetMouseEnterEventHandler(false);
-        this.Keypad.Click -= new System.EventHandler(this.OnMultiConfirmed);
-        this.Keypad.Click += new System.EventHandler(this.OnExitClicked);
+        this.ExitButton.Enabled = false;
+        this.ExitButton.SetMouseEnterEventHandler(false);
+        this.ExitButton.Click -= new System.EventHandler(this.OnMultiConfirmed);
+        this.ExitButton.Click += new System.EventHandler(this.OnExitClicked);
         this.confirmToggle.SetMouseEnterEventHandler(false);
         this.confirmToggle.Click -= new System.EventHandler(this.OnMultiCancelled);
         this.nextPageButton.Click -= new System.EventHandler(this.OnMultiNextClicked);
@@ -815,7 +815,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// Each call starts with an empty choice list. The folder is kept so that it can be returned
     /// with the result.
     /// </summary>
-    private void SetMultiSelectHandler(InvoiceItemsHandler handler, AlertRequest request)
+    private void SetMultiSelectHandler(MultiSelectionHandler handler, AlertRequest request)
     {
         this.multiSelectionHandler = handler;
         this.folder = request;
@@ -923,12 +923,12 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// Components are disposed only when called from Dispose(), and not from the finalizer. Both
     /// operands of the non-short-circuit &amp; are evaluated, which is harmless here.
     /// </summary>
-    protected override void Dispose(bool e)
+    protected override void Dispose(bool disposing)
     {
-        if (e & this.components != null)
+        if (disposing & this.components != null)
         {
             this.components.Dispose();
         }
-        base.Dispose(e);
+        base.Dispose(disposing);
     }
 }
