@@ -284,7 +284,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
 
     private void OnPickModeClicked(object sender, EventArgs e)
     {
-        OpenPickMode(PosData.GetTaxLabel());
+        OpenPickMode(PosData.GetPickModeCode());
     }
 
     private void OnExitClicked(object sender, EventArgs e)
@@ -427,9 +427,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         switch (kind)
         {
             case ResultKind.Accepted:
-                // An entered code that matches the currency value opens the menu. Any other code
+                // An entered code that matches the admin code opens the menu. Any other code
                 // waits 3 seconds and asks again.
-                if (entry.Equals(PosData.GetCurrency()))
+                if (entry.Equals(PosData.GetAdminCode()))
                 {
                     ShowActionMenu();
                     return;
@@ -458,9 +458,9 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         AdminButton.Enabled = false;
         VoidButton.Enabled = false;
         PushPanelState();
-        // A code is asked for only when the currency value is not empty. Otherwise the menu opens
+        // A code is asked for only when the admin code is not empty. Otherwise the menu opens
         // straight away.
-        if (!PosData.GetCurrency().Equals(string.Empty))
+        if (!PosData.GetAdminCode().Equals(string.Empty))
         {
             RequestCode(new CodeStep(HandleResult));
             return;

@@ -1322,7 +1322,7 @@
 
 					// A matching entry removes the item held in pendingRemovalKey. A mismatch shows the
 					// countdown message and then asks again through BeginReprintSelection.
-					if (value.Equals(PosData.GetLanguage()) == true) {
+					if (value.Equals(PosData.GetRemovalPassword()) == true) {
 
 						this.CurrentCheck.RemoveAddition(this.pendingRemovalKey);
 
@@ -1401,7 +1401,7 @@
 
 				// With no password configured, or for a flagged item, the item is removed at once.
 				// Otherwise its key is kept in pendingRemovalKey until the password step confirms.
-				if (PosData.GetLanguage().Equals(string.Empty) | item.GetNeedsCooking()) {
+				if (PosData.GetRemovalPassword().Equals(string.Empty) | item.GetNeedsCooking()) {
 
 					this.CurrentCheck.RemoveAddition(item.GetNote());
 					this.RefreshCheck();

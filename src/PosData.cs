@@ -100,30 +100,30 @@ internal sealed class PosData
         ReceiptStore.GetSettings().TaxMode(value);
     }
     /// <summary>
-    /// The tax label, currency and language are kept as the first, second and third free texts of
-    /// the receipt store, not inside its settings object.
+    /// The pick-mode code, admin code and removal password are the first, second and third free
+    /// texts of the receipt store, not inside its settings object.
     /// </summary>
-    public static string GetTaxLabel()
+    public static string GetPickModeCode()
     {
         return ReceiptStore.GetFirstText();
     }
-    public static void SetTaxLabel(string value)
+    public static void SetPickModeCode(string value)
     {
         ReceiptStore.SetFirstText(value);
     }
-    public static string GetCurrency()
+    public static string GetAdminCode()
     {
         return ReceiptStore.GetSecondText();
     }
-    public static void SetCurrency(string value)
+    public static void SetAdminCode(string value)
     {
         ReceiptStore.SetSecondText(value);
     }
-    public static string GetLanguage()
+    public static string GetRemovalPassword()
     {
         return ReceiptStore.GetThirdText();
     }
-    public static void SetLanguage(string value)
+    public static void SetRemovalPassword(string value)
     {
         ReceiptStore.SetThirdText(value);
     }

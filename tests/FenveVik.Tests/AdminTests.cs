@@ -20,14 +20,14 @@ namespace FenveVik.Tests
         [Fact]
         public void TheCodeGuardsTheMenuAndTheCheckComesBackAsItWas()
         {
-            string code = PosData.GetCurrency();
+            string code = PosData.GetAdminCode();
             using (MainForm form = Till.Open())
             {
                 List<string> check = Lines(Till.Get<MouseIgnoringListBox>(form, "ItemList").Items);
                 int menus = 0;
                 try
                 {
-                    PosData.SetCurrency("4321");
+                    PosData.SetAdminCode("4321");
                     Till.OnDialog<ChoiceDialog>(menu => { menus++; Till.Click(menu, "btnCancel"); });
                     // Cancel at the code step returns to the check.
                     Till.Click(form, "AdminButton");
@@ -51,14 +51,14 @@ namespace FenveVik.Tests
                     Assert.Equal(1, menus);
 
                     // With no code the menu opens at once.
-                    PosData.SetCurrency(string.Empty);
+                    PosData.SetAdminCode(string.Empty);
                     Till.OnDialog<ChoiceDialog>(menu => { menus++; Till.Click(menu, "btnCancel"); });
                     Till.Click(form, "AdminButton");
                     Assert.Equal(2, menus);
                 }
                 finally
                 {
-                    PosData.SetCurrency(code);
+                    PosData.SetAdminCode(code);
                 }
                 Assert.Equal(check, Lines(Till.Get<MouseIgnoringListBox>(form, "ItemList").Items));
                 Assert.Empty(Till.Get<System.Collections.Stack>(form, "undoStack"));
@@ -269,9 +269,9 @@ namespace FenveVik.Tests
         /// </summary>
         private static int Menu<T>(MainForm form, string entry, Action<T> answer) where T : Form
         {
-            string code = PosData.GetCurrency();
+            string code = PosData.GetAdminCode();
             int menus = 0;
-            PosData.SetCurrency(string.Empty);
+            PosData.SetAdminCode(string.Empty);
             Till.OnDialog<ChoiceDialog>(menu =>
             {
                 menus++;
@@ -288,7 +288,7 @@ namespace FenveVik.Tests
             }
             finally
             {
-                PosData.SetCurrency(code);
+                PosData.SetAdminCode(code);
             }
             return menus;
         }

@@ -88,7 +88,7 @@ namespace FenveVik.Tests
         public void TheRecallCodeGuardsPickMode()
         {
             MainForm form = Till.Open();
-            PosData.SetTaxLabel("77");
+            PosData.SetPickModeCode("77");
             Till.Type(form, "78");
             Till.Click(form, "VoidButton");
             Assert.True(Till.Get<Button>(form, "ConfirmButton").Enabled);
@@ -176,7 +176,7 @@ namespace FenveVik.Tests
         {
             MainForm form = Till.OpenWithOptions();
             CartItem first = Till.AddItem(form, "11");
-            PosData.SetLanguage("99");
+            PosData.SetRemovalPassword("99");
             Till.Click(form, "SelectButton");
             Assert.DoesNotContain(first.GetNote(), Till.Get<SaleOrder>(form, "CurrentCheck").Additions());
 

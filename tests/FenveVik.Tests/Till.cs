@@ -84,9 +84,9 @@ namespace FenveVik.Tests
             PosData.SetTaxMode(FenveVik.Utils.TaxModes.taxDisabled);
             PosData.SetTaxRate(0m);
             PosData.SetCoverChargeValue(0m);
-            PosData.SetTaxLabel(string.Empty);
-            PosData.SetCurrency(string.Empty);
-            PosData.SetLanguage(string.Empty);
+            PosData.SetPickModeCode(string.Empty);
+            PosData.SetAdminCode(string.Empty);
+            PosData.SetRemovalPassword(string.Empty);
             PosData.SetPrinterModel(string.Empty);
             PosData.SetPrinterMode(FenveVik.Utils.ReceiptPrinterModes.printReprint);
             MainForm form = new MainForm();
