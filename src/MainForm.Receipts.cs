@@ -912,7 +912,7 @@
 					this.CurrentCheck.OtherPaid(0);
 					this.CurrentCheck.ChangeDue(0);
 
-					this.ShowTip(this.CurrentCheck.CashPaid()); this.ShowServiceCharge(this.CurrentCheck.OtherPaid()); this.ShowTotal(this.CurrentCheck.ChangeDue());
+					this.ShowCashPaid(this.CurrentCheck.CashPaid()); this.ShowOtherPaid(this.CurrentCheck.OtherPaid()); this.ShowChangeDue(this.CurrentCheck.ChangeDue());
 
 					this.ClearReceiptLines();
 
@@ -976,7 +976,7 @@
 
 						this.BuildReceiptBody(this.CurrentCheck.Additions(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Tip(), this.CurrentCheck.CashPaid(), this.CurrentCheck.OtherPaid(), this.CurrentCheck.PaymentMethod(), this.CurrentCheck.Items());
 
-						this.ShowTotal(this.CurrentCheck.ChangeDue());
+						this.ShowChangeDue(this.CurrentCheck.ChangeDue());
 
 						this.PopPanelState();
 
@@ -1002,8 +1002,8 @@
 					this.CurrentCheck.OtherPaid(0);
 					this.CurrentCheck.ChangeDue(0);
 
-					this.ShowDiscount(this.CurrentCheck.Tip());
-					this.ShowTip(this.CurrentCheck.CashPaid()); this.ShowServiceCharge(this.CurrentCheck.OtherPaid()); this.ShowTotal(this.CurrentCheck.ChangeDue());
+					this.ShowTip(this.CurrentCheck.Tip());
+					this.ShowCashPaid(this.CurrentCheck.CashPaid()); this.ShowOtherPaid(this.CurrentCheck.OtherPaid()); this.ShowChangeDue(this.CurrentCheck.ChangeDue());
 
 					this.PopPanelState();
 
@@ -1048,7 +1048,7 @@
 					// cash against this value.
 					this.CurrentCheck.TotalDue(this.GetTotalDue());
 
-					this.ShowTax(this.CurrentCheck.TotalDue());
+					this.ShowTotalDue(this.CurrentCheck.TotalDue());
 
 					this.PopPanelState();
 
@@ -1260,9 +1260,9 @@
 					this.BuildReceiptBody(this.CurrentCheck.Additions(), this.CurrentCheck.CoverCharge(), this.CurrentCheck.Tip(), this.CurrentCheck.CashPaid(), this.CurrentCheck.OtherPaid(), this.CurrentCheck.PaymentMethod(), this.CurrentCheck.Items());
 
 					this.ShowPaymentMethod(this.CurrentCheck.PaymentMethod());
-					this.ShowServiceCharge(this.CurrentCheck.OtherPaid());
+					this.ShowOtherPaid(this.CurrentCheck.OtherPaid());
 
-					this.ShowTotal(this.CurrentCheck.ChangeDue());
+					this.ShowChangeDue(this.CurrentCheck.ChangeDue());
 
 					this.PopPanelState();
 
@@ -1283,7 +1283,7 @@
 					this.CurrentCheck.OtherPaid(0);
 					this.CurrentCheck.ChangeDue(0);
 
-					this.ShowTip(this.CurrentCheck.CashPaid()); this.ShowServiceCharge(this.CurrentCheck.OtherPaid()); this.ShowTotal(this.CurrentCheck.ChangeDue());
+					this.ShowCashPaid(this.CurrentCheck.CashPaid()); this.ShowOtherPaid(this.CurrentCheck.OtherPaid()); this.ShowChangeDue(this.CurrentCheck.ChangeDue());
 
 					this.PopPanelState();
 

@@ -509,31 +509,31 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     /// </summary>
     private void RefreshTotals()
     {
-        this.ShowTax(this.GetTotalDue());
-        this.ShowDiscount(this.CurrentCheck.Tip());
-        this.ShowTip(this.CurrentCheck.CashPaid());
-        this.ShowTotal(this.CurrentCheck.ChangeDue());
+        this.ShowTotalDue(this.GetTotalDue());
+        this.ShowTip(this.CurrentCheck.Tip());
+        this.ShowCashPaid(this.CurrentCheck.CashPaid());
+        this.ShowChangeDue(this.CurrentCheck.ChangeDue());
     }
 
-    private void ShowTax(decimal amount)
+    private void ShowTotalDue(decimal amount)
     {
         this.summaryCaptionLabel1.Text = StringTable.Get(-445520601);
         this.summaryValueLabel1.Text = amount.ToString(StringTable.Get(-445527978));
     }
 
-    private void ShowDiscount(decimal amount)
+    private void ShowTip(decimal amount)
     {
         this.summaryCaptionLabel2.Text = StringTable.Get(-445520626);
         this.summaryValueLabel2.Text = amount.ToString(StringTable.Get(-445527978));
     }
 
-    private void ShowTip(decimal amount)
+    private void ShowCashPaid(decimal amount)
     {
         this.summaryCaptionLabel3.Text = StringTable.Get(-445520658);
         this.summaryValueLabel3.Text = amount.ToString(StringTable.Get(-445527978));
     }
 
-    private void ShowServiceCharge(decimal amount)
+    private void ShowOtherPaid(decimal amount)
     {
         this.summaryValueLabel3.Text = amount.ToString(StringTable.Get(-445527978));
     }
@@ -560,7 +560,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         }
     }
 
-    private void ShowTotal(decimal amount)
+    private void ShowChangeDue(decimal amount)
     {
         this.summaryCaptionLabel4.Text = StringTable.Get(-445520761);
         this.summaryValueLabel4.Text = amount.ToString(StringTable.Get(-445527978));
