@@ -85,7 +85,7 @@ namespace FenveVik.Tests
         }
 
         [Fact]
-        public void TheRecallCodeGuardsPickMode()
+        public void ThePickModeCodeGuardsPickMode()
         {
             MainForm form = Till.Open();
             PosData.SetPickModeCode("77");
