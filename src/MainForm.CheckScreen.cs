@@ -311,21 +311,21 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     {
         SelectButton.Visible = true;
         AdminButton.Visible = true;
-        VoidButton.Visible = true;
+        PickModeButton.Visible = true;
     }
     public void RunCommand04()
     {
         SelectButton.Visible = false;
         AdminButton.Visible = false;
-        VoidButton.Visible = false;
+        PickModeButton.Visible = false;
     }
     public void RunCommand05()
     {
-        VoidButton.Visible = true;
+        PickModeButton.Visible = true;
     }
     public void RunCommand06()
     {
-        VoidButton.Visible = false;
+        PickModeButton.Visible = false;
     }
     public void RunCommand07()
     {
@@ -456,7 +456,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         ExitButton.Enabled = false;
         ConfirmButton.Enabled = false;
         AdminButton.Enabled = false;
-        VoidButton.Enabled = false;
+        PickModeButton.Enabled = false;
         PushPanelState();
         // A code is asked for only when the admin code is not empty. Otherwise the menu opens
         // straight away.
@@ -535,7 +535,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         ExitButton.Enabled = true;
         ConfirmButton.Enabled = true;
         AdminButton.Enabled = true;
-        VoidButton.Enabled = true;
+        PickModeButton.Enabled = true;
         RefreshPanels();
     }
     private void OpenAdminMenu()

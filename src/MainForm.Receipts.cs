@@ -853,7 +853,7 @@
 			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
 			this.AdminButton.Enabled = false;
-			this.VoidButton.Enabled = false;
+			this.PickModeButton.Enabled = false;
 
 		}
 
@@ -897,7 +897,7 @@
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.AdminButton.Enabled = true;
-					this.VoidButton.Enabled = true;
+					this.PickModeButton.Enabled = true;
 					this.RefreshPanels();
 
 					this.RefreshTotals();
@@ -921,7 +921,7 @@
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.AdminButton.Enabled = true;
-					this.VoidButton.Enabled = true;
+					this.PickModeButton.Enabled = true;
 					this.RefreshPanels();
 
 					this.BeginTenderPrompt();
@@ -941,7 +941,7 @@
 			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
 			this.AdminButton.Enabled = false;
-			this.VoidButton.Enabled = false;
+			this.PickModeButton.Enabled = false;
 
 			this.PushPanelState();
 			this.ShowPaymentOptions();
@@ -983,7 +983,7 @@
 						this.ExitButton.Enabled = true;
 						this.ConfirmButton.Enabled = true;
 						this.AdminButton.Enabled = true;
-						this.VoidButton.Enabled = true;
+						this.PickModeButton.Enabled = true;
 						this.RefreshPanels();
 
 						this.EnterPaymentMode();
@@ -1010,7 +1010,7 @@
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.AdminButton.Enabled = true;
-					this.VoidButton.Enabled = true;
+					this.PickModeButton.Enabled = true;
 					this.RefreshPanels();
 
 					this.BeginTipEntry();
@@ -1029,7 +1029,7 @@
 			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
 			this.AdminButton.Enabled = false;
-			this.VoidButton.Enabled = false;
+			this.PickModeButton.Enabled = false;
 
 			this.PushPanelState();
 
@@ -1055,7 +1055,7 @@
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.AdminButton.Enabled = true;
-					this.VoidButton.Enabled = true;
+					this.PickModeButton.Enabled = true;
 					this.RefreshPanels();
 
 					this.BeginTenderPrompt();
@@ -1076,7 +1076,7 @@
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.AdminButton.Enabled = true;
-					this.VoidButton.Enabled = true;
+					this.PickModeButton.Enabled = true;
 					this.RefreshPanels();
 
 					break;
@@ -1093,7 +1093,7 @@
 			this.ExitButton.Enabled = false;
 			this.ConfirmButton.Enabled = false;
 			this.AdminButton.Enabled = false;
-			this.VoidButton.Enabled = false;
+			this.PickModeButton.Enabled = false;
 
 			this.PushPanelState();
 
@@ -1119,7 +1119,7 @@
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.AdminButton.Enabled = true;
-					this.VoidButton.Enabled = true;
+					this.PickModeButton.Enabled = true;
 					this.RefreshPanels();
 
 					this.FinishPayment();
@@ -1137,7 +1137,7 @@
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.AdminButton.Enabled = true;
-					this.VoidButton.Enabled = true;
+					this.PickModeButton.Enabled = true;
 					this.RefreshPanels();
 
 					break;
@@ -1158,7 +1158,7 @@
 				this.ExitButton.Enabled = false;
 				this.ConfirmButton.Enabled = false;
 				this.AdminButton.Enabled = false;
-				this.VoidButton.Enabled = false;
+				this.PickModeButton.Enabled = false;
 
 				this.PushPanelState();
 
@@ -1269,7 +1269,7 @@
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.AdminButton.Enabled = true;
-					this.VoidButton.Enabled = true;
+					this.PickModeButton.Enabled = true;
 					this.RefreshPanels();
 
 					this.EnterPaymentMode();
@@ -1290,7 +1290,7 @@
 					this.ExitButton.Enabled = true;
 					this.ConfirmButton.Enabled = true;
 					this.AdminButton.Enabled = true;
-					this.VoidButton.Enabled = true;
+					this.PickModeButton.Enabled = true;
 					this.RefreshPanels();
 
 					this.BeginTenderPrompt();

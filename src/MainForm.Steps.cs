@@ -12,7 +12,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private System.ComponentModel.Container components;
     private Button ConfirmButton;
     private Button AdminButton;
-    private Button VoidButton;
+    private Button PickModeButton;
     private Panel sidePanel;
     private Panel totalsPanel;
     private Button nextPageButton;
@@ -250,7 +250,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.ExitButton.Enabled = false;
         this.ConfirmButton.Enabled = false;
         this.AdminButton.Enabled = false;
-        this.VoidButton.Enabled = false;
+        this.PickModeButton.Enabled = false;
         this.PushPanelState();
         if (product != null)
         {
@@ -306,7 +306,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.ExitButton.Enabled = true;
         this.ConfirmButton.Enabled = true;
         this.AdminButton.Enabled = true;
-        this.VoidButton.Enabled = true;
+        this.PickModeButton.Enabled = true;
         this.RefreshPanels();
         this.RefreshTotals();
     }
@@ -577,21 +577,21 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     private void ShowPaymentOptions()
     {
         this.ShowItemList();
-        this.auxButton1.Visible = true;
-        this.auxButton2.Visible = true;
+        this.saleConfirmButton.Visible = true;
+        this.saleCancelButton.Visible = true;
     }
 
-    private void OnAuxButton1Clicked(object sender, EventArgs e)
+    private void OnSaleConfirmClicked(object sender, EventArgs e)
     {
-        this.auxButton1.Visible = false;
-        this.auxButton2.Visible = false;
+        this.saleConfirmButton.Visible = false;
+        this.saleCancelButton.Visible = false;
         this.HandleSaleAction(SaleAction.Confirm);
     }
 
-    private void OnAuxButton2Clicked(object sender, EventArgs e)
+    private void OnSaleCancelClicked(object sender, EventArgs e)
     {
-        this.auxButton1.Visible = false;
-        this.auxButton2.Visible = false;
+        this.saleConfirmButton.Visible = false;
+        this.saleCancelButton.Visible = false;
         this.HandleSaleAction(SaleAction.Cancel);
     }
 

@@ -195,7 +195,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
 
     /// <summary>
-    /// Puts the screen into pick mode. The exit, confirm, admin and void buttons are
+    /// Puts the screen into pick mode. The exit, confirm, admin and pick-mode buttons are
     /// disabled first, and then the panel state is pushed. RestoreControls pops it again, so every
     /// call here must be matched by exactly one cancel.
     /// </summary>
@@ -205,7 +205,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.ExitButton.Enabled = false;
         this.ConfirmButton.Enabled = false;
         this.AdminButton.Enabled = false;
-        this.VoidButton.Enabled = false;
+        this.PickModeButton.Enabled = false;
         this.PushPanelState();
         this.SetStatusText(StringTable.Get(-445523880), true, ContentAlignment.MiddleCenter, string.Empty, false, ContentAlignment.MiddleLeft);
         // Binding the handler also re-attaches the slot clicks and turns the exit button back on as
@@ -229,7 +229,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
         this.ExitButton.Enabled = true;
         this.ConfirmButton.Enabled = true;
         this.AdminButton.Enabled = true;
-        this.VoidButton.Enabled = true;
+        this.PickModeButton.Enabled = true;
         this.RefreshPanels();
         this.ResetEntry();
     }

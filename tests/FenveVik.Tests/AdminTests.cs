@@ -338,7 +338,7 @@ namespace FenveVik.Tests
             {
                 Till.Step(form, method);
             }
-            Till.Click(form, "auxButton1");
+            Till.Click(form, "saleConfirmButton");
         }
 
         private static int tickets;

@@ -24,7 +24,7 @@ namespace FenveVik.Tests
         public void PickModeCreatesEditsAndDeletesOptionButtons()
         {
             MainForm form = Till.Open();
-            Till.Click(form, "VoidButton");
+            Till.Click(form, "PickModeButton");
             Assert.False(Till.Get<Button>(form, "ConfirmButton").Enabled);
             Till.OnDialog<EntryEditorDialog>(dialog => Answer(dialog, "Salt", "S", "0.25"));
             Till.Click(form, "slotButton27");
@@ -35,7 +35,7 @@ namespace FenveVik.Tests
             // A new window loads the buttons from the product store again.
             form = Till.Open();
             Assert.Equal("Salt", Till.Get<Button>(form, "slotButton27").Text);
-            Till.Click(form, "VoidButton");
+            Till.Click(form, "PickModeButton");
             Till.OnDialog<ChoiceForm>(choice =>
             {
                 Till.OnDialog<EntryEditorDialog>(dialog => Answer(dialog, "Pepper", "S", "0.25"));
@@ -63,7 +63,7 @@ namespace FenveVik.Tests
         public void AnEmptiedNameDeletesTheOptionAndAnEmptyNewOneIsNotStored()
         {
             MainForm form = Till.Open();
-            Till.Click(form, "VoidButton");
+            Till.Click(form, "PickModeButton");
             // The unstored option still goes on to the choice, which is cancelled here.
             Till.OnDialog<EntryEditorDialog>(dialog =>
             {
@@ -90,12 +90,12 @@ namespace FenveVik.Tests
             MainForm form = Till.Open();
             PosData.SetPickModeCode("77");
             Till.Type(form, "78");
-            Till.Click(form, "VoidButton");
+            Till.Click(form, "PickModeButton");
             Assert.True(Till.Get<Button>(form, "ConfirmButton").Enabled);
             Assert.Equal(string.Empty, Till.Get<string>(form, "entry"));
 
             Till.Type(form, "77");
-            Till.Click(form, "VoidButton");
+            Till.Click(form, "PickModeButton");
             Assert.False(Till.Get<Button>(form, "ConfirmButton").Enabled);
             Till.Type(form, "5");
             Till.Click(form, "ExitButton");

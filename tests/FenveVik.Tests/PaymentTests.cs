@@ -75,9 +75,9 @@ namespace FenveVik.Tests
             Till.Step(form, "20");
             Assert.Equal(PaymentMethods.cash, check.PaymentMethod());
             Assert.Equal(4.5m, check.ChangeDue());
-            Assert.True(Till.Get<Button>(form, "auxButton1").Visible);
+            Assert.True(Till.Get<Button>(form, "saleConfirmButton").Visible);
 
-            Till.Click(form, "auxButton1");
+            Till.Click(form, "saleConfirmButton");
             Assert.Empty(check.Additions());
             Assert.False(Locked(form));
             SaleOrder previous = Till.Get<SaleOrder>(form, "PreviousCheck");
@@ -112,12 +112,12 @@ namespace FenveVik.Tests
             Assert.Equal(0m, check.ChangeDue());
 
             // Cancelling the sale asks for the tender again; exactly the amount due gives no change.
-            Till.Click(form, "auxButton2");
+            Till.Click(form, "saleCancelButton");
             Assert.Equal(0m, check.OtherPaid());
             Till.Step(form, "13.5");
             Assert.Equal(PaymentMethods.cash, check.PaymentMethod());
             Assert.Equal(0m, check.ChangeDue());
-            Till.Click(form, "auxButton1");
+            Till.Click(form, "saleConfirmButton");
             Assert.Empty(check.Additions());
             // What was typed in the steps does not run into the next product code.
             Assert.NotNull(Till.AddItem(form, "12"));
@@ -235,7 +235,7 @@ namespace FenveVik.Tests
             Till.Click(form, "functionButton2");
             Till.Step(form, string.Empty);
             Till.Step(form, "20");
-            Till.Click(form, "auxButton1");
+            Till.Click(form, "saleConfirmButton");
             Assert.Equal(new string[] { moved }, check.Additions());
             Assert.Equal(1m, Till.Due(form));
         }

@@ -49,7 +49,7 @@ namespace FenveVik.Tests
         {
             CartItem item;
             MainForm form = PayCash("Front", ReceiptPrinterModes.reprint, out item);
-            Dictionary<string, string> jobs = Printed(() => Till.Click(form, "auxButton1"));
+            Dictionary<string, string> jobs = Printed(() => Till.Click(form, "saleConfirmButton"));
 
             string receipt = jobs["Front"];
             Assert.Contains("JOB: " + StringTable.Get(-445519939), receipt);
@@ -68,7 +68,7 @@ namespace FenveVik.Tests
         {
             CartItem item;
             MainForm form = PayCash(string.Empty, ReceiptPrinterModes.reprint, out item);
-            Assert.Equal(new string[] { "Kitchen" }, Printed(() => Till.Click(form, "auxButton1")).Keys);
+            Assert.Equal(new string[] { "Kitchen" }, Printed(() => Till.Click(form, "saleConfirmButton")).Keys);
             Assert.Empty(Printed(() => Till.Click(form, "CloseButton")));
         }
 
@@ -77,7 +77,7 @@ namespace FenveVik.Tests
         {
             CartItem item;
             MainForm form = PayCash("Front", ReceiptPrinterModes.printReprint, out item);
-            Assert.False(Printed(() => Till.Click(form, "auxButton1")).ContainsKey("Front"));
+            Assert.False(Printed(() => Till.Click(form, "saleConfirmButton")).ContainsKey("Front"));
             SaleOrder previous = Till.Get<SaleOrder>(form, "PreviousCheck");
             Assert.False(previous.Paid());
 
@@ -131,7 +131,7 @@ namespace FenveVik.Tests
                 MainForm form = PayCash("Front", ReceiptPrinterModes.reprint, out item);
                 string date = DateTime.Now.ToLongDateString() + " ";
                 Assert.StartsWith(date, Till.Get<MouseIgnoringListBox>(form, "ItemList").Items[1].ToString());
-                Dictionary<string, string> paid = Printed(() => Till.Click(form, "auxButton1"));
+                Dictionary<string, string> paid = Printed(() => Till.Click(form, "saleConfirmButton"));
                 Till.AddItem(form, "12");
                 Dictionary<string, string> billed = Printed(() => Till.Click(form, "functionButton1"));
                 Assert.Contains(date, paid["Front"]);
