@@ -13,16 +13,16 @@ sealed class TransferForm : Form
 
     private TimedLabel labelTitle;
     private Button buttonOk;
-    private GroupBox groupBoxDueEmployees;
-    private ListBox listBoxDueEmployees;
-    private GroupBox groupBoxSplitEmployees;
-    private ListBox listBoxSplitEmployees;
+    private GroupBox groupBoxDueItems;
+    private ListBox listBoxDueItems;
+    private GroupBox groupBoxSplitItems;
+    private ListBox listBoxSplitItems;
     private Button buttonRightOne;
     private Button buttonLeftOne;
-    private Label labelDueEmployeesAmountDue;
-    private Label labelDueEmployeesLabel;
-    private Label labelSplitEmployeesAmountDue;
-    private Label labelSplitEmployeesLabel;
+    private Label labelDueItemsAmountDue;
+    private Label labelDueItemsLabel;
+    private Label labelSplitItemsAmountDue;
+    private Label labelSplitItemsLabel;
     private Button buttonRightAll;
     private Button buttonLeftAll;
 
@@ -39,18 +39,18 @@ sealed class TransferForm : Form
     private void UpdateTotals()
     {
         decimal ret = 0;
-        foreach (CartItem item in this.listBoxDueEmployees.Items)
+        foreach (CartItem item in this.listBoxDueItems.Items)
         {
             ret += item.GetTotal();
         }
-        this.labelDueEmployeesAmountDue.Text = ret.ToString("$0.00");
+        this.labelDueItemsAmountDue.Text = ret.ToString("$0.00");
 
         ret = 0;
-        foreach (CartItem item in this.listBoxSplitEmployees.Items)
+        foreach (CartItem item in this.listBoxSplitItems.Items)
         {
             ret += item.GetTotal();
         }
-        this.labelSplitEmployeesAmountDue.Text = ret.ToString("$0.00");
+        this.labelSplitItemsAmountDue.Text = ret.ToString("$0.00");
     }
 
     #region Window Event Handlers
@@ -79,28 +79,28 @@ sealed class TransferForm : Form
 
     private void LoadItems()
     {
-        this.listBoxDueEmployees.Items.Clear();
-        this.listBoxSplitEmployees.Items.Clear();
+        this.listBoxDueItems.Items.Clear();
+        this.listBoxSplitItems.Items.Clear();
         CartItem item;
         foreach (string row in this.order.Additions())
         {
             item = PosData.ItemStore.FindReceipt(row);
-            this.listBoxDueEmployees.Items.Add(item);
+            this.listBoxDueItems.Items.Add(item);
         }
         foreach (string row in this.order.Removals())
         {
             item = PosData.ItemStore.FindReceipt(row);
-            this.listBoxSplitEmployees.Items.Add(item);
+            this.listBoxSplitItems.Items.Add(item);
         }
         this.UpdateTotals();
     }
 
     private void SwitchLeft(Object sender, EventArgs e)
     {
-        if (this.listBoxSplitEmployees.SelectedIndex > -1)
+        if (this.listBoxSplitItems.SelectedIndex > -1)
         {
-            this.listBoxDueEmployees.Items.Add(this.listBoxSplitEmployees.Items[this.listBoxSplitEmployees.SelectedIndex]);
-            this.listBoxSplitEmployees.Items.RemoveAt(this.listBoxSplitEmployees.SelectedIndex);
+            this.listBoxDueItems.Items.Add(this.listBoxSplitItems.Items[this.listBoxSplitItems.SelectedIndex]);
+            this.listBoxSplitItems.Items.RemoveAt(this.listBoxSplitItems.SelectedIndex);
 
             this.UpdateTotals();
         }
@@ -108,18 +108,18 @@ sealed class TransferForm : Form
 
     private void SwitchAllLeft(Object sender, EventArgs e)
     {
-        this.listBoxDueEmployees.Items.AddRange(this.listBoxSplitEmployees.Items);
-        this.listBoxSplitEmployees.Items.Clear();
+        this.listBoxDueItems.Items.AddRange(this.listBoxSplitItems.Items);
+        this.listBoxSplitItems.Items.Clear();
 
         this.UpdateTotals();
     }
 
     private void SwitchRight(Object sender, EventArgs e)
     {
-        if (this.listBoxDueEmployees.SelectedIndex > -1)
+        if (this.listBoxDueItems.SelectedIndex > -1)
         {
-            this.listBoxSplitEmployees.Items.Add(this.listBoxDueEmployees.Items[this.listBoxDueEmployees.SelectedIndex]);
-            this.listBoxDueEmployees.Items.RemoveAt(this.listBoxDueEmployees.SelectedIndex);
+            this.listBoxSplitItems.Items.Add(this.listBoxDueItems.Items[this.listBoxDueItems.SelectedIndex]);
+            this.listBoxDueItems.Items.RemoveAt(this.listBoxDueItems.SelectedIndex);
 
             this.UpdateTotals();
         }
@@ -127,8 +127,8 @@ sealed class TransferForm : Form
 
     private void SwitchAllRight(Object sender, EventArgs e)
     {
-        this.listBoxSplitEmployees.Items.AddRange(this.listBoxDueEmployees.Items);
-        this.listBoxDueEmployees.Items.Clear();
+        this.listBoxSplitItems.Items.AddRange(this.listBoxDueItems.Items);
+        this.listBoxDueItems.Items.Clear();
 
         this.UpdateTotals();
     }
@@ -136,12 +136,12 @@ sealed class TransferForm : Form
     private void Done(Object sender, EventArgs e)
     {
         this.order.ClearAdditions();
-        foreach (CartItem row in this.listBoxDueEmployees.Items)
+        foreach (CartItem row in this.listBoxDueItems.Items)
         {
             this.order.AddAddition(row.GetNote());
         }
         this.order.ClearRemovals();
-        foreach (CartItem row in this.listBoxSplitEmployees.Items)
+        foreach (CartItem row in this.listBoxSplitItems.Items)
         {
             this.order.AddRemoval(row.GetNote());
         }
@@ -153,21 +153,21 @@ sealed class TransferForm : Form
         System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TransferForm));
 
         this.buttonOk = new System.Windows.Forms.Button();
-        this.groupBoxDueEmployees = new System.Windows.Forms.GroupBox();
-        this.labelDueEmployeesAmountDue = new System.Windows.Forms.Label();
-        this.labelDueEmployeesLabel = new System.Windows.Forms.Label();
-        this.listBoxDueEmployees = new System.Windows.Forms.ListBox();
-        this.groupBoxSplitEmployees = new System.Windows.Forms.GroupBox();
-        this.labelSplitEmployeesAmountDue = new System.Windows.Forms.Label();
-        this.labelSplitEmployeesLabel = new System.Windows.Forms.Label();
-        this.listBoxSplitEmployees = new System.Windows.Forms.ListBox();
+        this.groupBoxDueItems = new System.Windows.Forms.GroupBox();
+        this.labelDueItemsAmountDue = new System.Windows.Forms.Label();
+        this.labelDueItemsLabel = new System.Windows.Forms.Label();
+        this.listBoxDueItems = new System.Windows.Forms.ListBox();
+        this.groupBoxSplitItems = new System.Windows.Forms.GroupBox();
+        this.labelSplitItemsAmountDue = new System.Windows.Forms.Label();
+        this.labelSplitItemsLabel = new System.Windows.Forms.Label();
+        this.listBoxSplitItems = new System.Windows.Forms.ListBox();
         this.buttonRightOne = new System.Windows.Forms.Button();
         this.buttonLeftOne = new System.Windows.Forms.Button();
         this.buttonRightAll = new System.Windows.Forms.Button();
         this.buttonLeftAll = new System.Windows.Forms.Button();
         this.labelTitle = new TimedLabel();
-        this.groupBoxDueEmployees.SuspendLayout();
-        this.groupBoxSplitEmployees.SuspendLayout();
+        this.groupBoxDueItems.SuspendLayout();
+        this.groupBoxSplitItems.SuspendLayout();
         this.SuspendLayout();
 
         this.buttonOk.Font = new System.Drawing.Font("Arial Black", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
@@ -181,81 +181,81 @@ sealed class TransferForm : Form
         this.buttonOk.UseVisualStyleBackColor = true;
         this.buttonOk.Click += new System.EventHandler(this.Done);
 
-        this.groupBoxDueEmployees.Controls.Add(this.labelDueEmployeesAmountDue);
-        this.groupBoxDueEmployees.Controls.Add(this.labelDueEmployeesLabel);
-        this.groupBoxDueEmployees.Controls.Add(this.listBoxDueEmployees);
-        this.groupBoxDueEmployees.Font = new System.Drawing.Font("Arial Black", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-        this.groupBoxDueEmployees.ForeColor = System.Drawing.Color.Gold;
-        this.groupBoxDueEmployees.Location = new System.Drawing.Point(5, 50);
-        this.groupBoxDueEmployees.Name = "groupBoxDueEmployees";
-        this.groupBoxDueEmployees.Size = new System.Drawing.Size(320, 320);
-        this.groupBoxDueEmployees.TabIndex = 1;
-        this.groupBoxDueEmployees.TabStop = false;
-        this.groupBoxDueEmployees.Text = "THOSE WHO OWE";
+        this.groupBoxDueItems.Controls.Add(this.labelDueItemsAmountDue);
+        this.groupBoxDueItems.Controls.Add(this.labelDueItemsLabel);
+        this.groupBoxDueItems.Controls.Add(this.listBoxDueItems);
+        this.groupBoxDueItems.Font = new System.Drawing.Font("Arial Black", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+        this.groupBoxDueItems.ForeColor = System.Drawing.Color.Gold;
+        this.groupBoxDueItems.Location = new System.Drawing.Point(5, 50);
+        this.groupBoxDueItems.Name = "groupBoxDueItems";
+        this.groupBoxDueItems.Size = new System.Drawing.Size(320, 320);
+        this.groupBoxDueItems.TabIndex = 1;
+        this.groupBoxDueItems.TabStop = false;
+        this.groupBoxDueItems.Text = "THOSE WHO OWE";
 
-        this.labelDueEmployeesAmountDue.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-        this.labelDueEmployeesAmountDue.ForeColor = System.Drawing.Color.Gold;
-        this.labelDueEmployeesAmountDue.Location = new System.Drawing.Point(170, 285);
-        this.labelDueEmployeesAmountDue.Name = "labelDueEmployeesAmountDue";
-        this.labelDueEmployeesAmountDue.Size = new System.Drawing.Size(140, 23);
-        this.labelDueEmployeesAmountDue.TabIndex = 2;
-        this.labelDueEmployeesAmountDue.Text = "$0.00";
-        this.labelDueEmployeesAmountDue.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+        this.labelDueItemsAmountDue.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+        this.labelDueItemsAmountDue.ForeColor = System.Drawing.Color.Gold;
+        this.labelDueItemsAmountDue.Location = new System.Drawing.Point(170, 285);
+        this.labelDueItemsAmountDue.Name = "labelDueItemsAmountDue";
+        this.labelDueItemsAmountDue.Size = new System.Drawing.Size(140, 23);
+        this.labelDueItemsAmountDue.TabIndex = 2;
+        this.labelDueItemsAmountDue.Text = "$0.00";
+        this.labelDueItemsAmountDue.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 
-        this.labelDueEmployeesLabel.AutoSize = true;
-        this.labelDueEmployeesLabel.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-        this.labelDueEmployeesLabel.ForeColor = System.Drawing.Color.Gold;
-        this.labelDueEmployeesLabel.Location = new System.Drawing.Point(5, 285);
-        this.labelDueEmployeesLabel.Name = "labelDueEmployeesLabel";
-        this.labelDueEmployeesLabel.Size = new System.Drawing.Size(65, 23);
-        this.labelDueEmployeesLabel.TabIndex = 1;
-        this.labelDueEmployeesLabel.Text = "$0.00";
-        this.labelDueEmployeesLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+        this.labelDueItemsLabel.AutoSize = true;
+        this.labelDueItemsLabel.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+        this.labelDueItemsLabel.ForeColor = System.Drawing.Color.Gold;
+        this.labelDueItemsLabel.Location = new System.Drawing.Point(5, 285);
+        this.labelDueItemsLabel.Name = "labelDueItemsLabel";
+        this.labelDueItemsLabel.Size = new System.Drawing.Size(65, 23);
+        this.labelDueItemsLabel.TabIndex = 1;
+        this.labelDueItemsLabel.Text = "$0.00";
+        this.labelDueItemsLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 
-        this.listBoxDueEmployees.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
-        this.listBoxDueEmployees.ItemHeight = 15;
-        this.listBoxDueEmployees.Location = new System.Drawing.Point(5, 30);
-        this.listBoxDueEmployees.Name = "listBoxDueEmployees";
-        this.listBoxDueEmployees.Size = new System.Drawing.Size(310, 244);
-        this.listBoxDueEmployees.TabIndex = 0;
+        this.listBoxDueItems.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+        this.listBoxDueItems.ItemHeight = 15;
+        this.listBoxDueItems.Location = new System.Drawing.Point(5, 30);
+        this.listBoxDueItems.Name = "listBoxDueItems";
+        this.listBoxDueItems.Size = new System.Drawing.Size(310, 244);
+        this.listBoxDueItems.TabIndex = 0;
 
-        this.groupBoxSplitEmployees.Controls.Add(this.labelSplitEmployeesAmountDue);
-        this.groupBoxSplitEmployees.Controls.Add(this.labelSplitEmployeesLabel);
-        this.groupBoxSplitEmployees.Controls.Add(this.listBoxSplitEmployees);
-        this.groupBoxSplitEmployees.Font = new System.Drawing.Font("Arial Black", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-        this.groupBoxSplitEmployees.ForeColor = System.Drawing.Color.Gold;
-        this.groupBoxSplitEmployees.Location = new System.Drawing.Point(395, 50);
-        this.groupBoxSplitEmployees.Name = "groupBoxSplitEmployees";
-        this.groupBoxSplitEmployees.Size = new System.Drawing.Size(320, 320);
-        this.groupBoxSplitEmployees.TabIndex = 2;
-        this.groupBoxSplitEmployees.TabStop = false;
-        this.groupBoxSplitEmployees.Text = "PAYING FOR";
+        this.groupBoxSplitItems.Controls.Add(this.labelSplitItemsAmountDue);
+        this.groupBoxSplitItems.Controls.Add(this.labelSplitItemsLabel);
+        this.groupBoxSplitItems.Controls.Add(this.listBoxSplitItems);
+        this.groupBoxSplitItems.Font = new System.Drawing.Font("Arial Black", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+        this.groupBoxSplitItems.ForeColor = System.Drawing.Color.Gold;
+        this.groupBoxSplitItems.Location = new System.Drawing.Point(395, 50);
+        this.groupBoxSplitItems.Name = "groupBoxSplitItems";
+        this.groupBoxSplitItems.Size = new System.Drawing.Size(320, 320);
+        this.groupBoxSplitItems.TabIndex = 2;
+        this.groupBoxSplitItems.TabStop = false;
+        this.groupBoxSplitItems.Text = "PAYING FOR";
 
-        this.labelSplitEmployeesAmountDue.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-        this.labelSplitEmployeesAmountDue.ForeColor = System.Drawing.Color.Gold;
-        this.labelSplitEmployeesAmountDue.Location = new System.Drawing.Point(170, 285);
-        this.labelSplitEmployeesAmountDue.Name = "labelSplitEmployeesAmountDue";
-        this.labelSplitEmployeesAmountDue.Size = new System.Drawing.Size(140, 23);
-        this.labelSplitEmployeesAmountDue.TabIndex = 2;
-        this.labelSplitEmployeesAmountDue.Text = "$0.00";
-        this.labelSplitEmployeesAmountDue.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+        this.labelSplitItemsAmountDue.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+        this.labelSplitItemsAmountDue.ForeColor = System.Drawing.Color.Gold;
+        this.labelSplitItemsAmountDue.Location = new System.Drawing.Point(170, 285);
+        this.labelSplitItemsAmountDue.Name = "labelSplitItemsAmountDue";
+        this.labelSplitItemsAmountDue.Size = new System.Drawing.Size(140, 23);
+        this.labelSplitItemsAmountDue.TabIndex = 2;
+        this.labelSplitItemsAmountDue.Text = "$0.00";
+        this.labelSplitItemsAmountDue.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 
-        this.labelSplitEmployeesLabel.AutoSize = true;
-        this.labelSplitEmployeesLabel.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-        this.labelSplitEmployeesLabel.ForeColor = System.Drawing.Color.Gold;
-        this.labelSplitEmployeesLabel.Location = new System.Drawing.Point(5, 285);
-        this.labelSplitEmployeesLabel.Name = "labelSplitEmployeesLabel";
-        this.labelSplitEmployeesLabel.Size = new System.Drawing.Size(65, 23);
-        this.labelSplitEmployeesLabel.TabIndex = 1;
-        this.labelSplitEmployeesLabel.Text = "$0.00";
-        this.labelSplitEmployeesLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+        this.labelSplitItemsLabel.AutoSize = true;
+        this.labelSplitItemsLabel.Font = new System.Drawing.Font("Arial Black", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+        this.labelSplitItemsLabel.ForeColor = System.Drawing.Color.Gold;
+        this.labelSplitItemsLabel.Location = new System.Drawing.Point(5, 285);
+        this.labelSplitItemsLabel.Name = "labelSplitItemsLabel";
+        this.labelSplitItemsLabel.Size = new System.Drawing.Size(65, 23);
+        this.labelSplitItemsLabel.TabIndex = 1;
+        this.labelSplitItemsLabel.Text = "$0.00";
+        this.labelSplitItemsLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 
-        this.listBoxSplitEmployees.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
-        this.listBoxSplitEmployees.ItemHeight = 15;
-        this.listBoxSplitEmployees.Location = new System.Drawing.Point(5, 30);
-        this.listBoxSplitEmployees.Name = "listBoxSplitEmployees";
-        this.listBoxSplitEmployees.Size = new System.Drawing.Size(310, 244);
-        this.listBoxSplitEmployees.TabIndex = 0;
+        this.listBoxSplitItems.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+        this.listBoxSplitItems.ItemHeight = 15;
+        this.listBoxSplitItems.Location = new System.Drawing.Point(5, 30);
+        this.listBoxSplitItems.Name = "listBoxSplitItems";
+        this.listBoxSplitItems.Size = new System.Drawing.Size(310, 244);
+        this.listBoxSplitItems.TabIndex = 0;
 
         this.buttonRightOne.Font = new System.Drawing.Font("Arial", 15.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 2);
         this.buttonRightOne.ForeColor = System.Drawing.Color.Navy;
@@ -319,8 +319,8 @@ sealed class TransferForm : Form
         this.Controls.Add(this.buttonRightAll);
         this.Controls.Add(this.buttonLeftOne);
         this.Controls.Add(this.buttonRightOne);
-        this.Controls.Add(this.groupBoxSplitEmployees);
-        this.Controls.Add(this.groupBoxDueEmployees);
+        this.Controls.Add(this.groupBoxSplitItems);
+        this.Controls.Add(this.groupBoxDueItems);
         this.Controls.Add(this.buttonOk);
         this.Controls.Add(this.labelTitle);
         this.Font = new System.Drawing.Font("Arial Black", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
@@ -332,10 +332,10 @@ sealed class TransferForm : Form
         this.Text = " ";
         this.TopMost = true;
 
-        this.groupBoxDueEmployees.ResumeLayout(false);
-        this.groupBoxDueEmployees.PerformLayout();
-        this.groupBoxSplitEmployees.ResumeLayout(false);
-        this.groupBoxSplitEmployees.PerformLayout();
+        this.groupBoxDueItems.ResumeLayout(false);
+        this.groupBoxDueItems.PerformLayout();
+        this.groupBoxSplitItems.ResumeLayout(false);
+        this.groupBoxSplitItems.PerformLayout();
         this.ResumeLayout(false);
     }
 

@@ -216,15 +216,15 @@ namespace FenveVik.Tests
             string moved = check.Additions()[1];
             Till.OnDialog<TransferForm>(split =>
             {
-                ListBox due = Till.Get<ListBox>(split, "listBoxDueEmployees");
+                ListBox due = Till.Get<ListBox>(split, "listBoxDueItems");
                 Till.Click(split, "buttonRightAll");
                 Assert.Empty(due.Items);
-                Assert.Equal("$13.50", Till.Get<Label>(split, "labelSplitEmployeesAmountDue").Text);
+                Assert.Equal("$13.50", Till.Get<Label>(split, "labelSplitItemsAmountDue").Text);
                 Till.Click(split, "buttonLeftAll");
                 due.SelectedIndex = 1;
                 Till.Click(split, "buttonRightOne");
-                Assert.Equal("$12.50", Till.Get<Label>(split, "labelDueEmployeesAmountDue").Text);
-                Assert.Equal("$1.00", Till.Get<Label>(split, "labelSplitEmployeesAmountDue").Text);
+                Assert.Equal("$12.50", Till.Get<Label>(split, "labelDueItemsAmountDue").Text);
+                Assert.Equal("$1.00", Till.Get<Label>(split, "labelSplitItemsAmountDue").Text);
                 Till.Click(split, "buttonOk");
             });
             Till.Click(form, "functionButton3");
