@@ -1092,7 +1092,7 @@ internal sealed partial class MainForm : Form, IScreenCommands, IPrinterCommands
     }
     private void WriteReceiptHeader(ReceiptWriter writer, string table, bool isBill, string subtitle, bool initialize)
     {
-        // The extra title write is sent only on the first header of a print job.
+        // The print mode is set only when the caller asks for it: a paid check and the open modes.
         if (initialize)
         {
             writer.SetFont(0);
