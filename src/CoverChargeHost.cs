@@ -124,7 +124,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
         this.file = this.directory + "covercharge.lst";
         this.session = session;
         TimerCallback callback = new TimerCallback(this.tick);
-        this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
+        this.timer = new System.Threading.Timer(callback, null, 1000, Timeout.Infinite);
         this.cycle = 0;
         this.stopped = false;
     }
@@ -135,7 +135,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
     public void CloseCoverCharge()
     {
         this.stopped = true;
-        this.timer.Change(-1, -1);
+        this.timer.Change(Timeout.Infinite, Timeout.Infinite);
         this.save();
     }
 
@@ -281,7 +281,7 @@ internal sealed class CoverChargeHost : ICoverChargeHost
         }
         if (!this.stopped)
         {
-            this.timer.Change(0x3e8, -1);
+            this.timer.Change(1000, Timeout.Infinite);
         }
     }
 

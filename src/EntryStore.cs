@@ -72,13 +72,13 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 		this.filePath=path + @"\cache.lst";
 		this.db=db;
 		TimerCallback timerDelegate = new TimerCallback(cacheRefresh);
-		this.timer = new Timer(timerDelegate,null,1000,-1);
+		this.timer = new Timer(timerDelegate,null,1000,Timeout.Infinite);
 		cycle=0;
 		stopped=false;
 	}
 	public void StopCacheThread() {
 		this.stopped=true;
-		this.timer.Change( -1,-1);
+		this.timer.Change( Timeout.Infinite,Timeout.Infinite);
 		this.WriteCache();
 	}		
 	public void LoadReceiptPrinter(bool softsave) {
@@ -173,7 +173,7 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 			}
 		}catch{}
 		if(!this.stopped) {
-			this.timer.Change( 1000,-1);
+			this.timer.Change( 1000,Timeout.Infinite);
 		}
 	}
 	private void LoadCacheFile() {

@@ -110,7 +110,7 @@ internal sealed class PaymentHost : IPaymentHost
         this.file = this.directory + "payment.lst";
         this.session = session;
         TimerCallback callback = new TimerCallback(this.tick);
-        this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
+        this.timer = new System.Threading.Timer(callback, null, 1000, Timeout.Infinite);
         this.cycle = 0;
         this.stopped = false;
     }
@@ -121,7 +121,7 @@ internal sealed class PaymentHost : IPaymentHost
     public void ClosePayment()
     {
         this.stopped = true;
-        this.timer.Change(-1, -1);
+        this.timer.Change(Timeout.Infinite, Timeout.Infinite);
         this.save();
     }
 
@@ -267,7 +267,7 @@ internal sealed class PaymentHost : IPaymentHost
         }
         if (!this.stopped)
         {
-            this.timer.Change(0x3e8, -1);
+            this.timer.Change(1000, Timeout.Infinite);
         }
     }
 

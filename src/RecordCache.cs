@@ -103,9 +103,9 @@ internal sealed class RecordCache : ITaxHost
         this.file = this.directory + StringTable.qz(-445525240);
         this.session = session;
         TimerCallback callback = new TimerCallback(this.tick);
-        // One-shot timer (period -1). The callback re-arms it itself, so a slow tick can never
+        // One-shot timer (no period). The callback re-arms it itself, so a slow tick can never
         // overlap the next one.
-        this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
+        this.timer = new System.Threading.Timer(callback, null, 1000, Timeout.Infinite);
         this.cycle = 0;
         this.stopped = false;
     }
@@ -117,7 +117,7 @@ internal sealed class RecordCache : ITaxHost
     public void Close()
     {
         this.stopped = true;
-        this.timer.Change(-1, -1);
+        this.timer.Change(Timeout.Infinite, Timeout.Infinite);
         this.save();
     }
 
@@ -276,7 +276,7 @@ internal sealed class RecordCache : ITaxHost
         }
         if (!this.stopped)
         {
-            this.timer.Change(0x3e8, -1);
+            this.timer.Change(1000, Timeout.Infinite);
         }
     }
 

@@ -105,7 +105,7 @@ internal sealed class ReportHost : IReportHost
         this.file = this.directory + "report.lst";
         this.session = session;
         TimerCallback callback = new TimerCallback(this.tick);
-        this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
+        this.timer = new System.Threading.Timer(callback, null, 1000, Timeout.Infinite);
         this.cycle = 0;
         this.stopped = false;
     }
@@ -116,7 +116,7 @@ internal sealed class ReportHost : IReportHost
     public void CloseReport()
     {
         this.stopped = true;
-        this.timer.Change(-1, -1);
+        this.timer.Change(Timeout.Infinite, Timeout.Infinite);
         this.save();
     }
 
@@ -275,7 +275,7 @@ internal sealed class ReportHost : IReportHost
         }
         if (!this.stopped)
         {
-            this.timer.Change(0x3e8, -1);
+            this.timer.Change(1000, Timeout.Infinite);
         }
     }
 

@@ -123,7 +123,7 @@ internal sealed class RowCache : IReceiptHost
         this.file = this.directory + StringTable.qz(-445524970);
         this.session = session;
         TimerCallback callback = new TimerCallback(this.tick);
-        this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
+        this.timer = new System.Threading.Timer(callback, null, 1000, Timeout.Infinite);
         this.cycle = 0;
         this.stopped = false;
     }
@@ -134,7 +134,7 @@ internal sealed class RowCache : IReceiptHost
     public void CloseReceipt()
     {
         this.stopped = true;
-        this.timer.Change(-1, -1);
+        this.timer.Change(Timeout.Infinite, Timeout.Infinite);
         this.save();
     }
 
@@ -290,7 +290,7 @@ internal sealed class RowCache : IReceiptHost
         }
         if (!this.stopped)
         {
-            this.timer.Change(0x3e8, -1);
+            this.timer.Change(1000, Timeout.Infinite);
         }
     }
 

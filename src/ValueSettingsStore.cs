@@ -82,7 +82,7 @@ internal sealed class ValueSettingsStore : IValueSettings
         this.file = this.directory + "settings.lst";
         this.session = session;
         TimerCallback callback = new TimerCallback(this.tick);
-        this.timer = new System.Threading.Timer(callback, null, 0x3e8, -1);
+        this.timer = new System.Threading.Timer(callback, null, 1000, Timeout.Infinite);
         this.cycle = 0;
         this.stopped = false;
     }
@@ -93,7 +93,7 @@ internal sealed class ValueSettingsStore : IValueSettings
     public void CloseValue()
     {
         this.stopped = true;
-        this.timer.Change(-1, -1);
+        this.timer.Change(Timeout.Infinite, Timeout.Infinite);
         this.save();
     }
 
@@ -205,7 +205,7 @@ internal sealed class ValueSettingsStore : IValueSettings
         }
         if (!this.stopped)
         {
-            this.timer.Change(0x3e8, -1);
+            this.timer.Change(1000, Timeout.Infinite);
         }
     }
 
