@@ -71,8 +71,7 @@ internal sealed class EntryStore : IReceiptPrinterHost {
 		this.path=path;
 		this.filePath=path + @"\cache.lst";
 		this.db=db;
-		TimerCallback timerDelegate = new TimerCallback(cacheRefresh);
-		this.timer = new Timer(timerDelegate,null,1000,Timeout.Infinite);
+		this.timer = new Timer(new TimerCallback(cacheRefresh),null,1000,Timeout.Infinite);
 		cycle=0;
 		stopped=false;
 	}

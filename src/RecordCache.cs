@@ -102,10 +102,9 @@ internal sealed class RecordCache : ITaxHost
         this.directory = directory;
         this.file = this.directory + StringTable.qz(-445525240);
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.tick);
         // One-shot timer (no period). The callback re-arms it itself, so a slow tick can never
         // overlap the next one.
-        this.timer = new System.Threading.Timer(callback, null, 1000, Timeout.Infinite);
+        this.timer = new System.Threading.Timer(new TimerCallback(this.tick), null, 1000, Timeout.Infinite);
         this.cycle = 0;
         this.stopped = false;
     }

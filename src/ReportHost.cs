@@ -104,8 +104,7 @@ internal sealed class ReportHost : IReportHost
         this.directory = directory;
         this.file = this.directory + "report.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.tick);
-        this.timer = new System.Threading.Timer(callback, null, 1000, Timeout.Infinite);
+        this.timer = new System.Threading.Timer(new TimerCallback(this.tick), null, 1000, Timeout.Infinite);
         this.cycle = 0;
         this.stopped = false;
     }

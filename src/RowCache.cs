@@ -122,8 +122,7 @@ internal sealed class RowCache : IReceiptHost
         this.directory = directory;
         this.file = this.directory + StringTable.qz(-445524970);
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.tick);
-        this.timer = new System.Threading.Timer(callback, null, 1000, Timeout.Infinite);
+        this.timer = new System.Threading.Timer(new TimerCallback(this.tick), null, 1000, Timeout.Infinite);
         this.cycle = 0;
         this.stopped = false;
     }

@@ -186,9 +186,8 @@ sealed class SettingsBroadcaster
         // start a timer that manages the clients listening processes.
         // (ie. When the _host registers a new client, the thread will be
         // automatically updated).
-        TimerCallback tmrCallback = new TimerCallback(TimerTick);
         // Due time 1000 ms with an infinite period; TimerTick reschedules itself.
-        this.client_UpdateTimer = new Timer(tmrCallback, null, 1000, Timeout.Infinite);
+        this.client_UpdateTimer = new Timer(new TimerCallback(TimerTick), null, 1000, Timeout.Infinite);
     }
 
     /// <summary>

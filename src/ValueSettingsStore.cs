@@ -81,8 +81,7 @@ internal sealed class ValueSettingsStore : IValueSettings
         this.directory = directory;
         this.file = this.directory + "settings.lst";
         this.session = session;
-        TimerCallback callback = new TimerCallback(this.tick);
-        this.timer = new System.Threading.Timer(callback, null, 1000, Timeout.Infinite);
+        this.timer = new System.Threading.Timer(new TimerCallback(this.tick), null, 1000, Timeout.Infinite);
         this.cycle = 0;
         this.stopped = false;
     }
